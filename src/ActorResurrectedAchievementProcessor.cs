@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class ActorResurrectedAchievementProcessor : BaseAchievementEventProcessor
+{
+	public ActorResurrectedAchievementProcessor(int _valueNeededToCollect, int _collected, AchievementType _currentAchievementType) 
+		: base(_valueNeededToCollect, _collected, _currentAchievementType)
+	{
+	}
+
+	/// <summary>
+	/// Uses an exact type match, so subclasses of the event do not count.
+	/// </summary>
+	public override bool SuitableEvent(BaseEvent eventToProcess) => eventToProcess.GetType() == typeof(ActorResurrectedEvent);
+
+	public override void ProccessEvent(BaseEvent eventToProcess)
+	{
+		ActorResurrectedEvent eventAsUpdated = (ActorResurrectedEvent)eventToProcess;
+		// Only resurrections of LowKey-rarity actors count.
+		if(eventAsUpdated.updatedActor.Rarity == ActorRarity.LowKey)
+		{
+			collected++;
+		}
+		
+		// Completion fires again on every later event once the target is reached.
+		if(collected >= valueNeedToCollected)
+		{
+			EventComplited();
+		}
+
+		AchievementManager.AchievementValueUpdated(currentAchievementType, collected);
+	}
+
+	protected override void OnEventComplited()
+	{
+		base.OnEventComplited();
+		Logger.Log("ActorResurrectedAchievementProcessor complited");
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DoNotDestroyOnLoad : MonoBehaviour
+{
+    // Use this for initialization
+    void Awake()
+    {
+        // Only root objects are kept across scene loads.
+        DontDestroyOnLoad(gameObject);
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class GOATDropFromParcelAchievementProcessor : BaseAchievementEventProcessor
+{
+	public GOATDropFromParcelAchievementProcessor(int _valueNeededToCollect, int _collected, AchievementType _currentAchievementType) 
+		: base(_valueNeededToCollect, _collected, _currentAchievementType)
+	{
+	}
+
+	/// <summary>
+	/// Listens to the same event as CharactersAddedAchievementProcessor, so it fires on any
+	/// character add, not only parcel drops.
+	/// </summary>
+	public override bool SuitableEvent(BaseEvent eventToProcess) => eventToProcess.GetType() == typeof(CharacterAddedEvent);
+
+	public override void ProccessEvent(BaseEvent eventToProcess)
+	{
+		CharacterAddedEvent eventAsUpdated = (CharacterAddedEvent)eventToProcess;
+		// Only LowKey-rarity arrivals count.
+		if(eventAsUpdated.addecActor.Rarity == ActorRarity.LowKey)
+		{
+			collected++;
+		}
+		
+		if(collected >= valueNeedToCollected)
+		{
+			EventComplited();
+		}
+
+		AchievementManager.AchievementValueUpdated(currentAchievementType, collected);
+	}
+
+	protected override void OnEventComplited()
+	{
+		base.OnEventComplited();
+		Logger.Log("GOATDropFromParcelAchievementProcessor complited");
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class HardcoreRoundPlayedAchievementProcessor : SurvivalRoundPlayedAchievementProcessor
+{
+	public HardcoreRoundPlayedAchievementProcessor(int _valueNeededToCollect, int _collected, AchievementType _currentAchievementType) 
+		: base(_valueNeededToCollect, _collected, _currentAchievementType)
+	{
+	}
+
+	public override void ProccessEvent(BaseEvent eventToProcess)
+	{
+		RoundPlayedStatisticEvent eventAsUpdated = (RoundPlayedStatisticEvent)eventToProcess;
+		// Only a victory on Nightmare difficulty counts. Lost rounds change nothing.
+		if(eventAsUpdated.difficulty == GameDifficulty.Nightmare && eventAsUpdated.isVistory)
+		{
+			collected++;
+		}
+		
+		if(collected >= valueNeedToCollected)
+		{
+			EventComplited();
+		}
+
+		AchievementManager.AchievementValueUpdated(currentAchievementType, collected);
+	}
+
+	protected override void OnEventComplited()
+	{
+		base.OnEventComplited();
+		Logger.Log("HardcoreRoundPlayedAchievementProcessor complited");
+	}
+}

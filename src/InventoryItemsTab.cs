@@ -1,0 +1,23 @@
+using UnityEngine;
+
+
+using PlayFab;
+using PlayFab.ClientModels;
+
+using Utilities;
+
+/// <summary>
+/// Tab with no behaviour beyond the base show and hide.
+/// </summary>
+public class InventoryItemsTab : BaseTabPanel
+{    
+    public override void Hide()
+    {
+        base.Hide();
+    }
+
+    public override void Show( BasePanel _owner )
+    {
+        base.Show( _owner );
+    }
+}

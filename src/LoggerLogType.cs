@@ -1,0 +1,36 @@
+public enum LoggerLogType
+{
+    /// <summary>
+    /// None is 0 and is the default; every other category has its own value from 1 to 29.
+    /// </summary>
+    None,
+    AbilityEffect,
+    Input,
+    Camera,
+    UI,
+    Network,
+    Localisation,
+    GA,
+    Parsing,
+    Settings,
+    Tutorial,
+    Scenes,
+    Purcasing,
+    Loading,
+    GamePlay,
+    TileMap,
+    AttackSetup,
+    Pool,
+    Snake,
+    SnakeAI,
+    Playfab,
+    Sound,
+    Music,
+    InventorySystem,
+    LootCollected,
+    Achievement,
+    ESport,
+    Everyplay,
+    Ads,
+    LocalPushes,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members of its own; all its behaviour comes from StateMachineBehaviourCallback.
+/// </summary>
+public class StateCallbackAddCash : StateMachineBehaviourCallback {
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class TutorialStep1Sub4 : BaseTutorialSubStep
+{
+	private CityMapPanel cityMap;
+
+	public TutorialStep1Sub4()
+	{
+	}
+
+	/// <summary>
+	/// Scrolls the map to the home location before highlighting it; without the city map the whole
+	/// step is ended and saved as completed.
+	/// </summary>
+	public override void PrepareRequirements()
+	{
+		cityMap = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+		if (cityMap == null)
+		{
+			Logger.Log(LogMode.Error, LoggerLogType.Tutorial, "No city map panel");
+			mainStep.TutorialComplited();
+			return;
+		}
+		cityMap.MoveToTarget(cityMap.HomeRect);
+		base.PrepareRequirements();
+	}
+
+	public override void ProcessSubStep()
+	{
+		BaseTutorialSubStep.GetPanel().Init(cityMap.HomeRect.gameObject, new Callbacks.EmptyCallback(CompliteSubStep), ArrowPosition.Top, TutorialState.StateA, false, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP1_SUB4_DESCRIPTION));
+	}
+}

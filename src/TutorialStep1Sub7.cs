@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class TutorialStep1Sub7 : BaseTutorialSubStep
+{
+	private CityMapPanel cityMap;
+
+	public TutorialStep1Sub7()
+	{
+	}
+
+	/// <summary>
+	/// Scrolls the map to the expo before highlighting it; without the city map the whole step is
+	/// ended and saved as completed.
+	/// </summary>
+	public override void PrepareRequirements()
+	{
+		cityMap = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+		if (cityMap == null)
+		{
+			Logger.Log(LogMode.Error, LoggerLogType.Tutorial, "No city map panel");
+			mainStep.TutorialComplited();
+			return;
+		}
+		cityMap.MoveToTarget(cityMap.ExpoRect);
+		base.PrepareRequirements();
+	}
+
+	public override void ProcessSubStep()
+	{
+		BaseTutorialSubStep.GetPanel().Init(cityMap.ExpoRect.gameObject, new Callbacks.EmptyCallback(CompliteSubStep), ArrowPosition.Top, TutorialState.StateA, false, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP1_SUB7_DESCRIPTION));
+	}
+}

@@ -1,0 +1,27 @@
+/// <summary>
+/// Highlights the first stat level of the character detail panel; a missing panel ends the main
+/// step.
+/// </summary>
+public class TutorialStep6Sub4_3 : BaseTutorialSubStep
+{
+    private CharacterDetailInfoPanel panel;
+
+    public override void PrepareRequirements()
+    {
+        panel = ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>();
+        if (panel == null)
+        {
+            Logger.Log(LogMode.Error, LoggerLogType.Tutorial, "No CharacterDetailInfoPanel panel");
+            mainStep.TutorialComplited();
+            return;
+        }
+
+        base.PrepareRequirements();
+    }
+    public override void ProcessSubStep()
+    {
+        string description = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB4_3_TEXT);
+        GetPanel().Init(panel.StatLevel1GO, CompliteSubStep, ArrowPosition.CenterTop, TutorialState.StateA, 
+            false, 0.2f, description);
+    }
+}

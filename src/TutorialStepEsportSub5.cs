@@ -1,0 +1,9 @@
+public class TutorialStepEsportSub5 : BaseTutorialSubStep
+{
+    public override void ProcessSubStep()
+    {
+        string description = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT_SUB5_TEXT);
+        // No callback; advancing depends on code outside this step.
+        GetPanel().Init(description, null, TutorialState.StateA);
+    }
+}
