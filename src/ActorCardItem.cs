@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// Pooled scroll list element for a character card; the pool moves it off screen instead of

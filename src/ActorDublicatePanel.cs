@@ -2,6 +2,7 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// This panel shows duplicates gained for a character. Below max level, the duplicate counter

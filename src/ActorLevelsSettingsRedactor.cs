@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 using UnityDebug = UnityEngine.Debug;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// Editor for the actor list in actors.json: choose an actor, edit its public fields through

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// Shows one character slot on an arena page: hidden when there is no actor, locked when the player

@@ -9,6 +9,7 @@ public enum AttackGroupId
     Player,
     Enemies,
     All,
+    Enemy = 3,
     /// <summary>
     /// None is 1000; default(AttackGroupId) is Player, not None.
     /// </summary>

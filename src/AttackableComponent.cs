@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// Runs a repeating auto-attack loop against the first damagable in range and applies damage,

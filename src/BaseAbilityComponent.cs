@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// Base for member abilities. It polls for targets on a coroutine, plays optional attack art, then

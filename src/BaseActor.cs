@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// One member of a snake chain: follows positions handed down by its owner, renders them, and, when

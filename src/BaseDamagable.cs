@@ -38,7 +38,7 @@ public class BaseDamagable : BaseMeshFieldComponent
         UpdateImagePosition(imageSettings);
     }
 
-    public override void ComponentCollidedByHeadOfSnake(Base.BaseActor _head)
+    public override void ComponentCollidedByHeadOfSnake(BaseActor _head)
     {
         Logger.Log(LogMode.Normal, LoggerLogType.Snake, "head crashed - damagable ");
         // The wall is destroyed only when HeadCrashed returns false.

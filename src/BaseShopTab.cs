@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using PlayFab;
 using PlayFab.ClientModels;
 
-using Callbacks;
 
 /// <summary>
 /// Controls scrolling and purchase logic for shop items.
@@ -163,7 +162,7 @@ public abstract class BaseShopTab : BaseTabPanel
             ticketsBought = SquadCalc.IsESportTicket(tickeType) ? shopItemModel.AwardAmount : 0;
         }
 
-        if (shopItemModel.AwardType == ShopAwardType.Parcels)
+        if (shopItemModel.AwardType == ShopAwardType.Parcel)
         {
             parcelsBought = shopItemModel.AwardAmount;
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using PlayFab.ClientModels;
-using Utilities;
 using UnityEngine.UI;
 using PlayFab;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using PlayFab;
 using PlayFab.ClientModels;
-using Callbacks;
 using System.Collections.Generic;
 
 /// <summary>

@@ -5,7 +5,7 @@ public class CoinValueCollectedeventProcessor : BaseEventProcessor
     protected int valueNeededToCollect;
     protected int valueNeededCollected;
 
-    public CoinValueCollectedeventProcessor(int _valueNeededToCollect, SystemEventType _type, Callbacks.EmptyCallback _eventComplited, Callbacks.EmptyCallback _eventFailed) : base(_type, _eventComplited, _eventFailed)
+    public CoinValueCollectedeventProcessor(int _valueNeededToCollect, SystemEventType _type, Callbacks.EmptyCallback _eventComplited = null, Callbacks.EmptyCallback _eventFailed = null) : base(_type, _eventComplited, _eventFailed)
     {
         valueNeededToCollect = _valueNeededToCollect;
     }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// A boss that fires timed missile waves from fixed points, then dies in place or runs off when

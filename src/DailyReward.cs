@@ -1,6 +1,6 @@
 using System;
 using PlayFab.ClientModels;
-using Callbacks;
+using static Callbacks;
 
 public class DailyReward
 {

@@ -95,7 +95,7 @@ public class DamagableComponent : MonoBehaviour
     /// <summary>
     /// Damage is a signed health delta: negative hurts, positive heals.
     /// </summary>
-    public void ReceiveDamage(float _damageIsCritiacal, BaseActor _attacker)
+    public void ReceiveDamage(float _damageIsCritiacal, BaseActor _attacker = null)
     {
         ReceiveDamage(new KeyValuePair<float, bool>(_damageIsCritiacal, false), _attacker);
     }

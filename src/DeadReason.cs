@@ -11,4 +11,7 @@ public enum DeadReason
     OutOfTimeOnField = 5,
     FOMO = 6,
     Cheat = 7,
+    CollisionHead = 8,
+    PunchedByEnemy = 9,
+    PunchedByPlayer = 10,
 }

@@ -1,4 +1,4 @@
-using Callbacks;
+using static Callbacks;
 using System;
 using System.Collections;
 using UnityEngine;

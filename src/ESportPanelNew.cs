@@ -1,5 +1,4 @@
 using System;
-using DG.Tweening;
 using PlayFab;
 using TMPro;
 using UnityEngine;
@@ -31,14 +30,14 @@ public class ESportPanelNew : BasePanel
     [SerializeField]
     private TabButton ESportTabButton_3;
     [SerializeField]
-    private BaseTabPanel eSportTab_0;
+    private ESportTabElement eSportTab_0;
     [SerializeField]
-    private BaseTabPanel eSportTab_1;
+    private ESportTabElement eSportTab_1;
     [SerializeField]
-    private BaseTabPanel eSportTab_2;
+    private ESportTabElement eSportTab_2;
     [SerializeField]
-    private BaseTabPanel eSportTab_3;
-    public BaseTabPanel SelectedESportTab { get; internal set; }
+    private ESportTabElement eSportTab_3;
+    public ESportTabElement SelectedESportTab { get; internal set; }
     LeaderboardTabEnum currentTab;
     public Callbacks.EmptyCallback OnNameEntered;
 

@@ -235,7 +235,7 @@ public class ESportTabElement : BaseTabPanel {
                     isSelectInOtherBattle = reservedInAnotherES.Contains(selectedCharacters[i].ID)
                 };
             }
-            selectCharacterCardItem[i].InvalidateModel(model);
+            selectCharacterCardItem[i].InvalidateModel(model, 0, 0);
         }
 
         selectSquadBonusElement.Init(selectedSuqadBonus, matchedSquadBonus, OnSelectSquadBonusElement, State == EsportState.SetupEsport);

@@ -1,8 +1,8 @@
 /// <summary>
-/// Only two outcomes; Victory is 0 and is the default.
+/// Only two outcomes; Win is 0 and is the default. The names are sent as the analytics outcome.
 /// </summary>
 public enum EndGameState
 {
-    Victory,
-    Defeat
+    Win,
+    Loss
 }

@@ -8,7 +8,7 @@ public class EnemyActorDeadProcessor : BaseEventProcessor
     protected int valueNeededToCollect;
     protected int valueCollected;
 
-    public EnemyActorDeadProcessor(int _valueNeededToCollect, SystemEventType _type, Callbacks.EmptyCallback _eventComplited, Callbacks.EmptyCallback _eventFailed) : base(_type, _eventComplited, _eventFailed)
+    public EnemyActorDeadProcessor(int _valueNeededToCollect, SystemEventType _type, Callbacks.EmptyCallback _eventComplited = null, Callbacks.EmptyCallback _eventFailed = null) : base(_type, _eventComplited, _eventFailed)
     {
         valueNeededToCollect = _valueNeededToCollect;
     }

@@ -32,12 +32,12 @@ public class FOMOAbilityComponent : BaseAbilityComponent
 
         var modelsToReturn = new List<ModelHolderComponent>();
 
-        var damagable = GameManager.Instance.DamagablesHolder.GetFirstDamagable(transform: _baseActor.Transform,
-            forwardDirection: _baseActor.ForwardDirection,
-            groupId: groupId,
-            distance: distance * distance,
-            angle: angle,
-            angleOffset: angleOffset);
+        var damagable = GameManager.Instance.DamagablesHolder.GetFirstDamagable(_baseActor.Transform,
+            _baseActor.ForwardDirection,
+            groupId,
+            distance * distance,
+            angle,
+            angleOffset);
 
         if (damagable == null) { return null; }
         if (damagable.ModelComponent == null) { return null; }

@@ -240,7 +240,7 @@ public class GameManager : MonoBehaviour
             parcels = collectedParcels,
             coinsCount = coinsCollected,
             gemsCount = gemsCollected,
-            endGameState = isVictory ? EndGameState.Victory : EndGameState.Failure,
+            endGameState = isVictory ? EndGameState.Win : EndGameState.Loss,
             usedCharacters = GameMode.GetUsedCharacters(),
             deadCharacters = GameMode.GetDeadCharacters(),
             colectedLootInfo = GameMode.ColectedLootInfo

@@ -1,4 +1,4 @@
-using Callbacks;
+using static Callbacks;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// A boss driven by an AI snake. When its minions die it goes off-screen, fires missile waves at
@@ -36,7 +37,7 @@ public class GuardBoss : BaseBoss
         });
         GameManager.Instance.GamePool.InitBossElementByName(ResourcesManager.GetMissle("GuardBossMissile"), "GUARD_BOSS_ATTACK");
         actorCollider2D.enabled = true;
-        snake = GameManager.Instance.GameMode.AddAISnake<BossAISnake>(new List<BaseActor>() { this }, _position);
+        snake = GameManager.Instance.GameMode.AddAISnake<BossAISnake>(new List<BaseActor>() { this }, _position, null);
         // Held inactive while the help animation plays and the minions spawn.
         snake.SetActivity(false);
         StartCoroutine(CreateMinionsAndAI(_position));

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// Sub attack that shows each sprite for its matching duration, repeatCount times, then completes.

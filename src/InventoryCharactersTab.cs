@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
 
-using Utilities;
 
 /// <summary>
 /// Lists all owned characters as cards and routes their actions to inventory flows, refreshing both

@@ -4,7 +4,6 @@ using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
 
-using Utilities;
 
 public class InventoryChestsTab : BaseTabPanel
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
 
-using Utilities;
 
 /// <summary>
 /// Tab with no behaviour beyond the base show and hide.

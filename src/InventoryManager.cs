@@ -579,7 +579,7 @@ public static class InventoryManager
     {
         // The character counts as new only if it was absent before it is opened here.
         bool isNew = !PlayerData.Instance.DataModel.Characters.HasCharacterById(_itemToAdd.DisplayName);
-        CharacterModel newCharacter = PlayerData.Instance.DataModel.Characters.OpenCharacter(_itemToAdd.DisplayName, isAddFromOpen: true);
+        CharacterModel newCharacter = PlayerData.Instance.DataModel.Characters.OpenCharacter(_itemToAdd.DisplayName, postEvent: true);
         Logger.Log(LogMode.Normal, LoggerLogType.Playfab, "character added ", _itemToAdd.DisplayName);
         PlayerData.Instance.SaveAll();
         return new ParcelOpenedModel(newCharacter.ID, isNew, "character added " + _itemToAdd.DisplayName, newCharacter.SettingsActorModel.Rarity, 1, ParcelOpenedModelType.Characters);

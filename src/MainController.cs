@@ -177,6 +177,14 @@ public class MainController : MonoBehaviour
         return panel;
     }
 
+    /// <summary>
+    /// The confirm action goes on the second button; the ok button only dismisses the popup.
+    /// </summary>
+    public static ConfirmPopupPanel ShowConfirmPopup(Sprite _titleSprite, string _description, Callbacks.EmptyCallback _onConfirm, string _confirmButtonCaption, string okButtonText)
+    {
+        return ShowConfirmPopup(_titleSprite, _description, null, okButtonText, _onConfirm, _confirmButtonCaption);
+    }
+
     public static ConfirmPopupPanel ShowBadConnectionPopup(Callbacks.EmptyCallback onSyncButtonPressed)
     {
         ConfirmPopupPanel panel = ShowConfirmPopup(ResourcesManager.GetSprite("title_no_connection"), LocalizationProvider.GetString(StringKey.ACCOUNT_FAIL_SYNC_SERVER), onSyncButtonPressed, LocalizationProvider.GetString(StringKey.OK));

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 /// <summary>
 /// Boss shielded by respawning walls: it only takes damage while no wall stands, and on death it

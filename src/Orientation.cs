@@ -4,5 +4,8 @@ public enum Orientation
     /// Landscape is 0 and is the default for an unassigned field.
     /// </summary>
     Landscape,
-    Portrait
+    Portrait,
+    Horizontal = Landscape,
+    Vertical = Portrait,
+    LandscapeLeft = Landscape
 }

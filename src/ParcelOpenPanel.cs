@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MilestoneUI;
 using PlayFab;
 using PlayFab.ClientModels;
 using TMPro;
-using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
 using PlayFab.ClientModels;
 
 public class ParcelItemModel

@@ -1,8 +1,3 @@
-using Analytics;
-using Core.Characteristics;
-using Core.Equipment;
-using Gameplay;
-using Models;
 using UnityEngine;
 
 /// <summary>

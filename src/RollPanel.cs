@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;
 

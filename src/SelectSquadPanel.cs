@@ -355,7 +355,7 @@ public class SelectSquadPanel : BasePanel
 
     private void UpdateUI()
     {
-        List<string> selectedCharsSurvivalIDs = PlayerData.Instance.DataModel.ESports.GetSelectedCharacters();
+        List<string> selectedCharsSurvivalIDs = PlayerData.Instance.DataModel.ESports.GetSelectedCharacters(false, string.Empty);
         for (int i = 0; i < selectCharacterCardItem.Length; i++)
         {
             CharacterCardItemModel model = null;
@@ -366,7 +366,7 @@ public class SelectSquadPanel : BasePanel
                 model = new CharacterCardItemModel() { characterModel = selectedCharacters[i], isHighlighted = false, isSelectInOtherBattle = selectedCharsSurvivalIDs.Contains(selectedCharacters[i].ID)};
             }
 
-            selectCharacterCardItem[i].InvalidateModel(model);
+            selectCharacterCardItem[i].InvalidateModel(model, 0, 0);
         }
 
         selectSquadBonusElement.Init(selectedSuqadBonus, matchedSquadBonus, OnSelectSquadBonusElement, true);

@@ -36,7 +36,7 @@ public class SentrySnake : AISnake
             {
                 for (var i = 1; i < _actorsToAdd.Count; i++)
                 {
-                    Destroy(_actorsToAdd[i].gameObject);
+                    UnityEngine.Object.Destroy(_actorsToAdd[i].gameObject);
                 }
                 Logger.Log(LogMode.Warning, LoggerLogType.Snake, "SentrySnake has mode then 1 actor in snake, skip others");
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// Applies the ability's effects to every target and spawns one shield visual per target, parented

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using PlayFab.ClientModels;
-using Callbacks;
+using PlayFab;
 
 /// <summary>
 /// Loads and displays bundle items sold in the shop.

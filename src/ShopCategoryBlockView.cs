@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using TMPro;
 using PlayFab.ClientModels;
 using System.Collections.Generic;
-using PlayFab.CloudScriptModels;
 using PlayFab;
-using Callbacks;
 
 /// <summary>
 /// Displays a grid of shop items for a single category.
@@ -140,7 +138,7 @@ public class ShopCategoryBlockView : MonoBehaviour
             ticketsBought = SquadCalc.IsESportTicket(tickeType) ? shopItemModel.AwardAmount : 0;
         }
 
-        if (shopItemModel.AwardType == ShopAwardType.Parcels)
+        if (shopItemModel.AwardType == ShopAwardType.Parcel)
         {
             parcelsBought = shopItemModel.AwardAmount;
         }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Callbacks;
+using static Callbacks;
 
 /// <summary>
 /// Fixed-size card, 200 by 300, used both by scroll lists and by category grids.

@@ -1,5 +1,3 @@
-using Analytics;
-using Gameplay;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Callbacks;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Callbacks;
+using static Callbacks;
 
 /// <summary>
 /// Small inventory strip showing parcels, tickets, coins and gems.

@@ -8,7 +8,7 @@ public class TimePassedProcessor : BaseEventProcessor
     private int secondsNeededToSurvive;
     private int secondsSurvived;
     
-    public TimePassedProcessor(int _valueNeeded, SystemEventType _type, Callbacks.EmptyCallback _eventComplited, Callbacks.EmptyCallback _eventFailed) : base(_type, _eventComplited, _eventFailed)
+    public TimePassedProcessor(int _valueNeeded, SystemEventType _type, Callbacks.EmptyCallback _eventComplited = null, Callbacks.EmptyCallback _eventFailed = null) : base(_type, _eventComplited, _eventFailed)
     {
         secondsNeededToSurvive = _valueNeeded;
         secondsSurvived = 0;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 
 /// <summary>
 /// Missile whose visual is either the vertical or the horizontal variant; exactly one is active.

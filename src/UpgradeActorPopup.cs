@@ -1,7 +1,8 @@
-using Callbacks;
+using static Callbacks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using BELDATEC.Combat.Core.AdventureScripts.UI.Art;
 
 public class UpgradeActorPopup : BasePanel
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using BELDATEC.Combat.Core.AdventureScripts.Quest.Actors;
-using BELDATEC.Combat.Core.Scripts.GeneralUI.Fight.Configs;
 using UnityEngine;
 
 namespace BELDATEC.Combat.Core.AdventureScripts.Attacks

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BELDATEC.Combat.Core.AdventureScripts.Quest.Actors;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using BELDATEC.Combat.Core.AdventureScripts.Quest.Actors;
-using BELDATEC.Combat.Core.Scripts.GeneralUI.Fight.Configs;
 using UnityEngine;
 
 namespace BELDATEC.Combat.Core.AdventureScripts.Attacks

@@ -1,9 +1,7 @@
 using System;
-using BELDATEC.Combat.Core.Scripts.Pool;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using BELDATEC.Combat.Core.AdventureScripts.Quest.Actors;
 
 namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
 {

@@ -1,4 +1,3 @@
-using BELDATEC.Combat.Core.AdventureScripts.Quest.Actors;
 using UnityEngine;
 
 namespace BELDATEC.Combat.Core.AdventureScripts.UI.Art

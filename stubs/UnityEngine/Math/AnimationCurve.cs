@@ -1,0 +1,66 @@
+// Stand-in for UnityEngine's AnimationCurve and Keyframe: keys sorted by time, evaluated by cubic Hermite
+// interpolation with each key's tangents (an infinite tangent holds the left value); outside the keys the
+// curve holds the first / last value.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        [SerializeField] private Keyframe[] m_Keys = new Keyframe[0];
+
+        public AnimationCurve() { }
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get => (Keyframe[])m_Keys.Clone();
+            set
+            {
+                m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
+            }
+        }
+
+        public int length => m_Keys.Length;
+
+        public float Evaluate(float time)
+        {
+            Keyframe[] k = m_Keys;
+            if (k.Length == 0)
+                return 0f;
+            if (time <= k[0].time)
+                return k[0].value;
+            if (time >= k[k.Length - 1].time)
+                return k[k.Length - 1].value;
+            int i = 1;
+            while (k[i].time < time)
+                i++;
+            Keyframe a = k[i - 1], b = k[i];
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
+                return a.value;
+            float dt = b.time - a.time;
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
+                + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+    }
+}
