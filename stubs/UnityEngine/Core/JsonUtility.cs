@@ -80,7 +80,7 @@ namespace UnityEngine
             if (type == typeof(string)) return token.Type == JTokenType.String || token is JValue ? token.ToString() : existing;
             if (type.IsEnum) return Enum.ToObject(type, token.ToObject<long>());
             if (type.IsPrimitive) return token.ToObject(type);
-            if (typeof(Object).IsAssignableFrom(type)) return existing;
+            if (typeof(Object).IsAssignableFrom(type)) return existing ?? Serializer.ViewPlaceholder(type);
             if (type.IsArray || type.IsGenericType)
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];

@@ -17,6 +17,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         private static int depth;
+        private static Component viewOwner;
 
         internal static object CreateInstance(Type type)
         {
@@ -107,14 +108,32 @@ namespace UnityEngine
         {
             if (depth > PlaceholderDepth) return;
             depth++;
+            Component outer = viewOwner;
             try
             {
                 Fill(owner, owner, 0);
+                TextAsset view = Resources.Load<TextAsset>("Views/" + owner.GetType().Name);
+                if (view != null)
+                {
+                    viewOwner = owner;
+                    JsonUtility.FromJsonOverwrite(view.text, owner);
+                }
             }
             finally
             {
+                viewOwner = outer;
                 depth--;
             }
+        }
+
+        /// <summary>
+        /// What a view file's "{}" stands for in an engine-object field of the component being set
+        /// up: a blank placeholder (a view file, Resources/Views/{component type}.json, holds the
+        /// values that component's prefab would give it).
+        /// </summary>
+        internal static object ViewPlaceholder(Type type)
+        {
+            return viewOwner == null ? null : Placeholder(type, type.Name, viewOwner, 0);
         }
 
         private static void Fill(object target, Component owner, int nesting)
