@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ServerTests : GameTest
+{
+    private static void Login()
+    {
+        bool done = false;
+        PlayerData.Instance.LoginToPlayfab(result => done = true, () => Assert.Fail("login failed"));
+        RunUntil(() => done && PlayerData.Instance.AccountManager != null);
+        EngineLoop.Run(5);
+    }
+
+    [Fact]
+    public void NewPlayerProgressIsSavedRemotelyAndReadBackOnTheNextLogin()
+    {
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        Login();
+        string firstId = AccountManager.PlayFabId;
+        PlayerData.Instance.DataModel.AddCash(new Cash(250, 0));
+        int coins = PlayerData.Instance.DataModel.Cash.Coins;
+        PlayerData.Instance.SaveAll();
+        EngineLoop.Run(5);
+
+        NewProcess();
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        Login();
+        Dictionary<string, UserDataRecord> remote = null;
+        AccountManager.GetCurrentUserData(data => remote = data, error => Assert.Fail(error.ErrorMessage));
+        RunUntil(() => remote != null);
+
+        Assert.Equal(firstId, AccountManager.PlayFabId);
+        PlayerDataModel saved = PlayerDataModel.LoadFromDict(new Dictionary<string, string> { { PlayerDataModel.COMMON_KEY, remote[PlayerDataModel.COMMON_KEY].Value } }, new PlayerDataModel());
+        Assert.Equal(coins, saved.Cash.Coins);
+        Assert.Equal(coins, PlayerData.Instance.DataModel.Cash.Coins);
+    }
+
+    [Fact]
+    public void RealMoneyPurchaseGrantsNothingWhileTheStoreAnswersUnpaid()
+    {
+        StartGame(0);
+        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
+        ShopItemModel gems = SettingsProvider.Instance.ShopCollection.ShopItems.Find(item => item.PriceInCents > 0);
+        int before = PlayerData.Instance.DataModel.Cash.Gems;
+
+        StoreManager.Instance.ProcessPurchase(gems.BundleID);
+        EngineLoop.Run(5);
+
+        Assert.Equal(before, PlayerData.Instance.DataModel.Cash.Gems);
+        Assert.NotNull(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>());
+    }
+}
