@@ -13,7 +13,7 @@ namespace UnityEngine
     internal static class Serializer
     {
         /// <summary>How deep placeholder components fill their own fields with further placeholders.</summary>
-        private const int PlaceholderDepth = 3;
+        private const int PlaceholderDepth = 4;
 
         private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         private static int depth;
@@ -160,6 +160,8 @@ namespace UnityEngine
             {
                 if (depth > PlaceholderDepth || type == owner.GetType()) return null;
                 GameObject child = Child(owner, name);
+                // A control is made over the graphic it is clicked through, as the editor makes it.
+                if (typeof(UI.Selectable).IsAssignableFrom(type)) child.AddComponent<UI.Image>();
                 return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
