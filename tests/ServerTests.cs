@@ -39,6 +39,50 @@ public class ServerTests : GameTest
     }
 
     [Fact]
+    public void NewerProgressFromAnotherDeviceIsMergedAtLogin()
+    {
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        Login();
+        Dictionary<string, string> saved = PlayerDataModel.SavePlayerToSave(PlayerData.Instance.DataModel);
+        string token = PlayerData.Instance.DataModel.AccessToken;
+        NewProcess();
+
+        // Later, another device of the same account saves more coins.
+        System.Threading.Thread.Sleep(1100);
+        PlayerDataModel other = PlayerDataModel.LoadFromDict(saved, new PlayerDataModel());
+        other.Cash = new Cash(4321, 0);
+        AccountManager.CustomClientLogin(token, result => AccountManager.SetUserData(PlayerDataModel.SavePlayerToSave(other), null), null);
+        EngineLoop.Run(5);
+        NewProcess();
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        Login();
+        Assert.Equal(token, PlayerData.Instance.DataModel.AccessToken);
+        Assert.Equal(4321, PlayerData.Instance.DataModel.Cash.Coins);
+    }
+
+    [Fact]
+    public void LostConnectionLogsInAgainAndRetriesTheRequest()
+    {
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        Login();
+        Dictionary<string, UserDataRecord> data = null;
+        bool failed = false;
+
+        System.Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
+        AccountManager.GetCurrentUserData(result => data = result, error => failed = true);
+        EngineLoop.Run(3);
+        Assert.True(failed);
+        Assert.False(AccountManager.UserLogedIn);
+
+        AccountManager.GetCurrentUserData(result => data = result, error => failed = true);
+        System.Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
+        failed = false;
+        RunUntil(() => data != null);
+        Assert.False(failed);
+        Assert.True(AccountManager.UserLogedIn);
+    }
+
+    [Fact]
     public void RealMoneyPurchaseGrantsNothingWhileTheStoreAnswersUnpaid()
     {
         StartGame(0);
