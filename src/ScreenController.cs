@@ -116,6 +116,7 @@ public class ScreenController : MonoBehaviour
         panel.transform.SetAsLastSibling();
         if (!panel.IsShown)
         {
+            Logger.Log(LogMode.Normal, LoggerLogType.UI, "show ", typeof(T).Name);
             panel.Show();
         }
         return panel;

@@ -58,6 +58,7 @@ public class SettingsProvider
     public void LoadLocalSettings(Callbacks.EmptyCallback onLoaded)
     {
         LoadSettings();
+        Logger.Log(LogMode.Normal, LoggerLogType.Settings, "local settings loaded");
         if (onLoaded != null)
         {
             onLoaded();

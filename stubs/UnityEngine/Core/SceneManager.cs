@@ -129,6 +129,7 @@ namespace UnityEngine.SceneManagement
             SceneData previous = active;
             active = data;
             build();
+            Debug.Log("Scene loaded: " + name);
             if (mode == LoadSceneMode.Additive && previous.isLoaded) active = previous;
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
