@@ -108,7 +108,7 @@ public class RollLootModel : ICloneable
     /// Entries with negative chance are left out of both the sum and the walk. A zero-chance entry
     /// can still win when the roll lands exactly on its running total.
     /// </summary>
-    private DropTableModel GetRandomLootFromDroptable(DropTableModel[] _droptable)
+    public static DropTableModel GetRandomLootFromDroptable(DropTableModel[] _droptable)
     {
         float sum = 0f;
         foreach (var lootModel in _droptable)

@@ -10,33 +10,10 @@ public class TournamentRoundModel
     public DropTableModel[] Droptable;
 
     /// <summary>
-    /// Weighted by Chance; negative chances are left out, as in RollLootModel.
+    /// Weighted by Chance, as the roll loot draws.
     /// </summary>
     public DropTableModel GetRandomLootFromDroptable()
     {
-        float sum = 0f;
-        foreach (var lootModel in Droptable)
-        {
-            if (lootModel.Chance >= 0)
-            {
-                sum += lootModel.Chance;
-            }
-        }
-
-        float randomValue = UnityEngine.Random.Range(0, sum);
-        float currentSize = 0f;
-        foreach (var lootModel in Droptable)
-        {
-            if (lootModel.Chance < 0)
-            {
-                continue;
-            }
-            currentSize += lootModel.Chance;
-            if (currentSize >= randomValue)
-            {
-                return lootModel;
-            }
-        }
-        return Droptable[0];
+        return RollLootModel.GetRandomLootFromDroptable(Droptable);
     }
 }
