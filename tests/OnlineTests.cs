@@ -1,10 +1,23 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// E-sport tournaments, leaderboards and account linking, played from the city map. Tab and
+/// period buttons reach their panels through prefab events, so a test calls the handler a tab
+/// button is wired to.
+/// </summary>
 public class OnlineTests : GameTest
 {
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
+        base.Dispose();
+    }
+
+    /// <summary>A returning player past the tutorials, on the city map and logged in.</summary>
     private static CityMapPanel StartAtCityMap()
     {
         PlayerPrefs.SetInt("@@tutorial", 6);
@@ -15,51 +28,328 @@ public class OnlineTests : GameTest
         return ScreenController.Instance.GetExistPanel<CityMapPanel>();
     }
 
-    private static void EnterName(string name)
+    private static T Top<T>() where T : BasePanel
     {
-        InputPopupPanel prompt = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
-        prompt.GetComponentsInChildren<TMPro.TMP_InputField>(true)[0].text = name;
+        return Assert.IsType<T>(ScreenController.Instance.GetTop());
+    }
+
+    private static bool Shows(BasePanel panel, string text)
+    {
+        return panel.GetComponentsInChildren<TextMeshProUGUI>(true).Any(label => label.text == text);
+    }
+
+    private static void Type(string name)
+    {
+        InputPopupPanel prompt = Top<InputPopupPanel>();
+        prompt.GetComponentsInChildren<TMP_InputField>(true)[0].text = name;
         prompt.OnOk();
         EngineLoop.Run(3);
     }
 
+    private static ESportPanelNew OpenTournaments(CityMapPanel map, string name)
+    {
+        map.OnESportButtonClicked();
+        EngineLoop.Run(1);
+        Type(name);
+        return ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+    }
+
+    /// <summary>Each slot picks the first character the picker offers.</summary>
+    private static void FillSquad(ESportTabElement tab, int slots = 4)
+    {
+        SelectCharacterCardItem[] cards = tab.GetComponentsInChildren<SelectCharacterCardItem>(true);
+        for (int i = 0; i < slots; i++)
+        {
+            cards[i].OnClickSlotButton();
+            Top<ActorSelectPanel>().GetCorrectCharacter(1).OnSelectCardClick();
+        }
+    }
+
+    private static ESportTabElement StartBasicTournament(CityMapPanel map)
+    {
+        ESportTabElement tab = OpenTournaments(map, "Gamer One").SelectedESportTab;
+        PlayerData.Instance.DataModel.Characters.OpenCharacter("MasterOV_chef");
+        FillSquad(tab);
+        tab.OnStartESportBattleClick();
+        EngineLoop.Run(3);
+        return tab;
+    }
+
+    private static ESportsRecord Record(string id)
+    {
+        return PlayerData.Instance.DataModel.ESports.EsportsRecords.Find(record => record.ID == id);
+    }
+
+    private static ConfirmPopupPanel Popup(StringKey key, params object[] args)
+    {
+        ConfirmPopupPanel popup = Top<ConfirmPopupPanel>();
+        Assert.True(Shows(popup, LocalizationProvider.GetString(key, args)), key + " not shown");
+        return popup;
+    }
+
+    private static int Coins
+    {
+        get { return PlayerData.Instance.DataModel.Cash.Coins; }
+    }
+
+    private static int Gems
+    {
+        get { return PlayerData.Instance.DataModel.Cash.Gems; }
+    }
+
+    /// <summary>An award as the game reported it in its last tournament-end event.</summary>
+    private static int Awarded(string key)
+    {
+        return (int)UnityEngine.Analytics.Analytics.Events.Last(e => e.Key == "eSport_end").Value[key];
+    }
+
     [Fact]
-    public void Probe()
+    public void TournamentIsEnteredWithATicketSpedUpAndRewardedWithARating()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportTabElement tab = StartBasicTournament(map);
+
+        Assert.Equal("Gamer One", PlayerData.Instance.AccountManager.DisplayName);
+        Assert.Equal(EsportState.InProcess, tab.State);
+        Assert.Equal(2, PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1));
+        Assert.Equal(4, Record("ESport_1").actorsIds.Count(id => id != string.Empty));
+
+        tab.OnSpeedupButton();
+        EngineLoop.Run(3);
+
+        ESportRewardPanel rewards = Top<ESportRewardPanel>();
+        int rating = PlayerData.Instance.DataModel.ESportsRaiting.GetRaiting("ESport_1");
+        Assert.True(Shows(rewards, LocalizationProvider.GetString(StringKey.ESPORT_RESULT_RAITING, rating)));
+        Assert.Equal(EsportState.SetupEsport, tab.State);
+        Assert.Equal(0, Record("ESport_1").endsAt);
+    }
+
+    [Fact]
+    public void LeaderboardFromTheTournamentsShowsThePostedRatingOnThePlayersRow()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportTabElement tab = StartBasicTournament(map);
+        tab.OnSpeedupButton();
+        EngineLoop.Run(3);
+        Top<ESportRewardPanel>().OnCollectButton();
+
+        ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnLeaderboardClick();
+        LeaderboardPanel board = Top<LeaderboardPanel>();
+        board.OnBasicTabActivated();
+        LeaderboardTabView view = board.GetComponentsInChildren<LeaderboardTabView>(true)[0];
+        view.OnAllTimeTabActicatad();
+        EngineLoop.Run(3);
+
+        LeaderboardItemModel row = Assert.Single(view.GetComponentsInChildren<LeaderboardItemView>(true), item => item.GetModel != null).GetModel;
+        Assert.Equal("Gamer One", row.Name);
+        Assert.Equal(PlayerData.Instance.DataModel.ESportsRaiting.GetRaiting("ESport_1"), row.Score);
+        Assert.True(row.IsCurrentPlayer);
+    }
+
+    [Fact]
+    public void GameCenterLinkFailsOnThePanelAndAGoogleAccountLinksAndUnlinks()
+    {
+        CityMapPanel map = StartAtCityMap();
+        map.OnSettingsButtonClicked();
+        ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
+        AccountPanel account = Top<AccountPanel>();
+        account.OnGameCenterConnectButtonClick();
+        EngineLoop.Run(3);
+        ConfirmPopupPanel failed = Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GAME_CENTER));
+        Assert.All(account.GetComponentsInChildren<UnityEngine.UI.Button>(true), button => Assert.True(button.interactable));
+        failed.OnOk();
+
+        bool linked = false;
+        PlayerData.Instance.AccountManager.LinkWithGoogle("auth-g1", () => linked = true, error => Assert.Fail(error.ErrorMessage));
+        RunUntil(() => linked);
+        PlayerData.Instance.GetAccountInfo(null);
+        RunUntil(() => PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
+
+        account.OnGoogleConnectButtonClick();
+        Top<ConfirmPopupPanel>().OnCancel();
+        RunUntil(() => !PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
+        Popup(StringKey.ACCOUNT_SUCCESS_UNLINKED, LocalizationProvider.GetString(StringKey.GOOGLE));
+    }
+
+    [Fact]
+    public void NamePromptReturnsAfterATooShortOrProfaneNameAndCancelLeavesTheTournaments()
     {
         CityMapPanel map = StartAtCityMap();
         map.OnESportButtonClicked();
-        EngineLoop.Run(2);
-        EnterName("Gamer One");
-        PlayerData.Instance.DataModel.Characters.OpenCharacter("MasterOV_chef");
-        System.Console.WriteLine("NAME " + PlayerData.Instance.AccountManager.DisplayName);
-        ESportPanelNew panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-        ESportTabElement tab = panel.SelectedESportTab;
-        SelectCharacterCardItem[] slots = tab.GetComponentsInChildren<SelectCharacterCardItem>(true);
-        System.Console.WriteLine("SLOTS " + slots.Length);
-        for (int i = 0; i < 4; i++)
-        {
-            slots[i].OnClickSlotButton();
-            EngineLoop.Run(1);
-            ActorSelectPanel picker = ScreenController.Instance.GetExistPanel<ActorSelectPanel>();
-            picker.GetCorrectCharacter(1).OnSelectCardClick();
-            EngineLoop.Run(1);
-        }
-        System.Console.WriteLine("TOP " + ScreenController.Instance.GetTop().GetType() + " state " + tab.State);
+        Type("abc");
+        Popup(StringKey.ESPORT_INPUT_NAME_TOO_SHORT_DESCRIPTION, "abc").OnOk();
+        Type("bullshit");
+        Popup(StringKey.ESPORT_PROFANE_NAME_DESCRIPTION, "bullshit").OnOk();
+
+        Top<InputPopupPanel>().OnCancel();
+
+        Assert.True(string.IsNullOrEmpty(PlayerData.Instance.AccountManager.DisplayName));
+        Assert.Null(ScreenController.Instance.GetExistPanel<ESportPanelNew>());
+        Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
+    }
+
+    [Fact]
+    public void StartIsRefusedWithoutAFullLivingSquadTicketsOrAConnectionAndSpendsNothing()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportTabElement tab = OpenTournaments(map, "Gamer One").SelectedESportTab;
+        FillSquad(tab, 3);
         tab.OnStartESportBattleClick();
         EngineLoop.Run(3);
-        System.Console.WriteLine("TOP " + ScreenController.Instance.GetTop().GetType() + " state " + tab.State + " tickets " + PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1));
-        tab.OnSpeedupButton();
+        Popup(StringKey.ESPORT_MIN_ACTOR, 4).OnOk();
+
+        PlayerData.Instance.DataModel.Characters.OpenCharacter("MasterOV_chef");
+        FillSquad(tab);
+        PlayerData.Instance.DataModel.Characters.DieInBattle("INTERN");
+        tab.OnStartESportBattleClick();
         EngineLoop.Run(3);
-        System.Console.WriteLine("TOP " + ScreenController.Instance.GetTop().GetType() + " state " + tab.State + " coins " + PlayerData.Instance.DataModel.Cash);
-        ScreenController.Instance.GetExistPanel<ESportRewardPanel>().OnCollectButton();
-        panel.OnLeaderboardClick();
-        EngineLoop.Run(2);
-        LeaderboardPanel lp = ScreenController.Instance.GetExistPanel<LeaderboardPanel>();
-        lp.OnBasicTabActivated();
-        LeaderboardTabView view = lp.GetComponentsInChildren<LeaderboardTabView>(true)[0];
-        view.OnAllTimeTabActicatad();
+        Popup(StringKey.SQUADIES_DEAD).OnOk();
+
+        PlayerData.Instance.DataModel.Characters.Resurect("INTERN");
+        PlayerData.Instance.DataModel.Tickets.UseTickets(TicketType.ESport_1, 3);
+        tab.OnStartESportBattleClick();
+        EngineLoop.Run(3);
+        Popup(StringKey.ESPORT_MIN_TICKETS).OnCancel();
+
+        PlayerData.Instance.DataModel.Tickets.AddTickets(TicketType.ESport_1, 1);
+        PlayerData.Instance.SaveLocal();
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
+        tab.OnStartESportBattleClick();
+        EngineLoop.Run(3);
+        Popup(StringKey.ESPORT_NO_INTERNET_DESCRIPTION);
+
+        Assert.Equal(EsportState.SetupEsport, tab.State);
+        Assert.Equal(0, Record("ESport_1").endsAt);
+        Assert.Equal(1, PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1));
+    }
+
+    [Fact]
+    public void RunningTournamentSurvivesARestartAndIsCollectedOnlyOnceItsTimeIsUp()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportTabElement tab = StartBasicTournament(map);
+        string[] squad = Record("ESport_1").actorsIds.ToArray();
+        tab.OnCollectButtonClick();
+        Assert.Equal(EsportState.InProcess, tab.State);
+
+        NewProcess();
+        map = StartAtCityMap();
+        map.OnESportButtonClicked();
+        ESportPanelNew panel = Top<ESportPanelNew>();
+        Assert.Equal(EsportState.InProcess, panel.SelectedESportTab.State);
+        Assert.Equal(squad, Record("ESport_1").actorsIds);
+
+        // The tournament's end time passes while the player is away from the tournaments.
+        Record("ESport_1").endsAt = TimeUtil.GetTimeFromDateInSeconds(TimeUtil.UtcNow) - 1;
+        panel.OnClickBackButton();
+        map.OnESportButtonClicked();
+        tab = Top<ESportPanelNew>().SelectedESportTab;
+        Assert.Equal(EsportState.ReadyToComplite, tab.State);
+        int coins = Coins;
+        tab.OnCollectButtonClick();
+        EngineLoop.Run(3);
+
+        Top<ESportRewardPanel>();
+        Assert.Equal(EsportState.SetupEsport, tab.State);
+        Assert.Equal(coins + Awarded("CoinsAwarded"), Coins);
+    }
+
+    [Fact]
+    public void SpeedupShortOfCoinsSendsToTheShopWithoutGemsAndOtherwiseTakesGemsForTheRest()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportTabElement tab = StartBasicTournament(map);
+        PlayerData.Instance.DataModel.RemoveCash(new Cash(Coins - 2, Gems));
+
+        tab.OnSpeedupButton();
+        Popup(StringKey.NOT_ENOUGH_CASH_DESCRIPTION, new Cash(3, 0)).OnCancel();
+        Assert.Equal(EsportState.InProcess, tab.State);
+        Assert.Equal(2, Coins);
+
+        PlayerData.Instance.DataModel.AddCash(new Cash(0, 1));
+        tab.OnSpeedupButton();
+        Popup(StringKey.NOT_ENOUGH_CASH_USE_GEMS, new Cash(0, 1)).OnOk();
+        EngineLoop.Run(3);
+
+        Top<ESportRewardPanel>();
+        Assert.Equal(Awarded("CoinsAwarded"), Coins);
+        Assert.Equal(Awarded("GemsAwarded"), Gems);
+    }
+
+    [Fact]
+    public void LeaderboardTellsAnEmptyBoardFromOneThatFailedToLoad()
+    {
+        CityMapPanel map = StartAtCityMap();
+        OpenTournaments(map, "Gamer One").OnLeaderboardClick();
+        LeaderboardPanel board = Top<LeaderboardPanel>();
+        board.OnGoatTabActivated();
+        LeaderboardTabView view = board.GetComponentsInChildren<LeaderboardTabView>(true)[0];
+        view.OnDailyTabActicatad();
+        EngineLoop.Run(3);
+        Assert.True(Shows(board, LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY)));
+
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
+        view.OnWeekTabActicatad();
+        EngineLoop.Run(3);
+        Assert.True(Shows(board, LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD)));
+        Assert.False(Shows(board, LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY)));
+    }
+
+    [Fact]
+    public void GoogleAccountLinkedElsewhereIsRefusedAndLoggingInWithItLoadsThatProgressForGood()
+    {
+        StartAtCityMap();
+        PlayerData.Instance.DataModel.AddCash(new Cash(1000, 0));
+        PlayerData.Instance.SaveAll();
+        bool linked = false;
+        PlayerData.Instance.AccountManager.LinkWithGoogle("auth-g1", () => linked = true, error => Assert.Fail(error.ErrorMessage));
+        RunUntil(() => linked);
+        string owner = AccountManager.PlayFabId;
+
+        NewProcess();
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", System.IO.Path.Combine(dataFolder, "second-device"));
+        StartAtCityMap();
+        Assert.NotEqual(owner, AccountManager.PlayFabId);
+        PlayFab.PlayFabError refused = null;
+        PlayerData.Instance.AccountManager.LinkWithGoogle("auth-g1", () => Assert.Fail("linked twice"), error => refused = error);
+        RunUntil(() => refused != null);
+        Assert.Equal(PlayFab.PlayFabErrorCode.LinkedAccountAlreadyClaimed, refused.Error);
+
+        bool loaded = false;
+        PlayerData.Instance.AccountManager.LoginWithGoogle("auth-g1", result => loaded = true, error => Assert.Fail(error.ErrorMessage));
+        RunUntil(() => loaded && Coins == 1500);
         EngineLoop.Run(5);
-        var rows = view.GetComponentsInChildren<LeaderboardItemView>(true);
-        System.Console.WriteLine("ROWS " + rows.Length + " " + string.Join(",", rows.Where(r => r.GetModel != null).Select(r => r.GetModel.Name + ":" + r.GetModel.Score + ":" + r.GetModel.IsCurrentPlayer)));
+
+        NewProcess();
+        StartAtCityMap();
+        Assert.Equal(owner, AccountManager.PlayFabId);
+        Assert.Equal(1500, Coins);
+    }
+
+    [Fact]
+    public void AccountPanelAsksForPlayGamesAndOfflineOffersASyncUntilTheServerAnswers()
+    {
+        CityMapPanel map = StartAtCityMap();
+        map.OnSettingsButtonClicked();
+        ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
+        AccountPanel account = Top<AccountPanel>();
+        account.OnGoogleConnectButtonClick();
+        Popup(StringKey.REQUIRE_GPG_DESC).OnOk();
+        Assert.Equal("market://details?id=com.google.android.play.games", Application.LastOpenedURL);
+        Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GOOGLE)).OnOk();
+
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
+        AccountManager.ProcessError(new PlayFab.PlayFabError { Error = PlayFab.PlayFabErrorCode.ServiceUnavailable }, null);
+        account.OnGameCenterConnectButtonClick();
+        Popup(StringKey.ACCOUNT_LOAD_SYNC_MSG).OnOk();
+        EngineLoop.Run(3);
+        Popup(StringKey.ACCOUNT_FAIL_SYNC_SERVER);
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
+        Top<ConfirmPopupPanel>().OnOk();
+        EngineLoop.Run(5);
+
+        Popup(StringKey.ACCOUNT_SUCCESS_SYNC_SERVER);
+        Assert.True(AccountManager.UserLogedIn);
+        Assert.All(account.GetComponentsInChildren<UnityEngine.UI.Button>(true), button => Assert.True(button.interactable));
     }
 }
