@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a device platform (Game Center) whose
-// user is signed out unless a test signs one in (Social.SignInForTest); achievement reports are kept.
+// user is signed out unless a test signs one in (Social.SignInForTest); achievement reports are kept per account.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -39,8 +39,10 @@ namespace UnityEngine.SocialPlatforms
             public DateTime lastReportedDate { get; set; }
         }
 
-        private readonly List<Achievement> achievements = new List<Achievement>();
+        private readonly Dictionary<string, List<Achievement>> achievements = new Dictionary<string, List<Achievement>>();
         private string account;
+
+        private List<Achievement> Achievements => achievements.TryGetValue(account, out var list) ? list : achievements[account] = new List<Achievement>();
 
         public ILocalUser localUser => this;
         public bool authenticated { get; protected set; }
@@ -63,14 +65,14 @@ namespace UnityEngine.SocialPlatforms
             });
         }
 
-        /// <summary>Kept only for a signed-in user; progress never goes down.</summary>
+        /// <summary>Kept for the signed-in user's account only; progress never goes down.</summary>
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             if (authenticated)
             {
-                var a = achievements.Find(x => x.id == achievementID);
+                var a = Achievements.Find(x => x.id == achievementID);
                 if (a == null)
-                    achievements.Add(a = new Achievement { id = achievementID });
+                    Achievements.Add(a = new Achievement { id = achievementID });
                 a.percentCompleted = Math.Max(a.percentCompleted, progress);
                 a.lastReportedDate = DateTime.Now;
             }
@@ -79,7 +81,7 @@ namespace UnityEngine.SocialPlatforms
 
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
-            callback(authenticated ? achievements.ToArray() : new IAchievement[0]);
+            callback(authenticated ? Achievements.ToArray() : new IAchievement[0]);
         }
     }
 }
