@@ -79,11 +79,6 @@ public class ServicesTests : GameTest
         return reported;
     }
 
-    private static void Raise(BaseEvent _event)
-    {
-        EventsSystem.ProccessEvent(_event);
-    }
-
     private static List<object[]> Scheduled()
     {
         return AndroidJavaObject.NotificationCalls.Where(c => c.Key == "SetNotification").Select(c => c.Value).ToList();
@@ -208,13 +203,13 @@ public class ServicesTests : GameTest
 
         foreach (string id in new[] { "ESport_1", "ESport_1", "ESport_3", "ESport_0", "ESport_x" })
         {
-            Raise(new EsportLaunchedStatisticEvent { ESportId = id });
+            EventsSystem.ProccessEvent(new EsportLaunchedStatisticEvent { ESportId = id });
         }
         Assert.Equal(5, Achievement(AchievementType.PlayAllTurnamentsInArena));
         Assert.Empty(Reported());
 
-        Raise(new EsportLaunchedStatisticEvent { ESportId = "ESport_2" });
-        Raise(new EsportLaunchedStatisticEvent { ESportId = "ESport_4" });
+        EventsSystem.ProccessEvent(new EsportLaunchedStatisticEvent { ESportId = "ESport_2" });
+        EventsSystem.ProccessEvent(new EsportLaunchedStatisticEvent { ESportId = "ESport_4" });
         Assert.Equal(15, Achievement(AchievementType.PlayAllTurnamentsInArena));
         Assert.Equal("YOUR_ACHIEVEMENT_ID_15", Assert.Single(Reported()).id);
     }
@@ -225,20 +220,20 @@ public class ServicesTests : GameTest
         StartToMap();
         SquadBonusModel bonus = SettingsProvider.Instance.SquadsBonus.ListOfSquadBonus[0];
 
-        Raise(new RoundStartStatisticEvent { startBonues = new SquadBonusMatchModel(bonus, 3) });
-        Raise(new RoundStartStatisticEvent { startBonues = null });
-        Raise(new RoundStartStatisticEvent { startBonues = new SquadBonusMatchModel(bonus, 2) });
+        EventsSystem.ProccessEvent(new RoundStartStatisticEvent { startBonues = new SquadBonusMatchModel(bonus, 3) });
+        EventsSystem.ProccessEvent(new RoundStartStatisticEvent { startBonues = null });
+        EventsSystem.ProccessEvent(new RoundStartStatisticEvent { startBonues = new SquadBonusMatchModel(bonus, 2) });
         Assert.Equal(3, Achievement(AchievementType.TwoBonusesGameStart));
         Assert.Equal(3, Achievement(AchievementType.FourActorBonusGameStart));
 
-        Raise(new RoundPlayedStatisticEvent { objective = GameObjective.Survival, actorsDeadInSnake = 1, difficulty = GameDifficulty.Nightmare });
-        Raise(new RoundPlayedStatisticEvent { objective = GameObjective.Boss, actorsDeadInSnake = 0, isVistory = true });
+        EventsSystem.ProccessEvent(new RoundPlayedStatisticEvent { objective = GameObjective.Survival, actorsDeadInSnake = 1, difficulty = GameDifficulty.Nightmare });
+        EventsSystem.ProccessEvent(new RoundPlayedStatisticEvent { objective = GameObjective.Boss, actorsDeadInSnake = 0, isVistory = true });
         Assert.Equal(0, Achievement(AchievementType.RoundInSurvivalModeWithoutLoosingActor));
         Assert.Equal(0, Achievement(AchievementType.SurviveRoundOfHardcode));
         Assert.Equal(1, Achievement(AchievementType.BossFightWithoutDamageFromBoss));
 
         // The same kind of event routed to battle processors reaches no achievement.
-        Raise(new RoundPlayedStatisticEvent { objective = GameObjective.Survival, eventType = SystemEventType.Battle });
+        EventsSystem.ProccessEvent(new RoundPlayedStatisticEvent { objective = GameObjective.Survival, eventType = SystemEventType.Battle });
         Assert.Equal(0, Achievement(AchievementType.RoundInSurvivalModeWithoutLoosingActor));
     }
 
