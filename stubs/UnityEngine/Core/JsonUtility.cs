@@ -76,7 +76,7 @@ namespace UnityEngine
 
         private static object Read(JToken token, Type type, object existing)
         {
-            if (token.Type == JTokenType.Null) return existing;
+            if (token.Type == JTokenType.Null) return typeof(Object).IsAssignableFrom(type) ? null : existing;
             if (type == typeof(string)) return token.Type == JTokenType.String || token is JValue ? token.ToString() : existing;
             if (type.IsEnum) return Enum.ToObject(type, token.ToObject<long>());
             if (type.IsPrimitive) return token.ToObject(type);
