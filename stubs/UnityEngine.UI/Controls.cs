@@ -26,7 +26,8 @@ namespace UnityEngine.UI
             {
                 if (graphic == null)
                 {
-                    graphic = GetComponent<Graphic>();
+                    // A blank prefab's control has the Image the editor gives every new one.
+                    graphic = GetComponent<Graphic>() ?? (gameObject.isPlaceholder ? GetComponent<Image>() : null);
                 }
                 return graphic;
             }

@@ -80,7 +80,14 @@ namespace UnityEngine
             if (type == typeof(string)) return token.Type == JTokenType.String || token is JValue ? token.ToString() : existing;
             if (type.IsEnum) return Enum.ToObject(type, token.ToObject<long>());
             if (type.IsPrimitive) return token.ToObject(type);
-            if (typeof(Object).IsAssignableFrom(type)) return existing ?? Serializer.ViewPlaceholder(type);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                if (existing != null) return existing;
+                object placeholder = Serializer.ViewPlaceholder(type);
+                // A view file's element may carry that instance's own fields, as its prefab would.
+                if (placeholder is Component && token is JObject fields) Populate(fields, placeholder);
+                return placeholder;
+            }
             if (type.IsArray || type.IsGenericType)
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];

@@ -129,11 +129,11 @@ namespace UnityEngine
         /// <summary>
         /// What a view file's "{}" stands for in an engine-object field of the component being set
         /// up: a blank placeholder (a view file, Resources/Views/{component type}.json, holds the
-        /// values that component's prefab would give it).
+        /// values that component's prefab would give it), made at any depth since the file names it.
         /// </summary>
         internal static object ViewPlaceholder(Type type)
         {
-            return viewOwner == null ? null : Placeholder(type, type.Name, viewOwner, 0);
+            return viewOwner == null ? null : Placeholder(type, type.Name, viewOwner, 0, true);
         }
 
         private static void Fill(object target, Component owner, int nesting)
@@ -146,19 +146,20 @@ namespace UnityEngine
             }
         }
 
-        private static object Placeholder(Type type, string name, Component owner, int nesting)
+        private static object Placeholder(Type type, string name, Component owner, int nesting, bool named = false)
         {
+            bool deep = depth > PlaceholderDepth && !named;
             if (type == typeof(string)) return string.Empty;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (ElementType(type) != null) return Activator.CreateInstance(type);
             if (type.IsAbstract || type.IsInterface) return null;
             if (typeof(GameObject) == type)
             {
-                return depth > PlaceholderDepth ? null : Child(owner, name);
+                return deep ? null : Child(owner, name);
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (depth > PlaceholderDepth || type == owner.GetType()) return null;
+                if (deep || type == owner.GetType()) return null;
                 GameObject child = Child(owner, name);
                 return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
             }
