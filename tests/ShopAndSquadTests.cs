@@ -90,14 +90,10 @@ public class ShopAndSquadTests : GameTest
         Assert.Contains(LocalizationProvider.GetString(StringKey.NEW), Field<TMPro.TextMeshProUGUI>(shown[1], "rewardText").text);
         // The barista was owned already: after the reveal its duplicate is announced.
         RunUntil(() => Panel<ActorDublicatePanel>() != null);
-        GetUserInventory(inventory => Assert.Empty(inventory));
-    }
-
-    private static void GetUserInventory(Action<List<PlayFab.ClientModels.ItemInstance>> check)
-    {
-        bool done = false;
-        AccountManager.GetUserInventory(result => { check(result.Inventory); done = true; }, error => Assert.Fail(error.ErrorMessage));
-        RunUntil(() => done);
+        List<PlayFab.ClientModels.ItemInstance> left = null;
+        AccountManager.GetUserInventory(result => left = result.Inventory, error => Assert.Fail(error.ErrorMessage));
+        RunUntil(() => left != null);
+        Assert.Empty(left);
     }
 
     [Fact]
@@ -107,7 +103,7 @@ public class ShopAndSquadTests : GameTest
         // The app is killed before the server's answer arrives.
         NewProcess();
 
-        CityMapPanel map = StartToCityMap();
+        StartToCityMap();
         Assert.True(Player.Characters.HasCharacterById("SCIENTIST"));
         Assert.Equal(0, Player.Parcels.Count);
         Assert.Equal(LocalizationProvider.GetString(StringKey.PARCEL_REWARD_FROM_INVENTORY_TITLE), PopupTitle());
