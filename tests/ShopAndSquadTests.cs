@@ -315,13 +315,16 @@ public class ShopAndSquadTests : GameTest
         return Field<CharacterCardItemModel>(card, "characterCardItemModel");
     }
 
-    /// <summary>Taps a squad slot and picks the character from the picker.</summary>
-    private static void Pick(SelectSquadPanel squad, int slot, string id)
+    /// <summary>Taps each squad slot from the first given on and picks its character from the picker.</summary>
+    private static void Pick(SelectSquadPanel squad, int firstSlot, params string[] ids)
     {
-        Field<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem")[slot].OnClickSlotButton();
-        Field<ScrollRectExtentionActorModel>(Panel<ActorSelectPanel>(), "scrollRectExtentionActorModel").UIElementList
-            .First(card => CardModel(card) != null && CardModel(card).characterModel.ID == id)
-            .OnSelectCardClick();
+        for (int i = 0; i < ids.Length; i++)
+        {
+            Field<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem")[firstSlot + i].OnClickSlotButton();
+            Field<ScrollRectExtentionActorModel>(Panel<ActorSelectPanel>(), "scrollRectExtentionActorModel").UIElementList
+                .First(card => CardModel(card) != null && CardModel(card).characterModel.ID == ids[i])
+                .OnSelectCardClick();
+        }
     }
 
     private static void Own(params string[] ids)
@@ -335,10 +338,7 @@ public class ShopAndSquadTests : GameTest
     {
         SelectSquadPanel squad = OpenSquad();
         Own("MasterOV_chef", "MasterOV_fireman");
-        Pick(squad, 0, "INTERN");
-        Pick(squad, 1, "AARAV_BARISTA");
-        Pick(squad, 2, "MasterOV_chef");
-        Pick(squad, 3, "MasterOV_fireman");
+        Pick(squad, 0, "INTERN", "AARAV_BARISTA", "MasterOV_chef", "MasterOV_fireman");
         Assert.Equal("2", InventoryManager.GetLastSelectedSquadBonusMatchId());
 
         squad.SelectSquadBonus.OnSelectNewSquadBonusClick();
@@ -359,8 +359,7 @@ public class ShopAndSquadTests : GameTest
     public void SquadCannotStartWithFewerThanThreeOrWithAKnockedOutMember()
     {
         SelectSquadPanel squad = OpenSquad();
-        Pick(squad, 0, "AARAV_BARISTA");
-        Pick(squad, 1, "INTERN");
+        Pick(squad, 0, "AARAV_BARISTA", "INTERN");
         squad.OnGoToBattle();
         Assert.Equal(LocalizationProvider.GetString(StringKey.SQUAD_FAIL_CONFIRM_TITLE), PopupTitle());
         Assert.Contains("3", Field<TMPro.TextMeshProUGUI>(Panel<ConfirmPopupPanel>(), "descriptionField").text);
@@ -378,8 +377,7 @@ public class ShopAndSquadTests : GameTest
     {
         SelectSquadPanel squad = OpenSquad();
         Own("SCIENTIST", "MasterOV_fireman");
-        Pick(squad, 0, "AARAV_BARISTA");
-        Pick(squad, 1, "INTERN");
+        Pick(squad, 0, "AARAV_BARISTA", "INTERN");
 
         Field<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem")[2].OnClickSlotButton();
         List<CharacterCardItemModel> offered = Field<ScrollRectExtentionActorModel>(Panel<ActorSelectPanel>(), "scrollRectExtentionActorModel").UIElementList
