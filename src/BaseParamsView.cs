@@ -144,7 +144,7 @@ public class BaseParamsView : MonoBehaviour
 
     private Color CompareParams(float baseParam, float currentParam)
     {
-        if (currentParam - baseParam < Mathf.Epsilon)
+        if (Mathf.Abs(currentParam - baseParam) < Mathf.Epsilon)
         {
             return Color.white;
         }

@@ -113,8 +113,7 @@ public class DailyReward
 
   private static bool CheckCanTakeReward(DateTime currentTime, DateTime lastRewardTime)
   {
-    // Compares only the day of year, so the same date in different years counts as the same day.
-    return currentTime.DayOfYear != lastRewardTime.DayOfYear;
+    return currentTime.Date != lastRewardTime.Date;
   }
 
   /// <summary>

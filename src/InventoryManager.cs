@@ -309,7 +309,7 @@ public static class InventoryManager
 
         // The payout is the per-copy sell price times the duplicate count. For example, 50 coins
         // times 3 duplicates gives 150 coins.
-        playerData.DataModel.AddCash(characterModel.SettingsActorModel.SellPrice * characterModel.DublicatesCount());
+        playerData.DataModel.AddCash(characterModel.DublicatesCount() * characterModel.SettingsActorModel.SellPrice);
         playerData.DataModel.Characters.SellCharacter(_id);
         playerData.SaveAll();
         return true;
@@ -342,7 +342,7 @@ public static class InventoryManager
     public static bool CanReduceDeathTime(CharacterModel characterModel)
     {
         if (characterModel != null &&
-           TimeUtil.TimeToCash((characterModel.DeathEndsAtDateTime - TimeUtil.UtcNow), characterModel.GetCashMask()) < PlayerData.Instance.DataModel.Cash)
+           TimeUtil.TimeToCash((characterModel.DeathEndsAtDateTime - TimeUtil.UtcNow), characterModel.GetCashMask()) <= PlayerData.Instance.DataModel.Cash)
         {
             return true;
         }

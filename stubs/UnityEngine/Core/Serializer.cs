@@ -13,7 +13,7 @@ namespace UnityEngine
     internal static class Serializer
     {
         /// <summary>How deep placeholder components fill their own fields with further placeholders.</summary>
-        private const int PlaceholderDepth = 3;
+        private const int PlaceholderDepth = 4;
 
         private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         private static int depth;
