@@ -555,7 +555,7 @@ public class BaseSnake
         }
         else
         {
-            GameManager.Instance.RoundStats.CharacterRevived++;
+            GameManager.Instance.RoundStats.CharactersPerished++;
         }
 
         // When the head dies, the next member becomes the head and every offset index is

@@ -182,6 +182,8 @@ namespace UnityEngine
             {
                 Lifecycle.Deactivate(component, true, true);
             }
+            // Marked first, so leaving an inactive parent does not wake the object on its way out.
+            destroyed = true;
             transform.SetParent(null, false);
             foreach (Component component in components)
             {

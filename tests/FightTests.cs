@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The fight: attacks, damage, deaths in a chain, abilities, pickups and obstacles. The battle
+/// objects are set up as the battle scene and the actor prefab hold them; contacts are handed in as
+/// the engine would.
+/// </summary>
+public class FightTests : GameTest
+{
+    private readonly List<string> errors = new List<string>();
+    private GameManager manager;
+
+    public FightTests()
+    {
+        Application.logMessageReceived += OnLog;
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        base.Dispose();
+    }
+
+    private void OnLog(string condition, string stack, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            errors.Add(condition + stack);
+        }
+    }
+
+    /// <summary>The battle scene's GameManager, with its pool and damagable list as a round start leaves them.</summary>
+    private void Battle()
+    {
+        SettingsProvider.Instance.LoadLocalSettings(null);
+        PlayerData.Instance.LoginToPlayfab(null, null);
+        new GameObject("SoundsPlayer").AddComponent<SoundsPlayer>();
+        new GameObject("InputManager").AddComponent<InputManager>();
+        manager = new GameObject("GameManager").AddComponent<GameManager>();
+        EngineLoop.Frame();
+        manager.DamagablesHolder = new DamagablesHolder(null);
+        manager.GamePool.InitAttackById(1);
+        manager.GamePool.InitCollectableByName("DamagableDestroyedVFX");
+        manager.GamePool.InitCollectableByName("LootCollectedVFX");
+    }
+
+    /// <summary>An actor as the actor prefab holds it, with its level 0 model from the shipped settings.</summary>
+    private BaseActor Actor(string id, bool enemy)
+    {
+        var go = new GameObject(id) { tag = "Player" };
+        go.SetActive(false);
+        go.transform.SetParent(manager.GameMode.ActorsHolder, false);
+        go.AddComponent<BoxCollider2D>();
+        ModelHolderComponent holder = go.AddComponent<ModelHolderComponent>();
+        go.AddComponent<DamagableComponent>();
+        BaseActor actor = go.AddComponent<AttackableComponent>().GetComponent<BaseActor>();
+        // The prefab wires these to the actor's own components.
+        holder.BaseActor = actor;
+        foreach (string field in new[] { "BaseActor", "damagableComponent", "attackableComponent" })
+        {
+            Object.DestroyImmediate(go.transform.Find(field).gameObject);
+        }
+        go.SetActive(true);
+        ActorModel model = SettingsProvider.Instance.Actors.GetActorModelByIdAndLevel(id, 0).CopyInitial();
+        if (enemy)
+        {
+            // As SimpleGameMode.AddSnake sets an enemy squad's groups.
+            model.groupAttackId = model.groupDamageId = AttackGroupId.Enemy;
+        }
+        actor.SetModel(model);
+        return actor;
+    }
+
+    /// <summary>A chain heading down from the point; the members behind the head join as it moves.</summary>
+    private Snake Squad(bool main, Vector2 at, params string[] ids)
+    {
+        var snake = new Snake(manager.GameMode, main);
+        snake.InitFirst(Actor(ids[0], !main), null, at);
+        foreach (string id in ids.Skip(1))
+        {
+            snake.AddPlayer(Actor(id, !main));
+        }
+        RunUntil(() => snake.ActorsInSnake.Count == ids.Length);
+        return snake;
+    }
+
+    private static BaseActor Member(BaseSnake snake, int index)
+    {
+        return snake.ActorsInSnake.ElementAt(snake.Head == BaseSnake.SnakeHead.First ? index : snake.ActorsInSnake.Count - 1 - index);
+    }
+
+    [Fact]
+    public void SquadKillsTheEnemyHeadInFrontAndTheEnemyChainGoesOnBehindItsNextMember()
+    {
+        Battle();
+        Snake enemy = Squad(false, Vector2.zero, "BANKER_NPC", "BANKER_NPC", "BANKER_NPC");
+        Snake player = Squad(true, enemy.HeadActor.CurrentPosition + new Vector2(0, 150), "AARAV_BARISTA");
+        BaseActor head = enemy.HeadActor;
+        BaseActor second = Member(enemy, 1);
+        var hits = new List<float>();
+        head.HealthComponent.healthChangedEvent += (percent, critical, delta, attacker) => hits.Add(delta);
+
+        RunUntil(() => !head, 900);
+
+        Assert.All(hits, hit => Assert.Equal(player.HeadActor.Model.Damage, hit));
+        Assert.Equal(10, hits.Count);
+        Assert.Equal(2, enemy.ActorsInSnake.Count);
+        Assert.Same(second, enemy.HeadActor);
+        Assert.True(second.IsHead);
+        Assert.Equal(0, second.CurrentPixelOffset);
+        Assert.Equal(1, manager.RoundStats.EnemiesKilled);
+        Assert.False(player.HeadActor.HealthComponent.Damaged);
+        EngineLoop.Run(60);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void MainSquadMemberDeathMovesTheTailUpMarksTheCharacterDeadAndCountsACasualty()
+    {
+        Battle();
+        Snake player = Squad(true, new Vector2(0, 0), "AARAV_BARISTA", "INTERN", "NURSE");
+        BaseActor tail = Member(player, 2);
+        var dead = new List<BaseSnake>();
+        player.Dead += (snake, reason) => dead.Add(snake);
+
+        Member(player, 1).damagableComponent.ReceiveDamage(-1000f);
+        Assert.Equal(2, player.ActorsInSnake.Count);
+        Assert.Equal(64, tail.CurrentPixelOffset);
+        EngineLoop.Run(40);
+        Assert.Equal(32, tail.CurrentPixelOffset);
+        Assert.True(PlayerData.Instance.DataModel.Characters.GetCharacterById("INTERN").IsDead());
+        Assert.Equal(1, manager.RoundStats.CharactersPerished);
+        Assert.Equal(0, manager.RoundStats.CharacterRevived);
+        Assert.NotNull(GameObject.Find("DeadActor(Clone)"));
+
+        player.HeadActor.damagableComponent.ReceiveDamage(-1000f);
+        Assert.Same(tail, player.HeadActor);
+        Assert.True(tail.IsHead);
+        Assert.Equal(0, tail.CurrentPixelOffset);
+
+        tail.damagableComponent.ReceiveDamage(-1000f);
+        Assert.Equal(new[] { player }, dead);
+        Assert.True(player.IsDead);
+        Assert.Empty(errors);
+    }
+}
