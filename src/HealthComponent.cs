@@ -63,9 +63,11 @@ public class HealthComponent : MonoBehaviour
           } 
         }
       }
+      // The model keeps the target health, not the eased bar value, so a model update does not
+      // undo a fresh hit.
       if (modelComponent != null)
       {
-        modelComponent.UpdateCurrentHealth(value);
+        modelComponent.UpdateCurrentHealth(WantedHealtAmount);
       }
       timeToShowLeft = timeToShowSlider;
     }
@@ -83,9 +85,8 @@ public class HealthComponent : MonoBehaviour
   {
     get
     {
-      // True only below zero; exactly 0 still triggers the dead callback but does not count as
-      // destroyed here.
-      return WantedHealtAmount < 0;
+      // Zero counts, as it does for the dead callback.
+      return WantedHealtAmount <= 0;
     }
   }
 
@@ -234,6 +235,10 @@ public class HealthComponent : MonoBehaviour
 
     // Healing is capped at InitialHealtAmount; there is no lower clamp.
     WantedHealtAmount = Mathf.Min(WantedHealtAmount + _damage, InitialHealtAmount);
+    if (modelComponent != null)
+    {
+      modelComponent.UpdateCurrentHealth(WantedHealtAmount);
+    }
 
     if ((int)WantedHealtAmount != (int)CurrentHealtAmount)
     {

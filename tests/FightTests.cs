@@ -147,4 +147,37 @@ public class FightTests : GameTest
         Assert.True(player.IsDead);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void DamageFollowsDefenceAndCriticalsHealingStopsAtMaxAndDeathEndsDamage()
+    {
+        Battle();
+        BaseActor attacker = Squad(true, Vector2.zero, "AARAV_BARISTA").HeadActor;
+        Snake enemy = Squad(false, new Vector2(300, 0), "BANKER_NPC");
+        BaseActor target = enemy.HeadActor;
+        attacker.ModelComponent.AddEffect(new AbilityEffectModel { CoeficientType = ActorModelCoeficientsType.CriticalChancePercent, ApplyerType = ActorModelCoeficientsApplpayerType.SetValue, coeficient = 1f, EffectDurationInSeconds = -1f });
+        target.ModelComponent.AddEffect(new AbilityEffectModel { CoeficientType = ActorModelCoeficientsType.Defence, ApplyerType = ActorModelCoeficientsApplpayerType.SetValue, coeficient = 25f, EffectDurationInSeconds = -1f });
+        bool critical = false;
+        target.HealthComponent.healthChangedEvent += (percent, crit, delta, source) => critical = crit;
+
+        attacker.attackableComponent.Attack(target.damagableComponent);
+        Assert.Equal(100f - 10f * manager.CriticalDamageCoef * 0.75f, target.HealthComponent.WantedHealtAmount);
+        Assert.True(critical);
+        // An effect landing on the hurt actor keeps the hit.
+        target.ModelComponent.AddEffect(new AbilityEffectModel { CoeficientType = ActorModelCoeficientsType.Speed, ApplyerType = ActorModelCoeficientsApplpayerType.Multyply, coeficient = 1f, EffectDurationInSeconds = 0.5f });
+        EngineLoop.Run(40);
+        Assert.Equal(85f, target.HealthComponent.WantedHealtAmount);
+
+        target.damagableComponent.ReceiveDamage(1000f);
+        Assert.Equal(100f, target.HealthComponent.WantedHealtAmount);
+
+        var dead = new List<DeadReason>();
+        enemy.Dead += (snake, reason) => dead.Add(reason);
+        target.damagableComponent.ReceiveDamage(-400f / 3f);
+        Assert.Equal(new[] { DeadReason.OutOfHealth }, dead);
+        Assert.True(target.HealthComponent.Destroyed);
+        target.damagableComponent.ReceiveDamage(-10f);
+        Assert.Single(dead);
+        Assert.Empty(errors);
+    }
 }
