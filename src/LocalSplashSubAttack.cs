@@ -69,7 +69,7 @@ public class LocalSplashSubAttack : ImageSwitchingSubAttack
             // The callback receives the splash victims, so damage is applied by the caller, not
             // here.
             CompleteCallbackAction.Invoke(GameManager.Instance.DamagablesHolder.GetDamagablesInRange(
-                CurrentDestinationPosition, model.groupAttackId, model.SplashRange, AttackType.Splash));
+                CurrentDestinationPosition, model.groupAttackId, model.SplashRange * model.SplashRange, AttackType.Splash));
         }
         // Returns to the cached parent even when no callback is set, so pooled instances are
         // always hidden.

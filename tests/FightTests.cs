@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using BELDATEC.Combat.Core.AdventureScripts.Attacks;
 using UnityEngine;
 using Xunit;
@@ -86,6 +87,12 @@ public class FightTests : GameTest
         }
         RunUntil(() => snake.ActorsInSnake.Count == ids.Length);
         return snake;
+    }
+
+    /// <summary>Sets a serialized field as the prefab would.</summary>
+    private static void Set(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     private static BaseActor Member(BaseSnake snake, int index)
@@ -178,6 +185,39 @@ public class FightTests : GameTest
         Assert.True(target.HealthComponent.Destroyed);
         target.damagableComponent.ReceiveDamage(-10f);
         Assert.Single(dead);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void SplashStepsOfAnAttackHitEveryEnemyWithinSplashRangeOfTheAttackerAndOfTheTarget()
+    {
+        Battle();
+        var prefab = new GameObject("Attack-1");
+        prefab.SetActive(false);
+        BaseSubAttack local = new GameObject("Local").AddComponent<LocalSplashSubAttack>();
+        BaseSubAttack final = new GameObject("Final").AddComponent<FinalSplashSubAttack>();
+        local.transform.SetParent(prefab.transform, false);
+        final.transform.SetParent(prefab.transform, false);
+        BaseAttack attack = prefab.AddComponent<BaseAttack>();
+        Set(attack, "subAttacks", new[] { local, final });
+        Set(attack, "skipWaitingSubAttack", new[] { false, false });
+        manager.GamePool.InitPoolableObject(prefab, 1, "Attack-1");
+        BaseActor attacker = Squad(true, Vector2.zero, "AARAV_BARISTA").HeadActor;
+        BaseActor target = Squad(false, new Vector2(0, -150), "BANKER_NPC").HeadActor;
+        BaseActor nearTarget = Squad(false, new Vector2(60, -150), "BANKER_NPC").HeadActor;
+        BaseActor nearAttacker = Squad(false, new Vector2(-60, 0), "BANKER_NPC").HeadActor;
+        BaseActor far = Squad(false, new Vector2(150, -150), "BANKER_NPC").HeadActor;
+        EngineLoop.Frame();
+
+        attacker.attackableComponent.Attack(target.damagableComponent);
+
+        float splash = attacker.Model.SplashDamage;
+        Assert.Equal(100f + attacker.Model.Damage + splash, target.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f + splash, nearTarget.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f + splash, nearAttacker.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f, far.HealthComponent.WantedHealtAmount);
+        Assert.False(attacker.HealthComponent.Damaged);
+        Assert.Empty(Object.FindObjectsOfType<BaseAttack>());
         Assert.Empty(errors);
     }
 }

@@ -64,7 +64,7 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
             if(CompleteCallbackAction != null)
             {
                 // Uses the attacker model given at start; the radius and group come from it.
-                CompleteCallbackAction(GameManager.Instance.DamagablesHolder.GetDamagablesInRange(CurrentDestinationPosition, model.groupAttackId, model.SplashRange, AttackType.Splash));
+                CompleteCallbackAction(GameManager.Instance.DamagablesHolder.GetDamagablesInRange(CurrentDestinationPosition, model.groupAttackId, model.SplashRange * model.SplashRange, AttackType.Splash));
             }
             ReturnToParent();
         }
