@@ -377,10 +377,10 @@ public class BaseSnake
                     {
                         new AbilityEffectModel()
                         {
-                            // Priority 100 with SetValue fixes defence at 1 and transparency at
-                            // 0.5 for the whole duration.
+                            // Priority 100 with SetValue fixes defence at 100 percent and
+                            // transparency at 0.5 for the whole duration.
                             ApplyerType = ActorModelCoeficientsApplpayerType.SetValue,
-                            coeficient = 1f,
+                            coeficient = 100f,
                             CoeficientType = ActorModelCoeficientsType.Defence,
                             EffectDurationInSeconds = time,
                             Priority = 100

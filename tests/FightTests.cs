@@ -80,6 +80,10 @@ public class FightTests : GameTest
     private Snake Squad(bool main, Vector2 at, params string[] ids)
     {
         var snake = new Snake(manager.GameMode, main);
+        if (main)
+        {
+            typeof(SimpleGameMode).GetProperty("MainSnake").SetValue(manager.GameMode, snake);
+        }
         snake.InitFirst(Actor(ids[0], !main), null, at);
         foreach (string id in ids.Skip(1))
         {
@@ -87,6 +91,23 @@ public class FightTests : GameTest
         }
         RunUntil(() => snake.ActorsInSnake.Count == ids.Length);
         return snake;
+    }
+
+    /// <summary>A map piece as its prefab holds it: a collider and a mesh carrying its own material.</summary>
+    private T Field<T>(Vector2 at, string tag) where T : BaseFieldComponent
+    {
+        var go = new GameObject(typeof(T).Name) { tag = tag };
+        go.SetActive(false);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<MeshRenderer>();
+        T field = go.AddComponent<T>();
+        if (field is BaseMeshFieldComponent)
+        {
+            Set(field, "MaterialHolder", go.transform);
+        }
+        go.transform.localPosition = at;
+        go.SetActive(true);
+        return field;
     }
 
     /// <summary>Sets a serialized field as the prefab would.</summary>
@@ -218,6 +239,90 @@ public class FightTests : GameTest
         Assert.Equal(100f, far.HealthComponent.WantedHealtAmount);
         Assert.False(attacker.HealthComponent.Damaged);
         Assert.Empty(Object.FindObjectsOfType<BaseAttack>());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void HeadCrashesHurtBothSidesAndTurnTheChainAround()
+    {
+        Battle();
+        Snake player = Squad(true, Vector2.zero, "AARAV_BARISTA", "INTERN");
+        Snake enemy = Squad(false, new Vector2(300, 0), "BANKER_NPC", "BANKER_NPC");
+        BaseActor head = player.HeadActor;
+        BaseActor tail = Member(player, 1);
+        BaseActor enemyHead = enemy.HeadActor;
+        BaseActor enemyBody = Member(enemy, 1);
+
+        // Head on: each head takes the other's impact and each chain turns back on its tail.
+        head.OnCollisionEnter2D(new Collision2D { collider = enemyHead.Collider });
+        enemyHead.OnCollisionEnter2D(new Collision2D { collider = head.Collider });
+        Assert.Equal(100f + enemyHead.Model.ImpactDamage, head.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f + head.Model.ImpactDamage, enemyHead.HealthComponent.WantedHealtAmount);
+        EngineLoop.Frame();
+        Assert.Same(tail, player.HeadActor);
+        Assert.Same(enemyBody, enemy.HeadActor);
+        Assert.False(head.IsHead);
+        Assert.True(head.Collider.isTrigger);
+        Assert.False(tail.Collider.isTrigger);
+
+        // A head running into a body member: the member takes the hit, the head the member's impact.
+        tail.OnTriggerEnter2D(enemyHead.Collider);
+        Assert.Equal(100f + enemyHead.Model.ImpactDamage, tail.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f + 2 * tail.Model.ImpactDamage, enemyHead.HealthComponent.WantedHealtAmount);
+        Assert.Single(enemy.ActorsInSnake);
+        EngineLoop.Frame();
+        Assert.Same(head, player.HeadActor);
+
+        // Obstacles hurt the head; a wall kills it and the chain goes on behind the next member.
+        head.OnTriggerEnter2D(Field<SpriteObstacle>(Vector2.zero, "Obstacle").GetComponent<Collider2D>());
+        Assert.Equal(0f, head.HealthComponent.WantedHealtAmount);
+        Assert.Same(tail, player.HeadActor);
+        tail.OnTriggerEnter2D(Field<WallObstacle>(Vector2.zero, "Obstacle").GetComponent<Collider2D>());
+        Assert.True(player.IsDead);
+        Assert.Equal(1, manager.RoundStats.WallCollisions);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void PickupsServeOnlyTheMainSquadAndSaveSpaceKeepsItsMembersFromHarmForItsTime()
+    {
+        Battle();
+        Snake player = Squad(true, Vector2.zero, "AARAV_BARISTA", "INTERN");
+        BaseActor head = player.HeadActor;
+        BaseActor tail = Member(player, 1);
+        BaseActor enemyHead = Squad(false, new Vector2(300, 0), "BANKER_NPC").HeadActor;
+        var ability = new GameObject("Ability");
+        ability.SetActive(false);
+        ability.transform.SetParent(head.transform, false);
+        ability.AddComponent<MoneyBaeAbilityComponent>();
+        ability.SetActive(true);
+        ability.GetComponent<BaseAbilityComponent>().Init(new AbilityModel(), head.Model);
+        bool paid = false;
+        var payday = new CoinValueCollectedeventProcessor(15, SystemEventType.Battle, () => paid = true);
+        EventsSystem.AddProccessor(payday);
+
+        CoinActor coin = Field<CoinActor>(Vector2.zero, "Obstacle");
+        coin.amount = 10;
+        enemyHead.OnTriggerEnter2D(coin.GetComponent<Collider2D>());
+        Assert.Equal(0, manager.CoinsCollected);
+        head.OnTriggerEnter2D(coin.GetComponent<Collider2D>());
+        Assert.Equal(15, manager.CoinsCollected);
+        Assert.True(paid);
+        Assert.False(coin.gameObject.activeSelf);
+        Object.Destroy(ability);
+        EngineLoop.Frame();
+        Assert.Equal(1f, manager.CoinsCoefivient);
+
+        head.OnTriggerEnter2D(Field<SaveSpacePowerUpActor>(Vector2.zero, "Obstacle").GetComponent<Collider2D>());
+        Assert.Equal(10f, player.SaveSpaceTimeLeft);
+        tail.damagableComponent.ReceiveDamage(-1000f);
+        head.OnTriggerEnter2D(Field<SpriteObstacle>(Vector2.zero, "Obstacle").GetComponent<Collider2D>());
+        Assert.Equal(2, player.ActorsInSnake.Count);
+        Assert.All(player.ActorsInSnake, actor => Assert.Equal(100f, actor.HealthComponent.WantedHealtAmount));
+        RunUntil(() => player.SaveSpaceTimeLeft <= 0, 700);
+        EngineLoop.Frame();
+        tail.damagableComponent.ReceiveDamage(-1000f);
+        Assert.Single(player.ActorsInSnake);
         Assert.Empty(errors);
     }
 }
