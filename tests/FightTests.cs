@@ -110,6 +110,18 @@ public class FightTests : GameTest
         return field;
     }
 
+    /// <summary>An ability under its actor, as BaseActor.AddAbility sets up the ability's prefab.</summary>
+    private static T Ability<T>(BaseActor actor, AbilityModel model) where T : BaseAbilityComponent
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        go.transform.SetParent(actor.transform, false);
+        T ability = go.AddComponent<T>();
+        go.SetActive(true);
+        ability.Init(model, actor.Model);
+        return ability;
+    }
+
     /// <summary>Sets a serialized field as the prefab would.</summary>
     private static void Set(object target, string name, object value)
     {
@@ -291,12 +303,7 @@ public class FightTests : GameTest
         BaseActor head = player.HeadActor;
         BaseActor tail = Member(player, 1);
         BaseActor enemyHead = Squad(false, new Vector2(300, 0), "BANKER_NPC").HeadActor;
-        var ability = new GameObject("Ability");
-        ability.SetActive(false);
-        ability.transform.SetParent(head.transform, false);
-        ability.AddComponent<MoneyBaeAbilityComponent>();
-        ability.SetActive(true);
-        ability.GetComponent<BaseAbilityComponent>().Init(new AbilityModel(), head.Model);
+        MoneyBaeAbilityComponent ability = Ability<MoneyBaeAbilityComponent>(head, new AbilityModel());
         bool paid = false;
         var payday = new CoinValueCollectedeventProcessor(15, SystemEventType.Battle, () => paid = true);
         EventsSystem.AddProccessor(payday);
@@ -309,7 +316,7 @@ public class FightTests : GameTest
         Assert.Equal(15, manager.CoinsCollected);
         Assert.True(paid);
         Assert.False(coin.gameObject.activeSelf);
-        Object.Destroy(ability);
+        Object.Destroy(ability.gameObject);
         EngineLoop.Frame();
         Assert.Equal(1f, manager.CoinsCoefivient);
 
@@ -323,6 +330,31 @@ public class FightTests : GameTest
         EngineLoop.Frame();
         tail.damagableComponent.ReceiveDamage(-1000f);
         Assert.Single(player.ActorsInSnake);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void HealerMendsTheMostHurtMemberFirstAndShieldRaisesItsSquadsDefenceUntilItGoes()
+    {
+        Battle();
+        Snake player = Squad(true, Vector2.zero, "AARAV_BARISTA", "NURSE");
+        BaseActor barista = player.HeadActor;
+        BaseActor nurse = Member(player, 1);
+        Snake enemy = Squad(false, new Vector2(300, 0), "MasterOV_fireman", "BANKER_NPC");
+        barista.damagableComponent.ReceiveDamage(-30f);
+        nurse.damagableComponent.ReceiveDamage(-10f);
+        AbilitiesCollection abilities = SettingsProvider.Instance.Abilities;
+        Ability<HealerAbilityComponent>(nurse, abilities.GetAbilityById(nurse.Model.heallerAbilityId));
+        ShieldAbilityComponent shield = Ability<ShieldAbilityComponent>(enemy.HeadActor, abilities.GetAbilityById(enemy.HeadActor.Model.AbilityNameId));
+
+        RunUntil(() => barista.HealthComponent.WantedHealtAmount > 70f);
+        Assert.Equal(70f + nurse.Model.Damage, barista.HealthComponent.WantedHealtAmount);
+        Assert.Equal(90f, nurse.HealthComponent.WantedHealtAmount);
+        Assert.All(enemy.ActorsInSnake, actor => Assert.Equal(20f, actor.damagableComponent.DefensePercent));
+        RunUntil(() => player.ActorsInSnake.All(actor => actor.HealthComponent.WantedHealtAmount == 100f));
+
+        Object.Destroy(shield.gameObject);
+        RunUntil(() => enemy.ActorsInSnake.All(actor => actor.damagableComponent.DefensePercent == 0f), 200);
         Assert.Empty(errors);
     }
 }
