@@ -94,12 +94,16 @@ public class FightTests : GameTest
     }
 
     /// <summary>A map piece as its prefab holds it: a collider and a mesh carrying its own material.</summary>
-    private T Field<T>(Vector2 at, string tag) where T : BaseFieldComponent
+    private T Field<T>(Vector2 at, string tag, params System.Type[] with) where T : BaseFieldComponent
     {
         var go = new GameObject(typeof(T).Name) { tag = tag };
         go.SetActive(false);
         go.AddComponent<BoxCollider2D>();
         go.AddComponent<MeshRenderer>();
+        foreach (System.Type type in with)
+        {
+            go.AddComponent(type);
+        }
         T field = go.AddComponent<T>();
         if (field is BaseMeshFieldComponent)
         {
@@ -355,6 +359,48 @@ public class FightTests : GameTest
 
         Object.Destroy(shield.gameObject);
         RunUntil(() => enemy.ActorsInSnake.All(actor => actor.damagableComponent.DefensePercent == 0f), 200);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void BombsAndHeadImpactsWearDestructiblesDownAndANoChillHeadBreaksThemUnhurt()
+    {
+        Battle();
+        Snake player = Squad(true, Vector2.zero, "AARAV_BARISTA", "INTERN");
+        BaseActor head = player.HeadActor;
+        BaseActor tail = Member(player, 1);
+        Ability<NoChillAbilityComponent>(tail, new AbilityModel());
+        Vector2 at = head.CurrentPosition;
+        BaseActor enemy = Squad(false, at + new Vector2(100, 0), "BANKER_NPC").HeadActor;
+        BaseActor farEnemy = Squad(false, at + new Vector2(300, 0), "BANKER_NPC").HeadActor;
+        BaseDamagable wall = Field<BaseDamagable>(at - new Vector2(100, 0), "Obstacle", typeof(DamagableComponent));
+        HealthComponent wallHealth = wall.GetComponent<HealthComponent>();
+        wallHealth.InitialHealtAmount = 200f;
+        Set(wall, "healthComponent", wallHealth);
+        Set(wall, "healthStatuses", new List<Vector2> { Vector2.zero, Vector2.one });
+        BombPowerUpActor bomb = Field<BombPowerUpActor>(at, "Obstacle");
+        Set(bomb, "colliderComponent", bomb.GetComponent<Collider2D>());
+        Set(bomb, "subAttack", Resources.Load<FinalSubAttack>("Prefabs/Attacks/BombStrike"));
+        EngineLoop.Frame();
+
+        head.OnTriggerEnter2D(bomb.GetComponent<Collider2D>());
+        Assert.Equal(50f, enemy.HealthComponent.WantedHealtAmount);
+        Assert.Equal(150f, wallHealth.WantedHealtAmount);
+        Assert.Equal(100f, farEnemy.HealthComponent.WantedHealtAmount);
+        Assert.Equal(100f, head.HealthComponent.WantedHealtAmount);
+        Assert.Equal(1, manager.RoundStats.PowerupsUsed);
+        RunUntil(() => !bomb.gameObject.activeSelf, 200);
+
+        head.OnTriggerEnter2D(wall.GetComponent<Collider2D>());
+        Assert.Equal(150f + head.Model.ImpactDamage, wallHealth.WantedHealtAmount);
+        Assert.Equal(50f, head.HealthComponent.WantedHealtAmount);
+        EngineLoop.Frame();
+        Assert.Same(tail, player.HeadActor);
+        tail.OnTriggerEnter2D(wall.GetComponent<Collider2D>());
+        Assert.Equal(100f, tail.HealthComponent.WantedHealtAmount);
+        EngineLoop.Frame();
+        Assert.False(wall);
+        Assert.Same(tail, player.HeadActor);
         Assert.Empty(errors);
     }
 }
