@@ -166,7 +166,7 @@ public class FightTests : GameTest
     public void MainSquadMemberDeathMovesTheTailUpMarksTheCharacterDeadAndCountsACasualty()
     {
         Battle();
-        Snake player = Squad(true, new Vector2(0, 0), "AARAV_BARISTA", "INTERN", "NURSE");
+        Snake player = Squad(true, Vector2.zero, "AARAV_BARISTA", "INTERN", "NURSE");
         BaseActor tail = Member(player, 2);
         var dead = new List<BaseSnake>();
         player.Dead += (snake, reason) => dead.Add(snake);
@@ -205,12 +205,13 @@ public class FightTests : GameTest
         target.HealthComponent.healthChangedEvent += (percent, crit, delta, source) => critical = crit;
 
         attacker.attackableComponent.Attack(target.damagableComponent);
-        Assert.Equal(100f - 10f * manager.CriticalDamageCoef * 0.75f, target.HealthComponent.WantedHealtAmount);
+        float hurt = 100f + attacker.Model.Damage * manager.CriticalDamageCoef * 0.75f;
+        Assert.Equal(hurt, target.HealthComponent.WantedHealtAmount);
         Assert.True(critical);
         // An effect landing on the hurt actor keeps the hit.
         target.ModelComponent.AddEffect(new AbilityEffectModel { CoeficientType = ActorModelCoeficientsType.Speed, ApplyerType = ActorModelCoeficientsApplpayerType.Multyply, coeficient = 1f, EffectDurationInSeconds = 0.5f });
         EngineLoop.Run(40);
-        Assert.Equal(85f, target.HealthComponent.WantedHealtAmount);
+        Assert.Equal(hurt, target.HealthComponent.WantedHealtAmount);
 
         target.damagableComponent.ReceiveDamage(1000f);
         Assert.Equal(100f, target.HealthComponent.WantedHealtAmount);
