@@ -76,15 +76,15 @@ namespace UnityEngine
 
         private static object Read(JToken token, Type type, object existing)
         {
-            if (token.Type == JTokenType.Null) return existing;
+            if (token.Type == JTokenType.Null) return typeof(Object).IsAssignableFrom(type) ? null : existing;
             if (type == typeof(string)) return token.Type == JTokenType.String || token is JValue ? token.ToString() : existing;
             if (type.IsEnum) return Enum.ToObject(type, token.ToObject<long>());
             if (type.IsPrimitive) return token.ToObject(type);
             if (typeof(Object).IsAssignableFrom(type))
             {
                 object placeholder = existing ?? Serializer.ViewPlaceholder(type);
-                // A view file may give a placeholder component its own values, as its scene would.
-                if (placeholder is Component && token is JObject values && values.HasValues) Populate(values, placeholder);
+                // A view file's element may carry that instance's own fields, as its prefab would.
+                if (placeholder is Component && token is JObject fields) Populate(fields, placeholder);
                 return placeholder;
             }
             if (type.IsArray || type.IsGenericType)
