@@ -1,11 +1,13 @@
 // Stand-in for the Unity engine's assets and Resources. Art is not shipped: a sprite, texture,
 // material, clip or prefab asked of Resources is a blank placeholder named after its path (a prefab
-// placeholder carries any concrete component it is asked for). TextAsset gives the text of a file in
+// placeholder carries any concrete component it is asked for; a prefab file there gives its parts).
+// TextAsset gives the text of a file in
 // the shipped Resources folder; a ScriptableObject is read from JSON there.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -215,10 +217,51 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var prefab = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+                string name = Path.GetFileName(path);
+                GameObject prefab = file == null ? Blank(name) : Prefab(name, JObject.Parse(File.ReadAllText(file)));
                 return type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
             }
             return type.IsAbstract ? null : (Object)Serializer.CreateInstance(type);
+        }
+
+        /// <summary>A blank prefab carries the component named as the prefab, where there is one (a boss "GuardBoss" carries GuardBoss).</summary>
+        private static GameObject Blank(string name)
+        {
+            var prefab = new GameObject(name, true) { isPlaceholder = true };
+            Type named = ComponentType(name);
+            if (named != null) prefab.AddComponent(named);
+            return prefab;
+        }
+
+        /// <summary>
+        /// A prefab file gives the prefab's parts, and it carries nothing else: {"tag", "x", "y",
+        /// "components": {"Full.TypeName": {fields}}, "children": [{"name", and the same}]}.
+        /// </summary>
+        private static GameObject Prefab(string name, JObject data)
+        {
+            var prefab = new GameObject(name, true) { tag = (string)data["tag"] ?? "Untagged" };
+            prefab.transform.localPosition = new Vector3((float?)data["x"] ?? 0f, (float?)data["y"] ?? 0f);
+            List<JProperty> parts = (data["components"] as JObject)?.Properties().ToList() ?? new List<JProperty>();
+            foreach (JProperty part in parts)
+            {
+                var component = (Component)Serializer.CreateInstance(ComponentType(part.Name));
+                component.Attach(prefab);
+                prefab.components.Add(component);
+            }
+            for (int i = 0; i < parts.Count; i++)
+            {
+                Serializer.Describe(prefab.components[i + 1], parts[i].Value.ToString());
+            }
+            foreach (JObject child in (data["children"] as JArray)?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+            {
+                Prefab((string)child["name"], child).transform.SetParent(prefab.transform, false);
+            }
+            return prefab;
+        }
+
+        private static Type ComponentType(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
         }
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         private static int depth;
         private static Component viewOwner;
+        private static bool described;
 
         internal static object CreateInstance(Type type)
         {
@@ -127,6 +128,28 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// A component of a prefab file gets what the file gives ("{}" = a blank placeholder); a part
+        /// it does not give is the prefab's own component of that type, else empty, as the prefab wires it.
+        /// </summary>
+        internal static void Describe(Component owner, string json)
+        {
+            Component outer = viewOwner;
+            described = true;
+            try
+            {
+                Fill(owner, owner, 0);
+                described = false;
+                viewOwner = owner;
+                JsonUtility.FromJsonOverwrite(json, owner);
+            }
+            finally
+            {
+                described = false;
+                viewOwner = outer;
+            }
+        }
+
+        /// <summary>
         /// What a view file's "{}" stands for in an engine-object field of the component being set
         /// up: a blank placeholder (a view file, Resources/Views/{component type}.json, holds the
         /// values that component's prefab would give it).
@@ -152,6 +175,10 @@ namespace UnityEngine
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (ElementType(type) != null) return Activator.CreateInstance(type);
             if (type.IsAbstract || type.IsInterface) return null;
+            if (described && typeof(Object).IsAssignableFrom(type))
+            {
+                return typeof(Component).IsAssignableFrom(type) ? owner.gameObject.GetComponent(type) : null;
+            }
             if (typeof(GameObject) == type)
             {
                 return depth > PlaceholderDepth ? null : Child(owner, name);
