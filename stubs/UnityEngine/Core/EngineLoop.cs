@@ -104,6 +104,7 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = 0f;
             Time.timeScale = 1f;
             Time.frameCount = 0;
+            Input.released.Clear();
             SceneManager.Reset();
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Debug, Application, Screen, Input and PlayerPrefs. The log prints to
 // the console; PlayerPrefs are kept in a file in Application.persistentDataPath, a folder that the
 // environment variable PERSISTENT_DATA_PATH can point elsewhere; there is no device, so Input reports
-// no key and no touch.
+// no touch and no key but one a test releases.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -151,7 +151,13 @@ namespace UnityEngine
 
         public static Touch[] touches => new Touch[0];
 
-        public static bool GetKeyUp(KeyCode key) => false;
+        /// <summary>Keys a test releases, by the frame whose Update sees them released.</summary>
+        internal static readonly Dictionary<KeyCode, int> released = new Dictionary<KeyCode, int>();
+
+        /// <summary>A test's key press: the key is released during the next frame.</summary>
+        public static void ReleaseKeyForTest(KeyCode key) => released[key] = Time.frameCount + 1;
+
+        public static bool GetKeyUp(KeyCode key) => released.TryGetValue(key, out int frame) && frame == Time.frameCount;
 
         public static bool GetKeyDown(KeyCode key) => false;
     }
