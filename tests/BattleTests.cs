@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests : GameTest
+{
+    private static SimpleGameMode Mode
+    {
+        get { return GameManager.Instance.GameMode; }
+    }
+
+    private static BaseActor Head
+    {
+        get { return Mode.MainSnakeHead; }
+    }
+
+    private static T Panel<T>() where T : BasePanel
+    {
+        return ScreenController.Instance.GetExistPanel<T>();
+    }
+
+    private static T Part<T>(Component owner, string field) where T : Component
+    {
+        return owner.transform.Find(field).GetComponent<T>();
+    }
+
+    private static string Objective
+    {
+        get { return Mode.CurrentGameStateObjective; }
+    }
+
+    /// <summary>A player past the tutorial picks the Office level, an Easy roll with the coins loot and the whole squad, and goes to battle.</summary>
+    private static void StartRound(GameObjective objective)
+    {
+        PlayerPrefs.SetInt("@@tutorial", 6);
+        StartGame(0);
+        RunUntil(() => ScreenController.Instance != null && Panel<CityMapPanel>() != null);
+        SelectSquadPanel squad = ScreenController.Instance.Show<SelectSquadPanel>(true);
+        squad.Init(MainController.Instance.LevelSetups[0], new LevelRollModel((int)GameDifficulty.Easy, (int)objective, 1));
+        squad.SetModels(PlayerData.Instance.DataModel.Characters.Characters.ToList(), string.Empty);
+        squad.OnGoToBattle();
+        RunUntil(() => GameManager.Instance != null && Mode.MainSnake != null && Mode.MainSnake.ActorsInSnake.Count == 3);
+    }
+
+    private static BaseActor[] Enemies()
+    {
+        return Mode.ActorsHolder.GetComponentsInChildren<BaseActor>().Where(a => a.Owner != null && !a.Owner.IsMainSnake).ToArray();
+    }
+
+    /// <summary>An attack deals the actor a lethal blow.</summary>
+    private static void Kill(BaseActor actor)
+    {
+        actor.damagableComponent.ReceiveDamage(-100000f);
+    }
+
+    private static void KillEnemiesUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Array.ForEach(Enemies().Where(e => !(e.Owner is BossAISnake)).ToArray(), Kill);
+            EngineLoop.Frame();
+        }
+        Assert.True(done());
+        EngineLoop.Frame();
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.ReleaseKeyForTest(key);
+        EngineLoop.Frame();
+    }
+
+    private static void BackToTheCity(EndGameplayPanel end)
+    {
+        end.OnOkButtonClose();
+        RunUntil(() => SceneManager.GetActiveScene().name == "Main" && Panel<CityMapPanel>() != null && Panel<CityMapPanel>().IsShown);
+    }
+
+    [Fact]
+    public void TheSquadScreenStartsARoundWithTheSquadEnemiesObjectiveAndRadar()
+    {
+        StartRound(GameObjective.Battle);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(PlayerData.Instance.DataModel.Characters.Characters.Select(c => c.ID).OrderBy(id => id), Mode.MainSnake.ActorsInSnake.Select(a => a.Model.ID).OrderBy(id => id));
+        int squads = Enemies().Select(e => e.Owner).Distinct().Count();
+        Assert.Equal(SettingsProvider.Instance.Difficulties.GetByName("Easy").LevelAICount, squads);
+        Assert.True(Panel<BattlePanel>().IsShown);
+        Assert.Matches(@"^Defeat enemies: 0/[5-8]$", Part<TextMeshProUGUI>(Panel<BattlePanel>(), "logInfoLabel").text);
+        Assert.Equal("000000", Part<TextMeshProUGUI>(Panel<BattlePanel>(), "coinCountText").text);
+        Assert.Equal(squads, Panel<BattlePanel>().RadarRootLowLevelTransform.childCount);
+    }
+
+    [Fact]
+    public void ArrowKeysTurnTheSquadOnceItHasMovedAndNeverStraightBack()
+    {
+        StartRound(GameObjective.Battle);
+        BaseSnake snake = Mode.MainSnake;
+        BaseActor second = snake.ActorsInSnake.ElementAt(1);
+
+        Press(KeyCode.RightArrow);
+        Vector3 corner = snake.RotationPoints[0];
+        Press(KeyCode.LeftArrow);
+        Press(KeyCode.DownArrow);
+        EngineLoop.Frame();
+        Press(KeyCode.UpArrow);
+        EngineLoop.Run(30);
+
+        Assert.Equal(corner, snake.RotationPoints[0]);
+        Assert.InRange(Head.LocalPosition.y, corner.y - 5f, corner.y);
+        Assert.True(Head.LocalPosition.x > corner.x + 40);
+        RunUntil(() => second.LocalPosition.x > corner.x);
+        Assert.InRange(second.LocalPosition.y, corner.y - 5f, corner.y);
+    }
+
+    [Fact]
+    public void AnEnemyWandersStraightUntilTheSquadComesNearThenTurnsToChaseIt()
+    {
+        StartRound(GameObjective.Battle);
+        AISnake enemy = (AISnake)Enemies().OrderBy(e => (e.LocalPosition - Head.LocalPosition).sqrMagnitude).Last().Owner;
+        Func<Vector2> gap = () => (Vector2)(Head.LocalPosition - enemy.HeadActor.LocalPosition);
+        Assert.Equal(Vector2.down, enemy.GetCurrentDirection());
+
+        // The squad steers beside the enemy, turning along the longer side of the way there, until the enemy turns.
+        float side = Mathf.Sign(gap().x) * 150f;
+        Vector2 seen = gap();
+        for (int i = 0; i < 200 && enemy.GetCurrentDirection() == Vector2.down; i++)
+        {
+            seen = gap();
+            Vector2 way = new Vector2(side, 0) - seen;
+            Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
+            bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
+            if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
+            {
+                across = !across;
+            }
+            Press(across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow));
+            EngineLoop.Run(5);
+        }
+
+        Assert.InRange(seen.magnitude, 100f, 275f);
+        Assert.Equal(new Vector2(Mathf.Sign(seen.x), 0), enemy.GetCurrentDirection());
+    }
+
+    [Fact]
+    public void DefeatingTheEnemiesOpensTheExitAndLeavingWinsTheRoundBackInTheCity()
+    {
+        StartRound(GameObjective.Battle);
+        int coins = PlayerData.Instance.DataModel.Cash.Coins;
+
+        KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null);
+        Assert.Equal("Leave through the portal!", Objective);
+        FinishPortalActor portal = UnityEngine.Object.FindObjectOfType<FinishPortalActor>();
+        Head.OnTriggerEnter2D(portal.GetComponent<Collider2D>());
+
+        EndGameplayPanel end = Panel<EndGameplayPanel>();
+        Assert.Equal("winTitleSprite", Part<Image>(end, "titleImage").sprite.name);
+        BackToTheCity(end);
+        Assert.True(PlayerData.Instance.DataModel.Cash.Coins >= coins + 50);
+        Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.False(c.IsDead()));
+        Assert.Null(GameManager.Instance);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheEndScreenShowsTheOutcomeTheBattleWroteAndPaysOnlyAWin(bool victory)
+    {
+        StartRound(GameObjective.Battle);
+        int coins = PlayerData.Instance.DataModel.Cash.Coins;
+
+        GameManager.Instance.FinishGame(victory);
+
+        EndGameplayPanel end = Panel<EndGameplayPanel>();
+        Assert.True(end.IsShown);
+        Assert.Equal(victory ? "winTitleSprite" : "loseTitleSprite", Part<Image>(end, "titleImage").sprite.name);
+        Assert.Equal(victory ? "winMainBackgroundSprite" : "loseMainBackgroundSprite", Part<Image>(end, "mainBackgroundImage").sprite.name);
+        Assert.Equal(victory, Part<RectTransform>(end, "rewardRectTransformObject").gameObject.activeSelf);
+        BackToTheCity(end);
+        Assert.Equal(victory, PlayerData.Instance.DataModel.Cash.Coins > coins);
+    }
+
+    [Fact]
+    public void LosingTheWholeSquadEndsTheRoundInDefeatAndTheFallenStayDead()
+    {
+        StartRound(GameObjective.Battle);
+        Kill(Mode.MainSnake.ActorsInSnake.Last.Value);
+        Assert.Equal(2, Mode.MainSnake.ActorsInSnake.Count);
+        Assert.StartsWith("Defeat enemies: 0/", Objective);
+        Kill(Head);
+        Kill(Head);
+
+        EndGameplayPanel end = Panel<EndGameplayPanel>();
+        Assert.Equal("loseTitleSprite", Part<Image>(end, "titleImage").sprite.name);
+        BackToTheCity(end);
+        Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.True(c.IsDead()));
+    }
+
+    [Fact]
+    public void TheBossObjectiveBringsTheGuardBossWhoFallsOnlyAfterHisMinionsAndHisMissiles()
+    {
+        StartRound(GameObjective.Boss);
+
+        KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<GuardBoss>() != null);
+        GuardBoss boss = UnityEngine.Object.FindObjectOfType<GuardBoss>();
+        RunUntil(() => Objective == "Defeat the boss's minions!");
+        Kill(boss);
+        Assert.False(boss.HealthComponent.Destroyed);
+
+        KillEnemiesUntil(() => Objective == "Survive the boss's attacks!");
+        RunUntil(() => Objective == "Defeat the boss!", 2400);
+        Kill(boss);
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null, 300);
+        Assert.True(boss == null);
+        Assert.Equal("Leave through the portal!", Objective);
+    }
+
+    [Fact]
+    public void PauseFreezesTheRoundItsClockAndSteeringUntilContinue()
+    {
+        StartRound(GameObjective.Survival);
+        var flow = new List<string>();
+        GameFlowManager.EventPauseGame += () => flow.Add("pause");
+        GameFlowManager.EventContinueGame += () => flow.Add("continue");
+        EngineLoop.Run(60);
+
+        EngineLoop.Broadcast("OnApplicationPause", true);
+        Panel<BattlePanel>().OnPauseButton();
+        Vector3 position = Head.LocalPosition;
+        Press(KeyCode.RightArrow);
+        string clock = Objective;
+        EngineLoop.Run(120);
+
+        Assert.True(Panel<PausePanel>().IsShown);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(position, Head.LocalPosition);
+        Assert.Equal(clock, Objective);
+        Panel<PausePanel>().OnContionueButtonClick();
+        EngineLoop.Run(70);
+        Assert.Equal(new[] { "pause", "continue" }, flow);
+        Assert.Equal(position.x, Head.LocalPosition.x, 3);
+        Assert.True(Head.LocalPosition.y < position.y - 40);
+        Assert.NotEqual(clock, Objective);
+    }
+}
