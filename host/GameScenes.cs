@@ -74,7 +74,13 @@ public static class GameScenes
         {
             var mode = new GameObject("TutorialGameMode");
             mode.transform.SetParent(manager.transform, false);
-            SetField(gameManager, "gameMode", mode.AddComponent<TutorialGameMode>());
+            TutorialGameMode tutorialMode = mode.AddComponent<TutorialGameMode>();
+            // The scene wires the box and the container it drops; the steps spawn the enemies.
+            Object.DestroyImmediate(tutorialMode.firstEnemy.gameObject);
+            Object.DestroyImmediate(tutorialMode.secondEnemy.gameObject);
+            tutorialMode.containerTutorial = Resources.Load<GameObject>("Prefabs/Collectables/ContainerTutorial");
+            tutorialMode.destructable = Object.Instantiate(Resources.Load<DamagableComponent>("Prefabs/TutorialDestructable"), mode.transform);
+            SetField(gameManager, "gameMode", tutorialMode);
         }
         manager.SetActive(true);
     }

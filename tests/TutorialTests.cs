@@ -2,18 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class TutorialTests : GameTest
 {
-    private readonly ITestOutputHelper output;
-
-    public TutorialTests(ITestOutputHelper _output)
-    {
-        output = _output;
-    }
-
     private static T Field<T>(object target, string name)
     {
         for (System.Type t = target.GetType(); t != null; t = t.BaseType)
@@ -82,21 +75,94 @@ public class TutorialTests : GameTest
         RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
     }
 
+    /// <summary>
+    /// The player's part in the scripted battle and the parcel reveal: swipes as arrow keys, and
+    /// what only the engine does (the head touching the box's container or the portal, the
+    /// duplicate animation reaching its state) as the engine calls it.
+    /// </summary>
+    private static void Play()
+    {
+        BaseTutorialSubStep sub = SubStep();
+        if (sub is TutorialStep3Sub8 || (sub is TutorialStep3Sub13 && GameManager.Instance.GameMode.GameObject.activeSelf))
+        {
+            System.Type part = sub is TutorialStep3Sub8 ? typeof(TutorialContainerPowerUpActor) : typeof(FinishPortalActor);
+            RunUntil(() => Object.FindObjectOfType(part) != null);
+            Touch(((Component)Object.FindObjectOfType(part)).GetComponent<Collider2D>());
+        }
+        else if (sub is TutorialStep4Sub3_3 && Panel() == null)
+        {
+            RunUntil(() => ScreenController.Instance.GetExistPanel<ActorDublicatePanel>() != null, 900);
+            Animator animator = Field<Animator>(ScreenController.Instance.GetExistPanel<ActorDublicatePanel>(), "animator");
+            animator.GetBehaviour<StateCallbackAddDublicates>().OnStateEnter(animator, default(AnimatorStateInfo), 0);
+        }
+        RunUntil(Visible, 900);
+        if (Field<bool>(Panel(), "gestureMode"))
+        {
+            Vector2 swipe = Field<Vector2>(Panel(), "gestureDirection");
+            Input.ReleaseKeyForTest(swipe.x > 0 ? KeyCode.RightArrow : swipe.x < 0 ? KeyCode.LeftArrow : swipe.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+            EngineLoop.Run(2);
+        }
+        else
+        {
+            Tap();
+        }
+    }
+
+    private static void Touch(Collider2D part)
+    {
+        GameManager.Instance.GameMode.MainSnakeHead.OnTriggerEnter2D(part);
+    }
+
     [Fact]
-    public void FirstStartToursTheCityAndBuildsTheTutorialSquadForTheScriptedBattle()
+    public void FirstStartTeachesTheCityTheSquadTheScriptedBattleParcelsReviveAndUpgrade()
     {
         StartGame(0);
         RunUntil(() => ScreenController.Instance != null && Visible());
         Assert.IsType<TutorialStep1Sub1>(SubStep());
-
         TapThrough<TutorialStep1>();
         Assert.Equal(1, PlayerPrefs.GetInt("@@tutorial", 0));
         TapThrough<TutorialStep2>();
         Assert.Equal(2, PlayerPrefs.GetInt("@@tutorial", 0));
-        output.WriteLine(SubStep()?.GetType().Name + " " + ScreenController.Instance.GetTop()?.GetType().Name);
-        foreach (var a in MainController.Instance.gameModeSettings.ActorModelsToInit) output.WriteLine(a.ID + " " + a.Rarity);
-        EngineLoop.Run(300);
-        output.WriteLine(SubStep()?.GetType().Name + " " + ScreenController.Instance.GetTop()?.GetType().Name);
+        Assert.Equal(new[] { "AARAV_BARISTA", "INTERN", "NURSE" }, MainController.Instance.gameModeSettings.ActorModelsToInit.Select(a => a.ID));
+
+        RunUntil(() => SceneManager.GetActiveScene().name == "TutorialGameScene" && SubStep() is TutorialStep3Sub3, 900);
+        TutorialGameMode mode = (TutorialGameMode)GameManager.Instance.GameMode;
+        HealthComponent box = mode.destructable.GetComponent<HealthComponent>();
+        EngineLoop.Run(30);
+        Vector3 start = mode.MainSnakeHead.transform.position;
+        Input.ReleaseKeyForTest(KeyCode.LeftArrow);
+        EngineLoop.Run(30);
+        Assert.IsType<TutorialStep3Sub3>(SubStep());
+        Assert.Equal(start, mode.MainSnakeHead.transform.position);
+        while (!(SubStep() is TutorialStep3Sub8))
+        {
+            Play();
+        }
+        Assert.NotEqual(start, mode.MainSnakeHead.transform.position);
+        Assert.True(box.WantedHealtAmount <= 0);
+        while (TutorialManager.Step is TutorialStep3)
+        {
+            Play();
+        }
+        RunUntil(() => SceneManager.GetActiveScene().name == "Main" && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
+        Assert.Equal(3, PlayerPrefs.GetInt("@@tutorial", 0));
+        PlayerDataModel data = PlayerData.Instance.DataModel;
+        Assert.True(data.Characters.GetCharacterById("AARAV_BARISTA").IsDead());
+        Assert.Equal(2, data.Parcels.Parcels.Where(parcel => parcel.ContainerName == "CONTAINER_TUTORIAL").Sum(parcel => parcel.count));
+
+        while (!(TutorialManager.Step is TutorialStep6) || PlayerPrefs.GetInt("@@tutorial", 0) < 6)
+        {
+            Play();
+        }
+        Assert.Contains("SCIENTIST", data.Characters.Characters.Select(c => c.ID));
+        Assert.DoesNotContain(data.Parcels.Parcels, parcel => parcel.ContainerName == "CONTAINER_TUTORIAL");
+        CharacterModel barista = data.Characters.GetCharacterById("AARAV_BARISTA");
+        Assert.False(barista.IsDead());
+        Assert.Equal(1, barista.Level);
+        Assert.Equal(3, data.Parcels.Parcels.Where(parcel => parcel.ContainerName == "CONTAINER_TUTORIAL_BONUS").Sum(parcel => parcel.count));
+        Assert.True(TutorialManager.ReadyForDailyRewards());
+        EngineLoop.Run(5);
+        Assert.Null(Panel());
     }
 
     [Fact]
@@ -149,5 +215,106 @@ public class TutorialTests : GameTest
         Tap();
         Assert.Null(Panel());
         Assert.Equal(1, PlayerPrefs.GetInt("@@tutorialStore", 0));
+    }
+
+    [Fact]
+    public void APromptIgnoresEarlyTapsAndTapsBesideItsControlAndARestartRepeatsTheUnfinishedStep()
+    {
+        StartAt(1);
+        RunUntil(Visible);
+        Assert.IsType<TutorialStep2Sub1>(SubStep());
+        Panel().OnTap();
+        EngineLoop.Run(2);
+        Assert.IsType<TutorialStep2Sub1>(SubStep());
+        Tap();
+        Assert.NotNull(ScreenController.Instance.GetExistPanel<RollPanel>());
+        Tap();
+        Tap();
+        Assert.IsType<TutorialStep2Sub3_1>(SubStep());
+        Panel().OnHighlightTap();
+        EngineLoop.Run(2);
+        Assert.IsType<TutorialStep2Sub3_1>(SubStep());
+
+        NewProcess();
+        StartGame(0);
+        RunUntil(() => ScreenController.Instance != null && Visible());
+        Assert.IsType<TutorialStep2>(TutorialManager.Step);
+        Assert.IsType<TutorialStep2Sub1>(SubStep());
+        Assert.False(TutorialManager.ReadyForDailyRewards());
+    }
+
+    [Fact]
+    public void StepsWithNothingToTeachEndAtOnceAndTheLastOneUnlocksDailyRewards()
+    {
+        StartAt(6);
+        PlayerDataModel data = PlayerData.Instance.DataModel;
+        data.Parcels.RemoveAll("CONTAINER_TUTORIAL");
+        CharacterModel intern = data.Characters.GetCharacterById("INTERN");
+        for (int i = 0; i < intern.SettingsActorModel.DuplicatesAmountRequired; i++)
+        {
+            intern.AddCharacter();
+        }
+        Assert.True(intern.UpgradeCharacter());
+        PlayerData.Instance.SaveAll();
+        EngineLoop.Run(5);
+
+        NewProcess();
+        StartAt(3);
+        EngineLoop.Run(5);
+        Assert.Null(Panel());
+        Assert.Equal(6, PlayerPrefs.GetInt("@@tutorial", 0));
+        Assert.True(TutorialManager.ReadyForDailyRewards());
+    }
+
+    [Fact]
+    public void TheReviveStepRevivesTheFallenBaristaForFreeAndHandsOnToTheUpgradeStep()
+    {
+        StartAt(6);
+        PlayerData.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA").DieInBattle();
+        PlayerData.Instance.SaveAll();
+        EngineLoop.Run(5);
+
+        NewProcess();
+        StartAt(4);
+        PlayerDataModel data = PlayerData.Instance.DataModel;
+        Cash cash = data.Cash;
+        int tickets = data.Tickets.GetTicketsCount(TicketType.ESport_1);
+        RunUntil(Visible);
+        Assert.IsType<TutorialStep5Sub1>(SubStep());
+        TapThrough<TutorialStep5>();
+
+        Assert.False(data.Characters.GetCharacterById("AARAV_BARISTA").IsDead());
+        Assert.Equal(cash.Coins, data.Cash.Coins);
+        Assert.Equal(cash.Gems, data.Cash.Gems);
+        Assert.Equal(tickets, data.Tickets.GetTicketsCount(TicketType.ESport_1));
+        Assert.Equal(5, PlayerPrefs.GetInt("@@tutorial", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt(TutorialManager.tutorial_revived, 0));
+        Assert.IsType<TutorialStep6>(TutorialManager.Step);
+        NewProcess();
+        StartGame(0);
+        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
+        Assert.False(PlayerData.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA").IsDead());
+    }
+
+    [Fact]
+    public void ArenaAndStoreTutorialsStartOnlyForTheirPlayersAndOnlyOnce()
+    {
+        StartAt(6);
+        EngineLoop.Run(5);
+        Assert.True(TutorialManager.CheckToStartESportTutorial());
+        Assert.Null(Panel());
+        Assert.False(TutorialManager.CheckToStartStoreTutorial());
+
+        PlayerData.Instance.AccountManager.DisplayName = "Player One";
+        Assert.False(TutorialManager.CheckToStartESportTutorial());
+        Assert.True(TutorialManager.CheckToStartESportStep2Tutorial());
+        Assert.False(TutorialManager.CheckToStartStoreTutorial());
+        PlayerData.Instance.DataModel.RemoveCash(new Cash(PlayerData.Instance.DataModel.Cash.Coins - 20, 0));
+        Assert.True(TutorialManager.CheckToStartStoreTutorial());
+
+        NewProcess();
+        StartAt(6);
+        Assert.False(TutorialManager.CheckToStartESportStep2Tutorial());
+        Assert.False(TutorialManager.CheckToStartStoreTutorial());
     }
 }
