@@ -30,12 +30,12 @@ public class RetreatStateNode : BaseSnakeStateMode
         var normalVectorToMove = vectorToMove.GetNormalize01();
         // These thresholds are looser than in chase mode, so a turn happens unless the target
         // clearly lies on that side. Left is tried before right, and up before down.
-        if (normalVectorToMove.x > -0.2f && !HasHitCollider(first, InputMovementDirection.Left))
+        if (normalVectorToMove.x < 0.2f && !HasHitCollider(first, InputMovementDirection.Left))
         {
             snake.OnInputUpdated(InputMovementDirection.Left);
             return true;
         }
-        if (normalVectorToMove.x < 0.2f && !HasHitCollider(first, InputMovementDirection.Right))
+        if (normalVectorToMove.x > -0.2f && !HasHitCollider(first, InputMovementDirection.Right))
         {
             snake.OnInputUpdated(InputMovementDirection.Right);
             return true;

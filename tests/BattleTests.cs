@@ -118,21 +118,12 @@ public class BattleTests : GameTest
         Assert.InRange(second.LocalPosition.y, corner.y - 5f, corner.y);
     }
 
-    [Fact]
-    public void AnEnemyWandersStraightUntilTheSquadComesNearThenTurnsToChaseIt()
+    /// <summary>The player steers at a point beside the enemy, turning along the longer side of the way there.</summary>
+    private static void SteerBeside(BaseActor enemy, float side, Func<bool> stop)
     {
-        StartRound(GameObjective.Battle);
-        AISnake enemy = (AISnake)Enemies().OrderBy(e => (e.LocalPosition - Head.LocalPosition).sqrMagnitude).Last().Owner;
-        Func<Vector2> gap = () => (Vector2)(Head.LocalPosition - enemy.HeadActor.LocalPosition);
-        Assert.Equal(Vector2.down, enemy.GetCurrentDirection());
-
-        // The squad steers beside the enemy, turning along the longer side of the way there, until the enemy turns.
-        float side = Mathf.Sign(gap().x) * 150f;
-        Vector2 seen = gap();
-        for (int i = 0; i < 200 && enemy.GetCurrentDirection() == Vector2.down; i++)
+        for (int i = 0; i < 200 && !stop(); i++)
         {
-            seen = gap();
-            Vector2 way = new Vector2(side, 0) - seen;
+            Vector2 way = (Vector2)(enemy.LocalPosition - Head.LocalPosition) + new Vector2(side, 0);
             Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
             bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
             if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
@@ -142,9 +133,49 @@ public class BattleTests : GameTest
             Press(across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow));
             EngineLoop.Run(5);
         }
+    }
+
+    private static BaseActor FarthestEnemy()
+    {
+        return Enemies().OrderBy(e => (e.LocalPosition - Head.LocalPosition).sqrMagnitude).Last();
+    }
+
+    [Fact]
+    public void AnEnemyWandersStraightUntilTheSquadComesNearThenTurnsToChaseIt()
+    {
+        StartRound(GameObjective.Battle);
+        BaseActor enemy = FarthestEnemy();
+        AISnake snake = (AISnake)enemy.Owner;
+        Vector2 seen = Head.LocalPosition - enemy.LocalPosition;
+        Assert.Equal(Vector2.down, snake.GetCurrentDirection());
+
+        SteerBeside(enemy, Mathf.Sign(seen.x) * 150f, () =>
+        {
+            bool turned = snake.GetCurrentDirection() != Vector2.down;
+            seen = turned ? seen : (Vector2)(Head.LocalPosition - enemy.LocalPosition);
+            return turned;
+        });
 
         Assert.InRange(seen.magnitude, 100f, 275f);
-        Assert.Equal(new Vector2(Mathf.Sign(seen.x), 0), enemy.GetCurrentDirection());
+        Assert.Equal(new Vector2(Mathf.Sign(seen.x), 0), snake.GetCurrentDirection());
+    }
+
+    [Fact]
+    public void ABadlyHurtEnemyTurnsAwayFromTheSquad()
+    {
+        StartRound(GameObjective.Battle);
+        BaseActor enemy = FarthestEnemy();
+        AISnake snake = (AISnake)enemy.Owner;
+        Vector2 gap = Head.LocalPosition - enemy.LocalPosition;
+        Assert.True(Mathf.Abs(gap.x) > Mathf.Max(Mathf.Abs(gap.y), 250f));
+
+        foreach (BaseActor member in snake.ActorsInSnake)
+        {
+            member.damagableComponent.ReceiveDamage(-0.9f * member.HealthComponent.InitialHealtAmount);
+        }
+        RunUntil(() => snake.GetCurrentDirection() != Vector2.down, 120);
+
+        Assert.Equal(new Vector2(-Mathf.Sign(gap.x), 0), snake.GetCurrentDirection());
     }
 
     [Fact]
