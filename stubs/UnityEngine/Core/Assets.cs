@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's assets and Resources. Art is not shipped: a sprite, texture,
 // material, clip or prefab asked of Resources is a blank placeholder named after its path (a prefab
-// placeholder carries any concrete component it is asked for; a prefab file there gives its parts).
-// TextAsset gives the text of a file in
+// placeholder carries the component named as it and any concrete component it is asked for); a
+// prefab file (JSON) there gives a prefab's parts instead. TextAsset gives the text of a file in
 // the shipped Resources folder; a ScriptableObject is read from JSON there.
 using System;
 using System.Collections.Generic;
@@ -224,7 +224,10 @@ namespace UnityEngine
             return type.IsAbstract ? null : (Object)Serializer.CreateInstance(type);
         }
 
-        /// <summary>A blank prefab carries the component named as the prefab, where there is one (a boss "GuardBoss" carries GuardBoss).</summary>
+        /// <summary>
+        /// A blank prefab carries the component named as the prefab, where there is one (a boss
+        /// "GuardBoss" carries GuardBoss).
+        /// </summary>
         private static GameObject Blank(string name)
         {
             var prefab = new GameObject(name, true) { isPlaceholder = true };
