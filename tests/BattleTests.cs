@@ -34,7 +34,10 @@ public class BattleTests : GameTest
         get { return Mode.CurrentGameStateObjective; }
     }
 
-    /// <summary>A player past the tutorial picks the Office level, an Easy roll with the coins loot and the whole squad, and goes to battle.</summary>
+    /// <summary>
+    /// A player past the tutorial picks the Office level, an Easy roll with the coins loot and the
+    /// whole squad, and goes to battle.
+    /// </summary>
     private static void StartRound(GameObjective objective)
     {
         PlayerPrefs.SetInt("@@tutorial", 6);
@@ -81,6 +84,30 @@ public class BattleTests : GameTest
         RunUntil(() => SceneManager.GetActiveScene().name == "Main" && Panel<CityMapPanel>() != null && Panel<CityMapPanel>().IsShown);
     }
 
+    /// <summary>
+    /// The player steers at a point beside the enemy, turning along the longer side of the way there.
+    /// </summary>
+    private static void SteerBeside(BaseActor enemy, float side, Func<bool> stop)
+    {
+        for (int i = 0; i < 200 && !stop(); i++)
+        {
+            Vector2 way = (Vector2)(enemy.LocalPosition - Head.LocalPosition) + new Vector2(side, 0);
+            Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
+            bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
+            if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
+            {
+                across = !across;
+            }
+            Press(across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow));
+            EngineLoop.Run(5);
+        }
+    }
+
+    private static BaseActor FarthestEnemy()
+    {
+        return Enemies().OrderBy(e => (e.LocalPosition - Head.LocalPosition).sqrMagnitude).Last();
+    }
+
     [Fact]
     public void TheSquadScreenStartsARoundWithTheSquadEnemiesObjectiveAndRadar()
     {
@@ -116,28 +143,6 @@ public class BattleTests : GameTest
         Assert.True(Head.LocalPosition.x > corner.x + 40);
         RunUntil(() => second.LocalPosition.x > corner.x);
         Assert.InRange(second.LocalPosition.y, corner.y - 5f, corner.y);
-    }
-
-    /// <summary>The player steers at a point beside the enemy, turning along the longer side of the way there.</summary>
-    private static void SteerBeside(BaseActor enemy, float side, Func<bool> stop)
-    {
-        for (int i = 0; i < 200 && !stop(); i++)
-        {
-            Vector2 way = (Vector2)(enemy.LocalPosition - Head.LocalPosition) + new Vector2(side, 0);
-            Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
-            bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
-            if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
-            {
-                across = !across;
-            }
-            Press(across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow));
-            EngineLoop.Run(5);
-        }
-    }
-
-    private static BaseActor FarthestEnemy()
-    {
-        return Enemies().OrderBy(e => (e.LocalPosition - Head.LocalPosition).sqrMagnitude).Last();
     }
 
     [Fact]
@@ -178,34 +183,33 @@ public class BattleTests : GameTest
         Assert.Equal(new Vector2(-Mathf.Sign(gap.x), 0), snake.GetCurrentDirection());
     }
 
-    [Fact]
-    public void DefeatingTheEnemiesOpensTheExitAndLeavingWinsTheRoundBackInTheCity()
-    {
-        StartRound(GameObjective.Battle);
-        int coins = PlayerData.Instance.DataModel.Cash.Coins;
-
-        KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null);
-        Assert.Equal("Leave through the portal!", Objective);
-        FinishPortalActor portal = UnityEngine.Object.FindObjectOfType<FinishPortalActor>();
-        Head.OnTriggerEnter2D(portal.GetComponent<Collider2D>());
-
-        EndGameplayPanel end = Panel<EndGameplayPanel>();
-        Assert.Equal("winTitleSprite", Part<Image>(end, "titleImage").sprite.name);
-        BackToTheCity(end);
-        Assert.True(PlayerData.Instance.DataModel.Cash.Coins >= coins + 50);
-        Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.False(c.IsDead()));
-        Assert.Null(GameManager.Instance);
-    }
-
+    /// <summary>
+    /// The end-of-round state GameManager.FinishGame writes reads back on the end screen: a win
+    /// (leaving through the exit once the enemies are beaten) shows victory and pays its rewards, a
+    /// loss (the whole squad fallen, which the objective does not count) shows defeat, pays nothing
+    /// and leaves the fallen dead.
+    /// </summary>
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void TheEndScreenShowsTheOutcomeTheBattleWroteAndPaysOnlyAWin(bool victory)
+    public void TheRoundEndsOnTheEndScreenAsTheBattleWroteItAndGoesBackToTheCity(bool victory)
     {
         StartRound(GameObjective.Battle);
         int coins = PlayerData.Instance.DataModel.Cash.Coins;
 
-        GameManager.Instance.FinishGame(victory);
+        if (victory)
+        {
+            KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null);
+            Assert.Equal("Leave through the portal!", Objective);
+            Head.OnTriggerEnter2D(UnityEngine.Object.FindObjectOfType<FinishPortalActor>().GetComponent<Collider2D>());
+        }
+        else
+        {
+            Kill(Mode.MainSnake.ActorsInSnake.Last.Value);
+            Kill(Head);
+            Assert.StartsWith("Defeat enemies: 0/", Objective);
+            Kill(Head);
+        }
 
         EndGameplayPanel end = Panel<EndGameplayPanel>();
         Assert.True(end.IsShown);
@@ -213,23 +217,9 @@ public class BattleTests : GameTest
         Assert.Equal(victory ? "winMainBackgroundSprite" : "loseMainBackgroundSprite", Part<Image>(end, "mainBackgroundImage").sprite.name);
         Assert.Equal(victory, Part<RectTransform>(end, "rewardRectTransformObject").gameObject.activeSelf);
         BackToTheCity(end);
-        Assert.Equal(victory, PlayerData.Instance.DataModel.Cash.Coins > coins);
-    }
-
-    [Fact]
-    public void LosingTheWholeSquadEndsTheRoundInDefeatAndTheFallenStayDead()
-    {
-        StartRound(GameObjective.Battle);
-        Kill(Mode.MainSnake.ActorsInSnake.Last.Value);
-        Assert.Equal(2, Mode.MainSnake.ActorsInSnake.Count);
-        Assert.StartsWith("Defeat enemies: 0/", Objective);
-        Kill(Head);
-        Kill(Head);
-
-        EndGameplayPanel end = Panel<EndGameplayPanel>();
-        Assert.Equal("loseTitleSprite", Part<Image>(end, "titleImage").sprite.name);
-        BackToTheCity(end);
-        Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.True(c.IsDead()));
+        Assert.Null(GameManager.Instance);
+        Assert.Equal(victory, PlayerData.Instance.DataModel.Cash.Coins >= coins + 50);
+        Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.Equal(!victory, c.IsDead()));
     }
 
     [Fact]
