@@ -11,12 +11,6 @@ using Xunit;
 /// </summary>
 public class OnlineTests : GameTest
 {
-    public override void Dispose()
-    {
-        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
-        base.Dispose();
-    }
-
     /// <summary>A returning player past the tutorials, on the city map and logged in.</summary>
     private static CityMapPanel StartAtCityMap()
     {

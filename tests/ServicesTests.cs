@@ -20,33 +20,6 @@ public class ServicesTests : GameTest
     /// <summary>The platform account of this test's player.</summary>
     private readonly string player = Guid.NewGuid().ToString("N");
 
-    public ServicesTests()
-    {
-        // The platform SDKs are part of the process too: their events and records start empty.
-        foreach (Type type in typeof(Everyplay).Assembly.GetTypes())
-        {
-            foreach (EventInfo e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
-            }
-        }
-        foreach (PropertyInfo state in typeof(Everyplay).GetProperties(BindingFlags.Static | BindingFlags.Public))
-        {
-            state.SetValue(null, state.PropertyType == typeof(bool) ? (object)false : null);
-        }
-        Social.Active = (ISocialPlatform)typeof(Social).GetField("gameCenter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        UnityAnalytics.Events.Clear();
-        FirebaseAnalytics.Events.Clear();
-        AndroidJavaObject.NotificationCalls.Clear();
-    }
-
-    public override void Dispose()
-    {
-        Social.SignInForTest(null);
-        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
-        base.Dispose();
-    }
-
     private static CityMapPanel StartToMap()
     {
         StartGame(0);

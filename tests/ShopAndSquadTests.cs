@@ -57,12 +57,6 @@ public class ShopAndSquadTests : GameTest
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", offline ? "1" : null);
     }
 
-    public override void Dispose()
-    {
-        SetOffline(false);
-        base.Dispose();
-    }
-
     // ---- 10 Open a parcel
 
     private static ParcelOpenPanel TapFirstParcelOpen(CityMapPanel map)

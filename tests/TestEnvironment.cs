@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,18 +16,23 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly string dataFolder;
+    /// <summary>Errors and exceptions the game logged during the test.</summary>
+    protected readonly List<string> errors = new List<string>();
 
     protected GameTest()
     {
         dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(dataFolder, "device"));
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_DIR", Path.Combine(dataFolder, "server"));
+        NewDevice();
         NewProcess();
+        Application.logMessageReceived += OnLog;
     }
 
     public virtual void Dispose()
     {
-        EngineLoop.Reset();
+        Application.logMessageReceived -= OnLog;
+        NewDevice();
         NewProcess();
         try
         {
@@ -34,6 +41,41 @@ public abstract class GameTest : IDisposable
         catch (IOException)
         {
         }
+    }
+
+    private void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            errors.Add(condition + stackTrace);
+        }
+    }
+
+    /// <summary>
+    /// The device and the platform services as a new install finds them: the network up, the
+    /// default screen, nobody signed in, no events recorded by the SDKs.
+    /// </summary>
+    private static void NewDevice()
+    {
+        Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
+        Screen.width = 1920;
+        Screen.height = 1080;
+        Social.SignInForTest(null);
+        foreach (Type type in typeof(Everyplay).Assembly.GetTypes())
+        {
+            foreach (EventInfo e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+            }
+        }
+        foreach (PropertyInfo state in typeof(Everyplay).GetProperties(BindingFlags.Static | BindingFlags.Public))
+        {
+            state.SetValue(null, state.PropertyType == typeof(bool) ? (object)false : null);
+        }
+        Social.Active = (ISocialPlatform)typeof(Social).GetField("gameCenter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        UnityEngine.Analytics.Analytics.Events.Clear();
+        Firebase.Analytics.FirebaseAnalytics.Events.Clear();
+        AndroidJavaObject.NotificationCalls.Clear();
     }
 
     /// <summary>Ends every object and resets the game's statics, as a restart of the app does.</summary>
@@ -64,6 +106,8 @@ public abstract class GameTest : IDisposable
         Set(typeof(Leaderboard), "leaderboards", null);
         Set(typeof(GoogleConnectManager), "isActivated", false);
         Set(typeof(SceneLoader), "BattleSceneIsLoading", false);
+        Set(typeof(PublicVariables), "ShowDebugButtons", false);
+        Set(typeof(PublicVariables), "MAX_ACTORS_COUNT_IN_SNAKE", 8);
         Set(typeof(PlayerParcelsKeeper), "<IsWaitingParcel>k__BackingField", false);
         Clear(typeof(EventsSystem), "eventProccesors");
         Clear(typeof(EventsSystem), "listToRemove");

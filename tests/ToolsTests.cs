@@ -15,21 +15,10 @@ using Xunit;
 /// </summary>
 public class ToolsTests : GameTest
 {
-    private readonly List<string> errors = new List<string>();
     private readonly Dictionary<string, string> editedFiles = new Dictionary<string, string>();
-
-    public ToolsTests()
-    {
-        Application.logMessageReceived += OnLog;
-    }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= OnLog;
-        Screen.width = 1920;
-        Screen.height = 1080;
-        PublicVariables.ShowDebugButtons = false;
-        PublicVariables.MAX_ACTORS_COUNT_IN_SNAKE = 8;
         foreach (KeyValuePair<string, string> file in editedFiles)
         {
             File.WriteAllText(file.Key, file.Value);
@@ -39,14 +28,6 @@ public class ToolsTests : GameTest
             Directory.Delete(Application.dataPath + "/Art", true);
         }
         base.Dispose();
-    }
-
-    private void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Error || type == LogType.Exception)
-        {
-            errors.Add(condition + stackTrace);
-        }
     }
 
     private static CityMapPanel StartToCityMap()
