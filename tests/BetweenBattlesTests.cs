@@ -18,25 +18,6 @@ public class BetweenBattlesTests : GameTest
         get { return PlayerData.Instance.DataModel; }
     }
 
-    /// <summary>Starts a player who has finished the tutorial and waits for the city map.</summary>
-    private static void StartToCityMap()
-    {
-        PlayerPrefs.SetInt("@@tutorial", 6);
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
-        EngineLoop.Run(5);
-    }
-
-    private static T Open<T>() where T : BasePanel
-    {
-        return ScreenController.Instance.GetExistPanel<T>();
-    }
-
-    private static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
-
     private static void AddCopies(string id, int copies)
     {
         for (int i = 0; i < copies; i++)
@@ -48,30 +29,30 @@ public class BetweenBattlesTests : GameTest
     /// <summary>Opens the collection from the city map if it is not open, and taps the character.</summary>
     private static SelectCharacterPanel TapInCollection(string id)
     {
-        if (Open<CharacterInventoryPanel>() == null)
+        if (Panel<CharacterInventoryPanel>() == null)
         {
-            Open<CityMapPanel>().OnInventoryButtonClicked();
+            Panel<CityMapPanel>().OnInventoryButtonClicked();
         }
-        Open<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>()
+        Panel<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>()
             .First(view => view.CurrentCharacterModel != null && view.CurrentCharacterModel.ID == id).OnCharacterClick();
-        return Open<SelectCharacterPanel>();
+        return Panel<SelectCharacterPanel>();
     }
 
     [Fact]
     public void DailyRewardIsOfferedOnTheCityMapTheNextDayAndCollected()
     {
-        StartToCityMap();
-        Assert.Null(Open<DailyRewardPanel>());
+        StartToCityMap(true);
+        Assert.Null(Panel<DailyRewardPanel>());
         Player.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
         PlayerData.Instance.SaveAll();
         EngineLoop.Run(5);
 
         NewProcess();
-        StartToCityMap();
+        StartToCityMap(true);
         int coins = Player.Cash.Coins;
-        Open<DailyRewardPanel>().OnCollectRewardClicked();
+        Panel<DailyRewardPanel>().OnCollectRewardClicked();
 
-        Assert.Null(Open<DailyRewardPanel>());
+        Assert.Null(Panel<DailyRewardPanel>());
         Assert.Equal(1, Player.DailyRewardModel.RewardDayCounter);
         Assert.Equal(coins + SettingsProvider.Instance.DailyRewardCollection.GetDayAward(1).coinsAward, Player.Cash.Coins);
         Assert.Equal(DateTime.UtcNow.Date, Player.DailyRewardModel.LastRewardDate.Date);
@@ -80,7 +61,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void RewardDayFollowsTheStreakAndStartsAgainAfterAGapTheLastDayOrYearsAway()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         DateTime now = DateTime.UtcNow;
         var cases = new (int day, DateTime last, int next)[]
         {
@@ -94,8 +75,8 @@ public class BetweenBattlesTests : GameTest
             Player.DailyRewardModel.RewardDayCounter = c.day;
             Player.DailyRewardModel.LastRewardDate = c.last;
             DailyReward.CheckDailyReward(null);
-            RunUntil(() => Open<DailyRewardPanel>() != null);
-            Open<DailyRewardPanel>().OnCollectRewardClicked();
+            RunUntil(() => Panel<DailyRewardPanel>() != null);
+            Panel<DailyRewardPanel>().OnCollectRewardClicked();
             Assert.Equal(c.next, Player.DailyRewardModel.RewardDayCounter);
         }
     }
@@ -103,7 +84,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void NoDailyRewardTheSameDayNorBeforeTheTutorialEnds()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         bool noReward = false;
         DailyReward.CheckDailyReward(() => noReward = true);
         EngineLoop.Run(5);
@@ -114,22 +95,22 @@ public class BetweenBattlesTests : GameTest
         Player.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
         DailyReward.CheckDailyReward(null);
         EngineLoop.Run(5);
-        Assert.Null(Open<DailyRewardPanel>());
+        Assert.Null(Panel<DailyRewardPanel>());
     }
 
     [Fact]
     public void CollectionShowsTheOwnedCharactersAndASecondTapOpensTheirDetails()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         Assert.NotNull(TapInCollection("NURSE"));
-        IEnumerable<string> shown = Open<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>()
+        IEnumerable<string> shown = Panel<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>()
             .Where(view => view.CurrentCharacterModel != null).Select(view => view.CurrentCharacterModel.ID);
         Assert.Equal(new[] { "AARAV_BARISTA", "INTERN", "NURSE" }, shown.OrderBy(id => id));
 
         TapInCollection("NURSE");
 
-        Assert.Null(Open<SelectCharacterPanel>());
-        BaseParamsView stats = Field<BaseParamsView>(Open<CharacterDetailInfoPanel>(), "baseParamsView");
+        Assert.Null(Panel<SelectCharacterPanel>());
+        BaseParamsView stats = Field<BaseParamsView>(Panel<CharacterDetailInfoPanel>(), "baseParamsView");
         TextMeshProUGUI[] hp = stats.GetInfoBaseGOById(1).GetComponentsInChildren<TextMeshProUGUI>();
         Assert.Equal(new[] { "HP:", "100" }, hp.Select(text => text.text));
     }
@@ -137,7 +118,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void DetailStatsAreGreenAboveTheFirstLevelWhiteWhenEqualAndRedBelow()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         SettingsProvider.Instance.Actors.GetActorModelByIdAndLevel("INTERN", 1).Speed -= 0.5f;
         CharacterDetailInfoPanel details = ScreenController.Instance.Show<CharacterDetailInfoPanel>().Init(new CharacterModel("INTERN", 1, 1));
         BaseParamsView stats = Field<BaseParamsView>(details, "baseParamsView");
@@ -153,7 +134,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void SorterPutsSquadBonusCharactersFirstThenOrdersOrFiltersByTheChoice()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         List<CharacterModel> characters = new[] { "NURSE", "MasterOV_fireman", "INTERN", "MasterOV_chef", "SCIENTIST" }
             .Select(id => new CharacterModel(id)).ToList();
         var bonus = new HashSet<CharacterModel> { characters[2] };
@@ -173,7 +154,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void UpgradingToTheLastLevelSellsTheDuplicatesLeftAndThePanelClosesAfterShowingThem()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         AddCopies("AARAV_BARISTA", 8);
         Player.AddCash(new Cash(850, 0));
         int coins = Player.Cash.Coins;
@@ -182,29 +163,29 @@ public class BetweenBattlesTests : GameTest
         for (int level = 1; level <= 3; level++)
         {
             actions.OnUpgadeButtonClick();
-            Open<UpgradeActorPopup>().OnOk();
+            Panel<UpgradeActorPopup>().OnOk();
             Assert.Equal(level, Player.Characters.GetCharacterById("AARAV_BARISTA").Level);
         }
 
         Assert.Equal(1, Player.Characters.GetCharacterById("AARAV_BARISTA").Count);
         Assert.Equal(coins - 850 + 2 * 80, Player.Cash.Coins);
-        Animator animator = Field<Animator>(Open<ActorDublicatePanel>(), "animator");
+        Animator animator = Field<Animator>(Panel<ActorDublicatePanel>(), "animator");
         animator.GetBehaviour<StateCallbackAddCash>().OnStateEnter(animator, default(AnimatorStateInfo), 0);
-        RunUntil(() => Open<ActorDublicatePanel>() == null);
+        RunUntil(() => Panel<ActorDublicatePanel>() == null);
     }
 
     [Fact]
     public void UpgradeShortOfCoinsPaysTheRestInGemsOrOffersTheShopWhenGemsFallShortToo()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         CharacterModel intern = Player.Characters.GetCharacterById("INTERN");
         AddCopies("INTERN", 1);
         Player.RemoveCash(new Cash(Player.Cash.Coins - 30, 0));
         int gems = Player.Cash.Gems;
 
         InventoryManager.CharacterUpgadeFlow("INTERN", null);
-        Open<ConfirmPopupPanel>().OnOk();
-        Open<UpgradeActorPopup>().OnOk();
+        Panel<ConfirmPopupPanel>().OnOk();
+        Panel<UpgradeActorPopup>().OnOk();
 
         Assert.Equal(1, intern.Level);
         Assert.Equal(0, Player.Cash.Coins);
@@ -212,20 +193,20 @@ public class BetweenBattlesTests : GameTest
 
         AddCopies("INTERN", 2);
         InventoryManager.CharacterUpgadeFlow("INTERN", null);
-        Assert.Null(Open<UpgradeActorPopup>());
-        Open<ConfirmPopupPanel>().OnCancel();
+        Assert.Null(Panel<UpgradeActorPopup>());
+        Panel<ConfirmPopupPanel>().OnCancel();
         Assert.Equal(1, intern.Level);
     }
 
     [Fact]
     public void SellingDuplicatesPaysTheirPriceAndKeepsOneCopy()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         AddCopies("INTERN", 3);
         int coins = Player.Cash.Coins;
 
         TapInCollection("INTERN").OnSellDublicatesButtonClick();
-        Open<ConfirmPopupPanel>().OnOk();
+        Panel<ConfirmPopupPanel>().OnOk();
 
         Assert.Equal(1, Player.Characters.GetCharacterById("INTERN").Count);
         Assert.Equal(coins + 3 * 10, Player.Cash.Coins);
@@ -234,7 +215,7 @@ public class BetweenBattlesTests : GameTest
     [Fact]
     public void EverySaleIsPaidAtTheConfiguredPriceAndNothingIsOfferedWithoutDuplicates()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         CharacterModel nurse = Player.Characters.GetCharacterById("NURSE");
         CharacterDetailInfoPanel details = ScreenController.Instance.Show<CharacterDetailInfoPanel>().Init(nurse);
         foreach (int copies in new[] { 3, 2 })
@@ -242,18 +223,18 @@ public class BetweenBattlesTests : GameTest
             AddCopies("NURSE", copies);
             int coins = Player.Cash.Coins;
             details.OnSellButtonClick();
-            Open<ConfirmPopupPanel>().OnOk();
+            Panel<ConfirmPopupPanel>().OnOk();
             Assert.Equal(coins + copies * 10, Player.Cash.Coins);
         }
 
         details.OnSellButtonClick();
-        Assert.Null(Open<ConfirmPopupPanel>());
+        Assert.Null(Panel<ConfirmPopupPanel>());
     }
 
     [Fact]
     public void DeadCharactersAreRevivedForCoinsOrHaveTheirTimerCutOnceByAVideo()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         Player.Characters.DieInBattle("NURSE");
         Player.Characters.DieInBattle("INTERN");
         CharacterModel nurse = Player.Characters.GetCharacterById("NURSE");
@@ -262,42 +243,42 @@ public class BetweenBattlesTests : GameTest
         int price = nurse.DeathTimerRestorePrice.Coins;
 
         TapInCollection("NURSE").OnUseDeathTicketButtonClick();
-        Open<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
+        Panel<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
 
         Assert.False(nurse.IsDead());
         Assert.Equal(coins - price, Player.Cash.Coins);
 
         TapInCollection("INTERN").OnUseDeathTicketButtonClick();
         int seconds = intern.SecondsToResurect();
-        Field<VideoDeathTicketButton>(Open<SelectDeathTicketPanel>(), "videoTicketButton").OnTicketButtonClick();
+        Field<VideoDeathTicketButton>(Panel<SelectDeathTicketPanel>(), "videoTicketButton").OnTicketButtonClick();
         RunUntil(() => intern.VideoReductionUsed);
 
         Assert.True(intern.IsDead());
         Assert.InRange(seconds - intern.SecondsToResurect(), 180, 182);
-        Open<SelectCharacterPanel>().OnUseDeathTicketButtonClick();
+        Panel<SelectCharacterPanel>().OnUseDeathTicketButtonClick();
         EngineLoop.Run(1);
-        Assert.False(Field<VideoDeathTicketButton>(Open<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
+        Assert.False(Field<VideoDeathTicketButton>(Panel<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
     }
 
     [Fact]
     public void CoinRevivalNeedsNoGemsAndShortCoinsOfferTheShopInstead()
     {
-        StartToCityMap();
+        StartToCityMap(true);
         Player.RemoveCash(new Cash(0, Player.Cash.Gems));
         Player.Characters.DieInBattle("NURSE");
         CharacterModel nurse = Player.Characters.GetCharacterById("NURSE");
         CharacterDetailInfoPanel details = ScreenController.Instance.Show<CharacterDetailInfoPanel>().Init(nurse);
 
         details.OnResurectButtonClick();
-        Open<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
+        Panel<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
         Assert.False(nurse.IsDead());
 
         Player.RemoveCash(new Cash(Player.Cash.Coins - 10, 0));
         Player.Characters.DieInBattle("NURSE");
         details.OnResurectButtonClick();
-        Open<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
+        Panel<SelectDeathTicketPanel>().TicketButton.OnTicketButtonClick();
         Assert.True(nurse.IsDead());
-        Assert.NotNull(Open<ConfirmPopupPanel>());
+        Assert.NotNull(Panel<ConfirmPopupPanel>());
         Assert.Equal(10, Player.Cash.Coins);
     }
 }

@@ -14,17 +14,10 @@ public class OnlineTests : GameTest
     /// <summary>A returning player past the tutorials, on the city map and logged in.</summary>
     private static CityMapPanel StartAtCityMap()
     {
-        PlayerPrefs.SetInt("@@tutorial", 6);
         PlayerPrefs.SetInt("@@tutorialStep2", 1);
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null && AccountManager.UserLogedIn);
-        EngineLoop.Run(5);
-        return ScreenController.Instance.GetExistPanel<CityMapPanel>();
-    }
-
-    private static T Top<T>() where T : BasePanel
-    {
-        return Assert.IsType<T>(ScreenController.Instance.GetTop());
+        CityMapPanel map = StartToCityMap(true);
+        RunUntil(() => AccountManager.UserLogedIn);
+        return map;
     }
 
     private static bool Shows(BasePanel panel, string text)
@@ -34,7 +27,7 @@ public class OnlineTests : GameTest
 
     private static void Type(string name)
     {
-        InputPopupPanel prompt = Top<InputPopupPanel>();
+        InputPopupPanel prompt = Assert.IsType<InputPopupPanel>(ScreenController.Instance.GetTop());
         prompt.GetComponentsInChildren<TMP_InputField>(true)[0].text = name;
         prompt.OnOk();
         EngineLoop.Run(3);
@@ -55,7 +48,7 @@ public class OnlineTests : GameTest
         for (int i = 0; i < slots; i++)
         {
             cards[i].OnClickSlotButton();
-            Top<ActorSelectPanel>().GetCorrectCharacter(1).OnSelectCardClick();
+            Assert.IsType<ActorSelectPanel>(ScreenController.Instance.GetTop()).GetCorrectCharacter(1).OnSelectCardClick();
         }
     }
 
@@ -76,7 +69,7 @@ public class OnlineTests : GameTest
 
     private static ConfirmPopupPanel Popup(StringKey key, params object[] args)
     {
-        ConfirmPopupPanel popup = Top<ConfirmPopupPanel>();
+        ConfirmPopupPanel popup = Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
         Assert.True(Shows(popup, LocalizationProvider.GetString(key, args)), key + " not shown");
         return popup;
     }
@@ -111,7 +104,7 @@ public class OnlineTests : GameTest
         tab.OnSpeedupButton();
         EngineLoop.Run(3);
 
-        ESportRewardPanel rewards = Top<ESportRewardPanel>();
+        ESportRewardPanel rewards = Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop());
         int rating = PlayerData.Instance.DataModel.ESportsRaiting.GetRaiting("ESport_1");
         Assert.True(Shows(rewards, LocalizationProvider.GetString(StringKey.ESPORT_RESULT_RAITING, rating)));
         Assert.Equal(EsportState.SetupEsport, tab.State);
@@ -125,10 +118,10 @@ public class OnlineTests : GameTest
         ESportTabElement tab = StartBasicTournament(map);
         tab.OnSpeedupButton();
         EngineLoop.Run(3);
-        Top<ESportRewardPanel>().OnCollectButton();
+        Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop()).OnCollectButton();
 
         ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnLeaderboardClick();
-        LeaderboardPanel board = Top<LeaderboardPanel>();
+        LeaderboardPanel board = Assert.IsType<LeaderboardPanel>(ScreenController.Instance.GetTop());
         board.OnBasicTabActivated();
         LeaderboardTabView view = board.GetComponentsInChildren<LeaderboardTabView>(true)[0];
         view.OnAllTimeTabActicatad();
@@ -146,7 +139,7 @@ public class OnlineTests : GameTest
         CityMapPanel map = StartAtCityMap();
         map.OnSettingsButtonClicked();
         ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
-        AccountPanel account = Top<AccountPanel>();
+        AccountPanel account = Assert.IsType<AccountPanel>(ScreenController.Instance.GetTop());
         account.OnGameCenterConnectButtonClick();
         EngineLoop.Run(3);
         ConfirmPopupPanel failed = Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GAME_CENTER));
@@ -160,7 +153,7 @@ public class OnlineTests : GameTest
         RunUntil(() => PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
 
         account.OnGoogleConnectButtonClick();
-        Top<ConfirmPopupPanel>().OnCancel();
+        Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnCancel();
         RunUntil(() => !PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
         Popup(StringKey.ACCOUNT_SUCCESS_UNLINKED, LocalizationProvider.GetString(StringKey.GOOGLE));
     }
@@ -175,7 +168,7 @@ public class OnlineTests : GameTest
         Type("bullshit");
         Popup(StringKey.ESPORT_PROFANE_NAME_DESCRIPTION, "bullshit").OnOk();
 
-        Top<InputPopupPanel>().OnCancel();
+        Assert.IsType<InputPopupPanel>(ScreenController.Instance.GetTop()).OnCancel();
 
         Assert.True(string.IsNullOrEmpty(PlayerData.Instance.AccountManager.DisplayName));
         Assert.Null(ScreenController.Instance.GetExistPanel<ESportPanelNew>());
@@ -229,7 +222,7 @@ public class OnlineTests : GameTest
         NewProcess();
         map = StartAtCityMap();
         map.OnESportButtonClicked();
-        ESportPanelNew panel = Top<ESportPanelNew>();
+        ESportPanelNew panel = Assert.IsType<ESportPanelNew>(ScreenController.Instance.GetTop());
         Assert.Equal(EsportState.InProcess, panel.SelectedESportTab.State);
         Assert.Equal(squad, Record("ESport_1").actorsIds);
 
@@ -237,13 +230,13 @@ public class OnlineTests : GameTest
         Record("ESport_1").endsAt = TimeUtil.GetTimeFromDateInSeconds(TimeUtil.UtcNow) - 1;
         panel.OnClickBackButton();
         map.OnESportButtonClicked();
-        tab = Top<ESportPanelNew>().SelectedESportTab;
+        tab = Assert.IsType<ESportPanelNew>(ScreenController.Instance.GetTop()).SelectedESportTab;
         Assert.Equal(EsportState.ReadyToComplite, tab.State);
         int coins = Coins;
         tab.OnCollectButtonClick();
         EngineLoop.Run(3);
 
-        Top<ESportRewardPanel>();
+        Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop());
         Assert.Equal(EsportState.SetupEsport, tab.State);
         Assert.Equal(coins + Awarded("CoinsAwarded"), Coins);
     }
@@ -265,7 +258,7 @@ public class OnlineTests : GameTest
         Popup(StringKey.NOT_ENOUGH_CASH_USE_GEMS, new Cash(0, 1)).OnOk();
         EngineLoop.Run(3);
 
-        Top<ESportRewardPanel>();
+        Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop());
         Assert.Equal(Awarded("CoinsAwarded"), Coins);
         Assert.Equal(Awarded("GemsAwarded"), Gems);
     }
@@ -275,7 +268,7 @@ public class OnlineTests : GameTest
     {
         CityMapPanel map = StartAtCityMap();
         OpenTournaments(map, "Gamer One").OnLeaderboardClick();
-        LeaderboardPanel board = Top<LeaderboardPanel>();
+        LeaderboardPanel board = Assert.IsType<LeaderboardPanel>(ScreenController.Instance.GetTop());
         board.OnGoatTabActivated();
         LeaderboardTabView view = board.GetComponentsInChildren<LeaderboardTabView>(true)[0];
         view.OnDailyTabActicatad();
@@ -326,7 +319,7 @@ public class OnlineTests : GameTest
         CityMapPanel map = StartAtCityMap();
         map.OnSettingsButtonClicked();
         ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
-        AccountPanel account = Top<AccountPanel>();
+        AccountPanel account = Assert.IsType<AccountPanel>(ScreenController.Instance.GetTop());
         account.OnGoogleConnectButtonClick();
         Popup(StringKey.REQUIRE_GPG_DESC).OnOk();
         Assert.Equal("market://details?id=com.google.android.play.games", Application.LastOpenedURL);
@@ -339,7 +332,7 @@ public class OnlineTests : GameTest
         EngineLoop.Run(3);
         Popup(StringKey.ACCOUNT_FAIL_SYNC_SERVER);
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
-        Top<ConfirmPopupPanel>().OnOk();
+        Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnOk();
         EngineLoop.Run(5);
 
         Popup(StringKey.ACCOUNT_SUCCESS_SYNC_SERVER);

@@ -20,19 +20,6 @@ public class ServicesTests : GameTest
     /// <summary>The platform account of this test's player.</summary>
     private readonly string player = Guid.NewGuid().ToString("N");
 
-    private static CityMapPanel StartToMap()
-    {
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
-        EngineLoop.Run(5);
-        return ScreenController.Instance.GetExistPanel<CityMapPanel>();
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
     private static List<RSSVideoCard> OpenTheatre(CityMapPanel _map)
     {
         _map.OnRSSTheatreButtonClicked();
@@ -63,7 +50,7 @@ public class ServicesTests : GameTest
     public void WatchingATheatreVideoEarnsTheAchievementOnceAndReportsItToThePlatform()
     {
         Social.SignInForTest(player);
-        List<RSSVideoCard> cards = OpenTheatre(StartToMap());
+        List<RSSVideoCard> cards = OpenTheatre(StartToCityMap());
 
         cards[0].OnButtonClick();
         Assert.Equal(1, Achievement(AchievementType.VideoInTheater));
@@ -74,14 +61,14 @@ public class ServicesTests : GameTest
         // Done: neither another video now nor after a restart counts again.
         cards[1].OnButtonClick();
         NewProcess();
-        OpenTheatre(StartToMap())[0].OnButtonClick();
+        OpenTheatre(StartToCityMap())[0].OnButtonClick();
         Assert.Equal(1, Achievement(AchievementType.VideoInTheater));
     }
 
     [Fact]
     public void TheFirstTutorialEventReachesPlayFabUnityAnalyticsAndFirebase()
     {
-        StartToMap();
+        StartToCityMap();
 
         Assert.Contains(UnityAnalytics.Events, e => e.Key == "tutorial_started");
         Assert.Contains(FirebaseAnalytics.Events, e => e.Key == "tutorial_started");
@@ -92,7 +79,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void TheTheatreListsTheServersVideosNewestFirstAndOpensTheTappedOne()
     {
-        List<RSSVideoCard> cards = OpenTheatre(StartToMap());
+        List<RSSVideoCard> cards = OpenTheatre(StartToCityMap());
 
         Assert.Equal(new[] { "E-sport finals highlights", "Squad tactics for beginners" }, cards.Select(c => Field<TextMeshProUGUI>(c, "videoTitle").text));
         cards[1].OnButtonClick();
@@ -102,7 +89,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void ABattleIsRecordedAndItsReplayShown()
     {
-        OpenTheatre(StartToMap());
+        OpenTheatre(StartToCityMap());
         EveryplayWraper recorder = EveryplayWraper.Instance;
         Assert.True(recorder.RecordIsSuported);
 
@@ -126,7 +113,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void RemindersAreScheduledWhenTheAppGoesToTheBackgroundAndClearedOnReturn()
     {
-        StartToMap();
+        StartToCityMap();
         Assert.Equal("ClearShowingNotifications", AndroidJavaObject.NotificationCalls[0].Key);
         AndroidJavaObject.NotificationCalls.Clear();
 
@@ -144,7 +131,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void ADynamicLinkThatOpensTheAppIsReceived()
     {
-        StartToMap();
+        StartToCityMap();
         var logs = new List<string>();
         Application.logMessageReceived += (text, stack, type) => logs.Add(text);
 
@@ -158,7 +145,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void AnAchievementEarnedSignedOutIsReportedOnlyWhenReplayedAfterSignIn()
     {
-        OpenTheatre(StartToMap())[0].OnButtonClick();
+        OpenTheatre(StartToCityMap())[0].OnButtonClick();
         Assert.Equal(1, Achievement(AchievementType.VideoInTheater));
 
         Social.SignInForTest(player);
@@ -172,7 +159,7 @@ public class ServicesTests : GameTest
     public void EveryTournamentMustBeLaunchedOnceForTheArenaAchievement()
     {
         Social.SignInForTest(player);
-        StartToMap();
+        StartToCityMap();
 
         foreach (string id in new[] { "ESport_1", "ESport_1", "ESport_3", "ESport_0", "ESport_x" })
         {
@@ -190,7 +177,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void RoundAchievementsCountOnlyTheirOwnKindOfRound()
     {
-        StartToMap();
+        StartToCityMap();
         SquadBonusModel bonus = SettingsProvider.Instance.SquadsBonus.ListOfSquadBonus[0];
 
         EventsSystem.ProccessEvent(new RoundStartStatisticEvent { startBonues = new SquadBonusMatchModel(bonus, 3) });
@@ -218,7 +205,7 @@ public class ServicesTests : GameTest
         Assert.Equal(PlayFab.PlayFabErrorCode.ServiceUnavailable, error.Error);
         Assert.Empty(UnityAnalytics.Events);
 
-        StartToMap();
+        StartToCityMap();
         bool posted = false;
         var body = new Dictionary<string, object> { { "Count", 3 }, { "Power", 1.5f }, { "Big", 7UL }, { "Bonus", null }, { "Name", "x" } };
         PlayfabWrapper.PostCustomEvent("custom", body, r => posted = true);
@@ -232,7 +219,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void TheTheatreShowsANoticeForMissingOrBadVideosAndSortsUndatedOnesLast()
     {
-        CityMapPanel map = StartToMap();
+        CityMapPanel map = StartToCityMap();
         string titleData = Path.Combine(dataFolder, "server", "TitleData.json");
         Func<string, string> open = data =>
         {
@@ -260,7 +247,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void TheTheatreOffersARetryWhenTheServerIsUnreachable()
     {
-        CityMapPanel map = StartToMap();
+        CityMapPanel map = StartToCityMap();
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
         Assert.Empty(OpenTheatre(map));
         EngineLoop.Run(10);
@@ -276,7 +263,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void RecordingTurnedOffInSettingsRecordsNothing()
     {
-        CityMapPanel map = StartToMap();
+        CityMapPanel map = StartToCityMap();
         map.OnSettingsButtonClicked();
         EngineLoop.Run(2);
         SettingsMenuPanel settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
@@ -292,7 +279,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void RemindersFollowTheLatestTournamentAndRevivalAndSkipAnOverdueDailyReward()
     {
-        StartToMap();
+        StartToCityMap();
         PlayerDataModel data = PlayerData.Instance.DataModel;
         long now = TimeUtil.GetTimeFromDateInSeconds(DateTime.UtcNow);
         data.ESports.EsportsRecords.Add(new ESportsRecord { ID = "ESport_1", endsAt = now - 60 });

@@ -14,32 +14,6 @@ public class ShopAndSquadTests : GameTest
         get { return PlayerData.Instance.DataModel; }
     }
 
-    private static CityMapPanel StartToCityMap()
-    {
-        PlayerPrefs.SetInt("@@tutorial", 6);
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null && !PlayerParcelsKeeper.IsWaitingParcel);
-        EngineLoop.Run(5);
-        return ScreenController.Instance.GetExistPanel<CityMapPanel>();
-    }
-
-    private static T Panel<T>() where T : BasePanel
-    {
-        return ScreenController.Instance.GetExistPanel<T>();
-    }
-
-    /// <summary>A serialized field the prefab wires, read as the panel holds it.</summary>
-    private static T Field<T>(object owner, string name)
-    {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-                return (T)field.GetValue(owner);
-        }
-        throw new MissingFieldException(owner.GetType().Name, name);
-    }
-
     /// <summary>Title of the popup on top, or null when none is open.</summary>
     private static string PopupTitle()
     {
@@ -71,7 +45,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void TappedParcelIsUnlockedOnTheServerAndItsRewardsAreGrantedAndShown()
     {
-        CityMapPanel map = StartToCityMap();
+        CityMapPanel map = StartToCityMap(true);
         int tickets = Player.Tickets.GetTicketsCount(TicketType.ESport_1);
         Assert.False(Player.Characters.HasCharacterById("SCIENTIST"));
 
@@ -93,11 +67,11 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void ContainerLeftOnTheServerByAnInterruptedOpenIsGrantedAtTheNextStart()
     {
-        TapFirstParcelOpen(StartToCityMap());
+        TapFirstParcelOpen(StartToCityMap(true));
         // The app is killed before the server's answer arrives.
         NewProcess();
 
-        StartToCityMap();
+        StartToCityMap(true);
         Assert.True(Player.Characters.HasCharacterById("SCIENTIST"));
         Assert.Equal(0, Player.Parcels.Count);
         Assert.Equal(LocalizationProvider.GetString(StringKey.PARCEL_REWARD_FROM_INVENTORY_TITLE), PopupTitle());
@@ -106,7 +80,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void RewardsOfAParcelWhosePanelWasClosedMeanwhileAreListedInAPopup()
     {
-        ParcelOpenPanel panel = TapFirstParcelOpen(StartToCityMap());
+        ParcelOpenPanel panel = TapFirstParcelOpen(StartToCityMap(true));
         panel.Close();
         RunUntil(() => PopupTitle() != null);
 
@@ -117,7 +91,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void ParcelIsGivenBackWhenTheServerCannotBeReached()
     {
-        CityMapPanel map = StartToCityMap();
+        CityMapPanel map = StartToCityMap(true);
         SetOffline(true);
         TapFirstParcelOpen(map);
         RunUntil(() => PopupTitle() != null);
@@ -138,7 +112,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void ShopSellsCoinsForGemsAndParcelsAndTicketsForTheirPrice()
     {
-        StartToCityMap().OnShopButtonClicked();
+        StartToCityMap(true).OnShopButtonClicked();
         Player.AddCash(new Cash(0, 30));
         Cash before = new Cash(Player.Cash);
 
@@ -156,7 +130,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void ShopItemBeyondThePlayersMeansIsRefusedAndNothingIsTaken()
     {
-        StartToCityMap().OnShopButtonClicked();
+        StartToCityMap(true).OnShopButtonClicked();
         Cash before = new Cash(Player.Cash);
 
         Card("FEATURED_1").OnBuyItemClick();
@@ -171,7 +145,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void RealMoneyItemGrantsOnlyAPaidPurchase()
     {
-        StartToCityMap().OnShopButtonClicked();
+        StartToCityMap(true).OnShopButtonClicked();
         int gems = Player.Cash.Gems;
 
         Card("GEMS_1").OnBuyItemClick();
@@ -201,7 +175,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void RedeemCodeGrantsItsParcelOnceWhateverTheCase()
     {
-        StartToCityMap().OnInventoryButtonClicked();
+        StartToCityMap(true).OnInventoryButtonClicked();
 
         EnterCode(" Welcome ");
         Assert.Equal(LocalizationProvider.GetString(StringKey.INPUT_REDEEM_USED_TITLE), PopupTitle());
@@ -213,14 +187,14 @@ public class ShopAndSquadTests : GameTest
         Assert.Equal(2, Player.Parcels.Count);
 
         NewProcess();
-        StartToCityMap();
+        StartToCityMap(true);
         Assert.True(Player.UsedRedemCodes.AlreadyUsedCode("welcome"));
     }
 
     [Fact]
     public void EmptyUnknownOrUnsentCodesGrantNothing()
     {
-        StartToCityMap().OnInventoryButtonClicked();
+        StartToCityMap(true).OnInventoryButtonClicked();
 
         EnterCode("   ");
         Assert.Equal(LocalizationProvider.GetString(StringKey.INPUT_REDEEM_EMPTY_TITLE), PopupTitle());
@@ -255,7 +229,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void FirstRollIsFreeThenEachRerollCostsTheNextPriceAndTheRollIsKept()
     {
-        RollPanel roll = OpenRoll(StartToCityMap());
+        RollPanel roll = OpenRoll(StartToCityMap(true));
         Assert.False(roll.RerollButton.activeSelf);
         Cash start = new Cash(Player.Cash);
 
@@ -278,7 +252,7 @@ public class ShopAndSquadTests : GameTest
     [Fact]
     public void RerollPastThePriceTableKeepsTheLastPriceAndIsRefusedWithoutTheMeans()
     {
-        RollPanel roll = OpenRoll(StartToCityMap());
+        RollPanel roll = OpenRoll(StartToCityMap(true));
         Roll(roll);
         PlayerDataRollLevelModel saved = InventoryManager.GetCurrentRollDataForLevel("Office");
         saved.Count = 6;
@@ -298,7 +272,7 @@ public class ShopAndSquadTests : GameTest
 
     private static SelectSquadPanel OpenSquad()
     {
-        RollPanel roll = OpenRoll(StartToCityMap());
+        RollPanel roll = OpenRoll(StartToCityMap(true));
         Roll(roll);
         roll.OnSelectSquadButtonClick();
         return Panel<SelectSquadPanel>();

@@ -132,6 +132,52 @@ public abstract class GameTest : IDisposable
         EngineLoop.Run(frames);
     }
 
+    /// <summary>
+    /// Starts the game and runs until the city map is open with the login and the parcel check
+    /// settled; a returning player has finished the main tutorial.
+    /// </summary>
+    protected static CityMapPanel StartToCityMap(bool tutorialDone = false)
+    {
+        if (tutorialDone)
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+        }
+        StartGame(0);
+        RunUntil(() => Panel<CityMapPanel>() != null && !PlayerParcelsKeeper.IsWaitingParcel);
+        EngineLoop.Run(5);
+        return Panel<CityMapPanel>();
+    }
+
+    /// <summary>The open panel of that type, or null.</summary>
+    protected static T Panel<T>() where T : BasePanel
+    {
+        return ScreenController.Instance == null ? null : ScreenController.Instance.GetExistPanel<T>();
+    }
+
+    /// <summary>A field as the scene or prefab holds it, whatever its access.</summary>
+    protected static T Field<T>(object owner, string name)
+    {
+        return (T)FieldOf(owner, name).GetValue(owner);
+    }
+
+    protected static void SetField(object owner, string name, object value)
+    {
+        FieldOf(owner, name).SetValue(owner, value);
+    }
+
+    private static FieldInfo FieldOf(object owner, string name)
+    {
+        for (Type type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+        throw new MissingFieldException(owner.GetType().Name, name);
+    }
+
     /// <summary>Runs frames until the condition holds; fails after the limit.</summary>
     protected static void RunUntil(Func<bool> condition, int limit = 600)
     {

@@ -30,24 +30,6 @@ public class ToolsTests : GameTest
         base.Dispose();
     }
 
-    private static CityMapPanel StartToCityMap()
-    {
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
-        return ScreenController.Instance.GetExistPanel<CityMapPanel>();
-    }
-
-    /// <summary>A serialized field, as the prefab or scene holds it.</summary>
-    private static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
     /// <summary>The volume sliders call their panel back on every change, as the prefab wires them.</summary>
     private static SettingsMenuPanel OpenSettings(CityMapPanel cityMap)
     {
