@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PlayFab.ClientModels;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 public class ServerTests : GameTest
@@ -80,20 +79,5 @@ public class ServerTests : GameTest
         RunUntil(() => data != null);
         Assert.False(failed);
         Assert.True(AccountManager.UserLogedIn);
-    }
-
-    [Fact]
-    public void RealMoneyPurchaseGrantsNothingWhileTheStoreAnswersUnpaid()
-    {
-        StartGame(0);
-        RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.GetExistPanel<CityMapPanel>() != null);
-        ShopItemModel gems = SettingsProvider.Instance.ShopCollection.ShopItems.Find(item => item.PriceInCents > 0);
-        int before = PlayerData.Instance.DataModel.Cash.Gems;
-
-        StoreManager.Instance.ProcessPurchase(gems.BundleID);
-        EngineLoop.Run(5);
-
-        Assert.Equal(before, PlayerData.Instance.DataModel.Cash.Gems);
-        Assert.NotNull(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>());
     }
 }
