@@ -7,16 +7,6 @@ using Xunit;
 
 public class TutorialTests : GameTest
 {
-    private static T Field<T>(object target, string name)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new System.MissingFieldException(name);
-    }
-
     private static TutorialPanel Panel()
     {
         return ScreenController.Instance.GetExistPanel<TutorialPanel>();
