@@ -76,8 +76,6 @@ public static class GameScenes
             mode.transform.SetParent(manager.transform, false);
             TutorialGameMode tutorialMode = mode.AddComponent<TutorialGameMode>();
             // The scene wires the box and the container it drops; the steps spawn the enemies.
-            Object.DestroyImmediate(tutorialMode.firstEnemy.gameObject);
-            Object.DestroyImmediate(tutorialMode.secondEnemy.gameObject);
             tutorialMode.containerTutorial = Resources.Load<GameObject>("Prefabs/Collectables/ContainerTutorial");
             tutorialMode.destructable = Object.Instantiate(Resources.Load<DamagableComponent>("Prefabs/TutorialDestructable"), mode.transform);
             SetField(gameManager, "gameMode", tutorialMode);
