@@ -205,6 +205,8 @@ public class FightTests : GameTest
         target.HealthComponent.healthChangedEvent += (percent, crit, delta, source) => critical = crit;
 
         attacker.attackableComponent.Attack(target.damagableComponent);
+        // The hit lands once the attack prefab's flight and hit have played.
+        RunUntil(() => critical, 60);
         float hurt = 100f + attacker.Model.Damage * manager.CriticalDamageCoef * 0.75f;
         Assert.Equal(hurt, target.HealthComponent.WantedHealtAmount);
         Assert.True(critical);
@@ -348,15 +350,15 @@ public class FightTests : GameTest
         Snake enemy = Squad(false, new Vector2(300, 0), "MasterOV_fireman", "BANKER_NPC");
         barista.damagableComponent.ReceiveDamage(-30f);
         nurse.damagableComponent.ReceiveDamage(-10f);
-        AbilitiesCollection abilities = SettingsProvider.Instance.Abilities;
-        Ability<HealerAbilityComponent>(nurse, abilities.GetAbilityById(nurse.Model.heallerAbilityId));
-        ShieldAbilityComponent shield = Ability<ShieldAbilityComponent>(enemy.HeadActor, abilities.GetAbilityById(enemy.HeadActor.Model.AbilityNameId));
+        // The members carry their abilities' prefabs, Ability-Healer and Ability-Shield.
+        ShieldAbilityComponent shield = enemy.HeadActor.GetComponentInChildren<ShieldAbilityComponent>();
 
         RunUntil(() => barista.HealthComponent.WantedHealtAmount > 70f);
         Assert.Equal(70f + nurse.Model.Damage, barista.HealthComponent.WantedHealtAmount);
         Assert.Equal(90f, nurse.HealthComponent.WantedHealtAmount);
-        Assert.All(enemy.ActorsInSnake, actor => Assert.Equal(20f, actor.damagableComponent.DefensePercent));
         RunUntil(() => player.ActorsInSnake.All(actor => actor.HealthComponent.WantedHealtAmount == 100f));
+        // Each cast lasts 3 s and adds up with those still running; the member behind joined after the first.
+        Assert.All(enemy.ActorsInSnake, actor => Assert.InRange(actor.damagableComponent.DefensePercent, 20f, 60f));
 
         Object.Destroy(shield.gameObject);
         RunUntil(() => enemy.ActorsInSnake.All(actor => actor.damagableComponent.DefensePercent == 0f), 200);

@@ -238,7 +238,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A prefab file gives the prefab's parts, and it carries nothing else: {"tag", "x", "y",
-        /// "components": {"Full.TypeName": {fields}}, "children": [{"name", and the same}]}.
+        /// "components": {"Full.TypeName": {fields}}, "children": [{"name", and the same}]}; a string
+        /// in an engine-object field names the part wired there: a child by path, else an asset.
         /// </summary>
         private static GameObject Prefab(string name, JObject data)
         {
@@ -251,13 +252,13 @@ namespace UnityEngine
                 component.Attach(prefab);
                 prefab.components.Add(component);
             }
-            for (int i = 0; i < parts.Count; i++)
-            {
-                Serializer.Describe(prefab.components[i + 1], parts[i].Value.ToString());
-            }
             foreach (JObject child in (data["children"] as JArray)?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
                 Prefab((string)child["name"], child).transform.SetParent(prefab.transform, false);
+            }
+            for (int i = 0; i < parts.Count; i++)
+            {
+                Serializer.Describe(prefab.components[i + 1], parts[i].Value.ToString());
             }
             return prefab;
         }

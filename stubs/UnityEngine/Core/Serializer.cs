@@ -159,6 +159,17 @@ namespace UnityEngine
             return viewOwner == null ? null : Placeholder(type, type.Name, viewOwner, 0, true);
         }
 
+        /// <summary>
+        /// What a string in an engine-object field of a prefab or view file names: a child of the
+        /// component's object by path, else an asset under Resources by path (another prefab).
+        /// </summary>
+        internal static object ViewPart(Type type, string path)
+        {
+            Transform child = viewOwner == null ? null : viewOwner.transform.Find(path);
+            if (child == null) return Resources.Load(path, type);
+            return type == typeof(GameObject) ? child.gameObject : (object)child.GetComponent(type);
+        }
+
         private static void Fill(object target, Component owner, int nesting)
         {
             foreach (FieldInfo f in SerializedFields(target.GetType()))
