@@ -38,7 +38,7 @@ public class BattleTests : GameTest
     /// A player past the tutorial picks the Office level, an Easy roll with the coins loot and the
     /// whole squad, and goes to battle.
     /// </summary>
-    private static void StartRound(GameObjective objective)
+    internal static void StartRound(GameObjective objective)
     {
         PlayerPrefs.SetInt("@@tutorial", 6);
         StartGame(0);
@@ -50,13 +50,13 @@ public class BattleTests : GameTest
         RunUntil(() => GameManager.Instance != null && Mode.MainSnake != null && Mode.MainSnake.ActorsInSnake.Count == 3);
     }
 
-    private static BaseActor[] Enemies()
+    internal static BaseActor[] Enemies()
     {
         return Mode.ActorsHolder.GetComponentsInChildren<BaseActor>().Where(a => a.Owner != null && !a.Owner.IsMainSnake).ToArray();
     }
 
     /// <summary>An attack deals the actor a lethal blow.</summary>
-    private static void Kill(BaseActor actor)
+    internal static void Kill(BaseActor actor)
     {
         actor.damagableComponent.ReceiveDamage(-100000f);
     }
@@ -84,21 +84,25 @@ public class BattleTests : GameTest
         RunUntil(() => SceneManager.GetActiveScene().name == "Main" && Panel<CityMapPanel>() != null && Panel<CityMapPanel>().IsShown);
     }
 
-    /// <summary>
-    /// The player steers at a point beside the enemy, turning along the longer side of the way there.
-    /// </summary>
+    /// <summary>The arrow a player presses to steer at a point, turning along the longer side of the way there.</summary>
+    internal static KeyCode ArrowToward(Vector2 point)
+    {
+        Vector2 way = point - (Vector2)Head.LocalPosition;
+        Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
+        bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
+        if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
+        {
+            across = !across;
+        }
+        return across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+    }
+
+    /// <summary>The player steers at a point beside the enemy.</summary>
     private static void SteerBeside(BaseActor enemy, float side, Func<bool> stop)
     {
         for (int i = 0; i < 200 && !stop(); i++)
         {
-            Vector2 way = (Vector2)(enemy.LocalPosition - Head.LocalPosition) + new Vector2(side, 0);
-            Vector2 moving = Head.WantedPosition - Head.CurrentPosition;
-            bool across = Mathf.Abs(way.x) > Mathf.Abs(way.y);
-            if (Vector2.Dot(moving, across ? new Vector2(way.x, 0) : new Vector2(0, way.y)) < 0)
-            {
-                across = !across;
-            }
-            Press(across ? (way.x > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow) : (way.y > 0 ? KeyCode.UpArrow : KeyCode.DownArrow));
+            Press(ArrowToward((Vector2)enemy.LocalPosition + new Vector2(side, 0)));
             EngineLoop.Run(5);
         }
     }

@@ -137,6 +137,44 @@ public class FightTests : GameTest
         return snake.ActorsInSnake.ElementAt(snake.Head == BaseSnake.SnakeHead.First ? index : snake.ActorsInSnake.Count - 1 - index);
     }
 
+    /// <summary>The point held inside the level's walls by the margin.</summary>
+    private static Vector2 OnMap(Vector2 point, float margin)
+    {
+        Vector4 bounds = GameManager.Instance.LevelBounds;
+        return new Vector2(Mathf.Clamp(point.x, bounds.x + margin, bounds.z - margin), Mathf.Clamp(point.y, bounds.w + margin, bounds.y - margin));
+    }
+
+    private readonly HashSet<KeyValuePair<BaseActor, BaseActor>> touching = new HashSet<KeyValuePair<BaseActor, BaseActor>>();
+
+    /// <summary>
+    /// The contacts the engine's physics reports as a member of the squad and another's come within
+    /// a tile: two heads collide, a head and a body member (a trigger) trigger; each side is told.
+    /// </summary>
+    private void ReportContacts(BaseSnake squad, BaseActor[] others)
+    {
+        foreach (BaseActor ours in squad.ActorsInSnake.ToArray())
+        {
+            foreach (BaseActor other in others.Where(other => other && ours))
+            {
+                var pair = new KeyValuePair<BaseActor, BaseActor>(ours, other);
+                if ((ours.CurrentPosition - other.CurrentPosition).sqrMagnitude >= 32 * 32)
+                {
+                    touching.Remove(pair);
+                }
+                else if (touching.Add(pair) && ours.IsHead && other.IsHead)
+                {
+                    ours.OnCollisionEnter2D(new Collision2D { collider = other.Collider });
+                    other.OnCollisionEnter2D(new Collision2D { collider = ours.Collider });
+                }
+                else if (touching.Contains(pair) && (ours.IsHead || other.IsHead))
+                {
+                    ours.OnTriggerEnter2D(other.Collider);
+                    other.OnTriggerEnter2D(ours.Collider);
+                }
+            }
+        }
+    }
+
     [Fact]
     public void SquadKillsTheEnemyHeadInFrontAndTheEnemyChainGoesOnBehindItsNextMember()
     {
@@ -404,6 +442,65 @@ public class FightTests : GameTest
         EngineLoop.Frame();
         Assert.False(wall);
         Assert.Same(tail, player.HeadActor);
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// In a round started from the city map the player goes after the nearest enemy squad, coming
+    /// up behind its tail (other squads coming near fall to blows dealt elsewhere), and the squad's
+    /// attacks, its attack prefab's flight and hit, wear it down until members fall and one drops a
+    /// coin, which the head picks up as the engine's trigger reports it. Contacts with that squad
+    /// are reported as the engine's physics would; the level's walls are not, so a squad gone off
+    /// the map is left for the next.
+    /// </summary>
+    [Fact]
+    public void InARoundTheSquadsAttacksFellEnemyMembersAndTheHeadPicksUpACoinOneDrops()
+    {
+        // The round's dice are seeded, so the fight plays the same each run.
+        Random.InitState(1);
+        BattleTests.StartRound(GameObjective.Survival);
+        manager = GameManager.Instance;
+        Snake player = manager.GameMode.MainSnake;
+        BaseSnake enemy = null;
+        bool behind = false;
+        int attacks = 0;
+        var fallen = new List<Vector2>();
+        var watched = new HashSet<BaseActor>();
+        CoinActor coin = null;
+        for (int i = 0; i < 3000 && (coin == null || attacks == 0); i++)
+        {
+            BaseActor[] enemies = BattleTests.Enemies();
+            if (enemy == null || enemy.ActorsInSnake.Count == 0 || OnMap(enemy.HeadActor.CurrentPosition, 0) != enemy.HeadActor.CurrentPosition)
+            {
+                enemy = enemies.Where(e => OnMap(e.CurrentPosition, 0) == e.CurrentPosition).OrderBy(e => (e.CurrentPosition - player.HeadActor.CurrentPosition).sqrMagnitude).FirstOrDefault()?.Owner;
+                behind = false;
+            }
+            foreach (BaseActor member in enemies.Where(e => e.Owner == enemy && watched.Add(e)))
+            {
+                member.HealthComponent.healthChangedEvent += (percent, critical, delta, by) => attacks += by && by.Owner == player && delta == by.Model.Damage ? 1 : 0;
+                member.Destroyed += (actor, reason) => fallen.Add(actor.Transform.position);
+            }
+            System.Array.ForEach(enemies.Where(e => e.Owner != enemy && (e.CurrentPosition - player.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
+            if (i % 5 == 0 && enemy != null && enemy.ActorsInSnake.Count > 1)
+            {
+                // To a point 150 px behind the tail, then at the tail.
+                Vector2 tail = Member(enemy, enemy.ActorsInSnake.Count - 1).LocalPosition;
+                Vector2 at = tail - 150 * ((Vector2)Member(enemy, enemy.ActorsInSnake.Count - 2).LocalPosition - tail).normalized;
+                behind |= (at - player.HeadActor.CurrentPosition).magnitude <= 48;
+                Input.ReleaseKeyForTest(BattleTests.ArrowToward(OnMap(behind ? tail : at, 64)));
+            }
+            EngineLoop.Frame();
+            ReportContacts(player, BattleTests.Enemies().Where(e => e.Owner == enemy).ToArray());
+            coin = Object.FindObjectsOfType<CoinActor>().FirstOrDefault(c => fallen.Any(at => (at - (Vector2)c.transform.position).sqrMagnitude < 1f));
+        }
+
+        Assert.NotNull(coin);
+        Assert.True(attacks > 0);
+        Assert.False(player.IsDead);
+        player.HeadActor.OnTriggerEnter2D(coin.GetComponent<Collider2D>());
+        Assert.Equal(10, manager.CoinsCollected);
+        Assert.False(coin.gameObject.activeSelf);
+        Assert.NotNull(GameObject.Find("LootCollectedVFX"));
         Assert.Empty(errors);
     }
 }

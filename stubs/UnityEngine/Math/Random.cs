@@ -4,7 +4,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random rng = new System.Random();
+        private static System.Random rng = new System.Random();
+
+        /// <summary>Seeds the generator: the same seed gives the same numbers again.</summary>
+        public static void InitState(int seed) => rng = new System.Random(seed);
 
         /// <summary>In [min, max); min when equal; in (max, min] when max is below min.</summary>
         public static int Range(int minInclusive, int maxExclusive)
