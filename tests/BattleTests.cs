@@ -226,22 +226,87 @@ public class BattleTests : GameTest
         Assert.All(PlayerData.Instance.DataModel.Characters.Characters, c => Assert.Equal(!victory, c.IsDead()));
     }
 
+    /// <summary>
+    /// A Payday round counts the coins the head picks up where enemies fell (each reported by its
+    /// trigger as the engine would on reaching it) and opens the exit at the goal; leaving pays
+    /// them out with the award.
+    /// </summary>
     [Fact]
-    public void TheBossObjectiveBringsTheGuardBossWhoFallsOnlyAfterHisMinionsAndHisMissiles()
+    public void APaydayRoundOpensTheExitOnceTheHeadHasPickedUpEnoughCoinsAndPaysThemOut()
+    {
+        StartRound(GameObjective.Payday);
+        int coins = PlayerData.Instance.DataModel.Cash.Coins;
+        Assert.Matches(@"^Collect coins: 0/(1\d\d|200)$", Objective);
+        int goal = int.Parse(Objective.Split('/')[1]);
+
+        // Every three seconds the squads in the field fall; the head gathers what they drop.
+        for (int i = 0; i < 3000 && UnityEngine.Object.FindObjectOfType<FinishPortalActor>() == null; i++)
+        {
+            if (i % 180 == 179)
+            {
+                Array.ForEach(Enemies().Where(e => e.Owner.ActorsInSnake.Contains(e)).ToArray(), Kill);
+            }
+            EngineLoop.Frame();
+            foreach (CoinActor coin in UnityEngine.Object.FindObjectsOfType<CoinActor>())
+            {
+                Head.OnTriggerEnter2D(coin.GetComponent<Collider2D>());
+            }
+        }
+        int collected = GameManager.Instance.CoinsCollected;
+        Assert.True(collected >= goal);
+        Assert.Equal("Leave through the portal!", Objective);
+        Assert.Equal(collected.ToString("000000"), Part<TextMeshProUGUI>(Panel<BattlePanel>(), "coinCountText").text);
+        Head.OnTriggerEnter2D(UnityEngine.Object.FindObjectOfType<FinishPortalActor>().GetComponent<Collider2D>());
+        BackToTheCity(Panel<EndGameplayPanel>());
+        Assert.True(PlayerData.Instance.DataModel.Cash.Coins >= coins + collected + 50);
+    }
+
+    /// <summary>
+    /// The boss objective brings the guard boss, who falls only after his minions and his
+    /// missiles; he runs and the office boss comes, shielded by his paperwork until it is torn
+    /// down; he runs and the DJ boss comes, who falls after his minions, the last, and the exit
+    /// opens.
+    /// </summary>
+    [Fact]
+    public void TheBossObjectiveBringsTheGuardTheOfficeAndTheDJBossEachBeatenAsHisDefenceFalls()
     {
         StartRound(GameObjective.Boss);
 
         KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<GuardBoss>() != null);
-        GuardBoss boss = UnityEngine.Object.FindObjectOfType<GuardBoss>();
+        GuardBoss guard = UnityEngine.Object.FindObjectOfType<GuardBoss>();
         RunUntil(() => Objective == "Defeat the boss's minions!");
-        Kill(boss);
-        Assert.False(boss.HealthComponent.Destroyed);
-
+        Kill(guard);
+        Assert.False(guard.HealthComponent.Destroyed);
         KillEnemiesUntil(() => Objective == "Survive the boss's attacks!");
         RunUntil(() => Objective == "Defeat the boss!", 2400);
-        Kill(boss);
+        Kill(guard);
+
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<OfficeBoss>() != null);
+        Assert.True(guard == null);
+        OfficeBoss office = UnityEngine.Object.FindObjectOfType<OfficeBoss>();
+        BossWallComponent[] walls = UnityEngine.Object.FindObjectsOfType<BossWallComponent>();
+        Assert.Equal(3, walls.Length);
+        Assert.Equal("Destroy the paperwork!", Objective);
+        Kill(office);
+        Assert.False(office.HealthComponent.Destroyed);
+        foreach (BossWallComponent wall in walls)
+        {
+            wall.GetComponent<DamagableComponent>().ReceiveDamage(-100000f);
+        }
+        Assert.Equal("Defeat the boss!", Objective);
+        Kill(office);
+
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<DJBoss>() != null);
+        Assert.True(office == null);
+        DJBoss dj = UnityEngine.Object.FindObjectOfType<DJBoss>();
+        Assert.Equal("Defeat the boss's minions!", Objective);
+        EngineLoop.Frame();
+        Kill(dj);
+        Assert.False(dj.HealthComponent.Destroyed);
+        KillEnemiesUntil(() => Objective == "Defeat the boss!");
+        Kill(dj);
         RunUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null, 300);
-        Assert.True(boss == null);
+        Assert.True(dj == null);
         Assert.Equal("Leave through the portal!", Objective);
     }
 

@@ -161,12 +161,16 @@ public class FightTests : GameTest
                 {
                     touching.Remove(pair);
                 }
-                else if (touching.Add(pair) && ours.IsHead && other.IsHead)
+                else if (!touching.Add(pair))
+                {
+                    continue;
+                }
+                else if (ours.IsHead && other.IsHead)
                 {
                     ours.OnCollisionEnter2D(new Collision2D { collider = other.Collider });
                     other.OnCollisionEnter2D(new Collision2D { collider = ours.Collider });
                 }
-                else if (touching.Contains(pair) && (ours.IsHead || other.IsHead))
+                else if (ours.IsHead || other.IsHead)
                 {
                     ours.OnTriggerEnter2D(other.Collider);
                     other.OnTriggerEnter2D(ours.Collider);
