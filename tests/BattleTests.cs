@@ -19,11 +19,6 @@ public class BattleTests : GameTest
         get { return Mode.MainSnakeHead; }
     }
 
-    private static T Panel<T>() where T : BasePanel
-    {
-        return ScreenController.Instance.GetExistPanel<T>();
-    }
-
     private static T Part<T>(Component owner, string field) where T : Component
     {
         return owner.transform.Find(field).GetComponent<T>();

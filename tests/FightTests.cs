@@ -12,27 +12,7 @@ using Xunit;
 /// </summary>
 public class FightTests : GameTest
 {
-    private readonly List<string> errors = new List<string>();
     private GameManager manager;
-
-    public FightTests()
-    {
-        Application.logMessageReceived += OnLog;
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    private void OnLog(string condition, string stack, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error)
-        {
-            errors.Add(condition + stack);
-        }
-    }
 
     /// <summary>The battle scene's GameManager, with its pool and damagable list as a round start leaves them.</summary>
     private void Battle()
@@ -460,8 +440,6 @@ public class FightTests : GameTest
     [Fact]
     public void InARoundTheSquadsAttacksFellEnemyMembersAndTheHeadPicksUpACoinOneDrops()
     {
-        // The round's dice are seeded, so the fight plays the same each run.
-        Random.InitState(1);
         BattleTests.StartRound(GameObjective.Survival);
         manager = GameManager.Instance;
         Snake player = manager.GameMode.MainSnake;
