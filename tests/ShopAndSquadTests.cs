@@ -161,6 +161,41 @@ public class ShopAndSquadTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt(StoreManager.FIRST_PURCHASE_KEY, 1));
     }
 
+    // ---- 11 Shop tabs
+
+    /// <summary>A tab of the shop's prefab, under the open shop panel, shown as its tab bar shows it.</summary>
+    private static T ShowTab<T>() where T : BaseShopTab
+    {
+        ShopPanel shop = Panel<ShopPanel>();
+        var tab = new GameObject(typeof(T).Name).AddComponent<T>();
+        tab.transform.SetParent(shop.transform, false);
+        tab.Show(shop);
+        return tab;
+    }
+
+    private static List<ShopItemCard> Cards(BaseShopTab tab)
+    {
+        return Field<ScrollRectExtentionShopModel>(tab, "shopItemScroll").UIElementList.Where(card => card.GetModel != null).ToList();
+    }
+
+    [Fact]
+    public void ShopTabsListTheirItemsAndBuyThroughTheirCards()
+    {
+        StartToCityMap(true).OnShopButtonClicked();
+        Assert.Empty(Cards(ShowTab<ShopGoodiesTab>()));
+        Assert.Empty(Cards(ShowTab<ShopParcelsTab>()));
+        ShopBundlesTab bundles = ShowTab<ShopBundlesTab>();
+        RunUntil(() => Cards(bundles).Count == 2);
+        Player.AddCash(new Cash(0, 30));
+        Cash before = new Cash(Player.Cash);
+
+        Cards(bundles).First(card => card.GetModel.ID == "BUNDLE_PARCELS").OnBuyItemClick();
+
+        Assert.Equal(before.Gems - 30, Player.Cash.Gems);
+        Assert.Equal(4, Player.Parcels.Count);
+        Assert.Empty(errors);
+    }
+
     // ---- 12 Redeem a code
 
     private static void EnterCode(string code)
