@@ -16,8 +16,8 @@ public class ActorResurrectedAchievementProcessor : BaseAchievementEventProcesso
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
 		ActorResurrectedEvent eventAsUpdated = (ActorResurrectedEvent)eventToProcess;
-		// Only resurrections of LowKey-rarity actors count.
-		if(eventAsUpdated.updatedActor.Rarity == ActorRarity.LowKey)
+		// Only resurrections of GOAT-rarity actors count.
+		if(eventAsUpdated.updatedActor.Rarity == ActorRarity.GOAT)
 		{
 			collected++;
 		}

@@ -17,8 +17,8 @@ public class GOATDropFromParcelAchievementProcessor : BaseAchievementEventProces
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
 		CharacterAddedEvent eventAsUpdated = (CharacterAddedEvent)eventToProcess;
-		// Only LowKey-rarity arrivals count.
-		if(eventAsUpdated.addecActor.Rarity == ActorRarity.LowKey)
+		// Only GOAT-rarity arrivals count.
+		if(eventAsUpdated.addecActor.Rarity == ActorRarity.GOAT)
 		{
 			collected++;
 		}

@@ -156,6 +156,26 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
+    public void TheGOATAchievementsCountOnlyGOATSquaddies()
+    {
+        CityMapPanel map = StartToCityMap(true);
+        map.subInventoryPanel.OnParcelElementClick();
+        for (int i = 0; i < 6; i++)
+            Panel<ParcelOpenPanel>().OnParcelClick();
+        RunUntil(() => PlayerData.Instance.DataModel.Characters.HasCharacterById("SCIENTIST"));
+        Assert.Equal(0, Achievement(AchievementType.GOATSquaddieDropFromParcel));
+        PlayerData.Instance.DataModel.Characters.OpenCharacter("MasterOV_squadTest", true);
+        Assert.Equal(1, Achievement(AchievementType.GOATSquaddieDropFromParcel));
+
+        foreach (string id in new[] { "SCIENTIST", "MasterOV_squadTest" })
+        {
+            ActorModel actor = SettingsProvider.Instance.Actors.GetActorModelByIdAndLevel(id, 0);
+            EventsSystem.ProccessEvent(new ActorResurrectedEvent { eventType = SystemEventType.Global, updatedActor = actor });
+        }
+        Assert.Equal(1, Achievement(AchievementType.ResurrectADeceasedGOAT));
+    }
+
+    [Fact]
     public void EveryTournamentMustBeLaunchedOnceForTheArenaAchievement()
     {
         Social.SignInForTest(player);
