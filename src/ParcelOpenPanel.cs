@@ -101,7 +101,7 @@ public class ParcelOpenPanel : BasePanel
         stateIndex = ParcelOpenState.Start;
         onClose = _onClose;
         modelToShow = _parcelModelToProcess;
-        modelProcessedId = modelToShow.ID;
+        modelProcessedId = modelToShow.ContainerName;
         onbackButtonClose = _onbackButtonClose;
 
         rawardsFXs[0] = revardsFXLeft;

@@ -54,6 +54,7 @@ public class ShopAndSquadTests : GameTest
         RunUntil(() => Player.Characters.HasCharacterById("SCIENTIST") && !PlayerParcelsKeeper.IsWaitingParcel);
 
         Assert.Equal(tickets + 1, Player.Tickets.GetTicketsCount(TicketType.ESport_1));
+        Assert.Equal("CONTAINER_TUTORIAL", UnityEngine.Analytics.Analytics.Events.Last(e => e.Key == "parcel_opened").Value["ParcelType"]);
         List<GachaRewardItem> shown = Field<List<GachaRewardItem>>(panel, "gachaRewardItem");
         Assert.Contains(LocalizationProvider.GetString(StringKey.NEW), Field<TMPro.TextMeshProUGUI>(shown[1], "rewardText").text);
         // The barista was owned already: after the reveal its duplicate is announced.
