@@ -53,6 +53,7 @@ public static class GameScenes
         new GameObject("SoundsPlayer").AddComponent<SoundsPlayer>();
         new GameObject("LocalPushNotificationsManager").AddComponent<LocalPushNotificationsManager>();
         new GameObject("DynamicLinksHandler").AddComponent<DynamicLinksHandler>();
+        new GameObject("EveryplayWraper").AddComponent<EveryplayWraper>();
 
         var main = new GameObject("MainController");
         main.SetActive(false);

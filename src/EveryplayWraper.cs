@@ -76,6 +76,7 @@ public class EveryplayWraper : MonoBehaviour
             return;
         }
 
+        instance = this;
         DontDestroyOnLoad(gameObject);
     }
 

@@ -215,6 +215,7 @@ public class BattleTests : GameTest
         Assert.Equal(victory ? "winTitleSprite" : "loseTitleSprite", Part<Image>(end, "titleImage").sprite.name);
         Assert.Equal(victory ? "winMainBackgroundSprite" : "loseMainBackgroundSprite", Part<Image>(end, "mainBackgroundImage").sprite.name);
         Assert.Equal(victory, Part<RectTransform>(end, "rewardRectTransformObject").gameObject.activeSelf);
+        Assert.True(Field<GameObject>(end, "replayGameObject").activeSelf);
         BackToTheCity(end);
         Assert.Null(GameManager.Instance);
         Assert.Equal(victory, PlayerData.Instance.DataModel.Cash.Coins >= coins + 50);
