@@ -117,6 +117,7 @@ public class TutorialTests : GameTest
 
         RunUntil(() => SceneManager.GetActiveScene().name == "TutorialGameScene" && SubStep() is TutorialStep3Sub3, 900);
         TutorialGameMode mode = (TutorialGameMode)GameManager.Instance.GameMode;
+        Assert.Empty(errors);
         HealthComponent box = mode.destructable.GetComponent<HealthComponent>();
         EngineLoop.Run(30);
         Vector3 start = mode.MainSnakeHead.transform.position;

@@ -69,6 +69,7 @@ namespace UnityEngine
             {
                 if (data.TryGetValue(f.Name, out JToken token))
                 {
+                    if (token.Type == JTokenType.Null) Serializer.DropPlaceholder(f.GetValue(target), f.Name);
                     f.SetValue(target, Read(token, f.FieldType, f.GetValue(target)));
                 }
             }

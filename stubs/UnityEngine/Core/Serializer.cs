@@ -170,6 +170,16 @@ namespace UnityEngine
             return type == typeof(GameObject) ? child.gameObject : (object)child.GetComponent(type);
         }
 
+        /// <summary>A field that a view file empties keeps no blank placeholder in the scene.</summary>
+        internal static void DropPlaceholder(object value, string name)
+        {
+            GameObject part = value is Component component ? component.gameObject : value as GameObject;
+            if (viewOwner != null && part != null && part.name == name && part.transform.parent == viewOwner.transform)
+            {
+                Object.DestroyImmediate(part);
+            }
+        }
+
         private static void Fill(object target, Component owner, int nesting)
         {
             foreach (FieldInfo f in SerializedFields(target.GetType()))
