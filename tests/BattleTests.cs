@@ -332,4 +332,19 @@ public class BattleTests : GameTest
         Assert.True(Head.LocalPosition.y < position.y - 40);
         Assert.NotEqual(clock, Objective);
     }
+
+    [Fact]
+    public void TheBackKeyClosesTheSettingsOverThePauseThenContinuesTheRound()
+    {
+        StartRound(GameObjective.Survival);
+        Panel<BattlePanel>().OnPauseButton();
+        Panel<PausePanel>().OnSettingsButtonClick();
+
+        Press(KeyCode.Escape);
+        Assert.Null(Panel<SettingsMenuPanel>());
+        Assert.Same(Panel<PausePanel>(), ScreenController.Instance.GetTop());
+        Press(KeyCode.Escape);
+        Assert.Null(Panel<PausePanel>());
+        Assert.Equal(1f, Time.timeScale);
+    }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Debug, Application, Screen, Input and PlayerPrefs. The log prints to
 // the console; PlayerPrefs are kept in a file in Application.persistentDataPath, a folder that the
 // environment variable PERSISTENT_DATA_PATH can point elsewhere; there is no device, so Input reports
-// no touch and no key but one a test releases.
+// no touch and no key but one a test presses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -154,12 +154,12 @@ namespace UnityEngine
         /// <summary>Keys a test releases, by the frame whose Update sees them released.</summary>
         internal static readonly Dictionary<KeyCode, int> released = new Dictionary<KeyCode, int>();
 
-        /// <summary>A test's key press: the key is released during the next frame.</summary>
+        /// <summary>A test's key press: the key goes down and is released during the next frame.</summary>
         public static void ReleaseKeyForTest(KeyCode key) => released[key] = Time.frameCount + 1;
 
         public static bool GetKeyUp(KeyCode key) => released.TryGetValue(key, out int frame) && frame == Time.frameCount;
 
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => GetKeyUp(key);
     }
 
     public static class PlayerPrefs
