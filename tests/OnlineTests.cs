@@ -20,6 +20,13 @@ public class OnlineTests : GameTest
         return map;
     }
 
+    private static AccountPanel OpenAccount(CityMapPanel map)
+    {
+        map.OnSettingsButtonClicked();
+        ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
+        return Assert.IsType<AccountPanel>(ScreenController.Instance.GetTop());
+    }
+
     private static bool Shows(BasePanel panel, string text)
     {
         return panel.GetComponentsInChildren<TextMeshProUGUI>(true).Any(label => label.text == text);
@@ -136,10 +143,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void GameCenterLinkFailsOnThePanelAndAGoogleAccountLinksAndUnlinks()
     {
-        CityMapPanel map = StartAtCityMap();
-        map.OnSettingsButtonClicked();
-        ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
-        AccountPanel account = Assert.IsType<AccountPanel>(ScreenController.Instance.GetTop());
+        AccountPanel account = OpenAccount(StartAtCityMap());
         account.OnGameCenterConnectButtonClick();
         EngineLoop.Run(3);
         ConfirmPopupPanel failed = Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GAME_CENTER));
@@ -316,10 +320,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void AccountPanelAsksForPlayGamesAndOfflineOffersASyncUntilTheServerAnswers()
     {
-        CityMapPanel map = StartAtCityMap();
-        map.OnSettingsButtonClicked();
-        ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
-        AccountPanel account = Assert.IsType<AccountPanel>(ScreenController.Instance.GetTop());
+        AccountPanel account = OpenAccount(StartAtCityMap());
         account.OnGoogleConnectButtonClick();
         Popup(StringKey.REQUIRE_GPG_DESC).OnOk();
         Assert.Equal("market://details?id=com.google.android.play.games", Application.LastOpenedURL);
@@ -338,5 +339,38 @@ public class OnlineTests : GameTest
         Popup(StringKey.ACCOUNT_SUCCESS_SYNC_SERVER);
         Assert.True(AccountManager.UserLogedIn);
         Assert.All(account.GetComponentsInChildren<UnityEngine.UI.Button>(true), button => Assert.True(button.interactable));
+    }
+
+    [Fact]
+    public void GoogleLinksFromTheAccountPanelLoadsThatProgressOnASecondDeviceAndUnlinksThere()
+    {
+        Environment.SetEnvironmentVariable("ANDROID_INSTALLED_PACKAGES", "com.google.android.play.games");
+        GooglePlayGames.PlayGamesPlatform.SignInForTest("g1");
+        AccountPanel account = OpenAccount(StartAtCityMap());
+        PlayerData.Instance.DataModel.AddCash(new Cash(1000, 0));
+        PlayerData.Instance.SaveAll();
+        account.OnGoogleConnectButtonClick();
+        RunUntil(() => ScreenController.Instance.GetTop() is ConfirmPopupPanel);
+        Popup(StringKey.ACCOUNT_SUCCESS_LINKED, LocalizationProvider.GetString(StringKey.GOOGLE)).OnOk();
+        EngineLoop.Run(5);
+        Assert.True(PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
+        string owner = AccountManager.PlayFabId;
+
+        NewProcess();
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", System.IO.Path.Combine(dataFolder, "second-device"));
+        account = OpenAccount(StartAtCityMap());
+        Assert.NotEqual(owner, AccountManager.PlayFabId);
+        account.OnGoogleConnectButtonClick();
+        RunUntil(() => ScreenController.Instance.GetTop() is ConfirmPopupPanel);
+        Popup(StringKey.ACCOUNT_LINKED_ON_OTHER_DEVICE, LocalizationProvider.GetString(StringKey.GOOGLE), Environment.NewLine).OnOk();
+        RunUntil(() => ScreenController.Instance.GetTop() is ConfirmPopupPanel);
+        Popup(StringKey.ACCOUNT_SUCCESS_LOADED, LocalizationProvider.GetString(StringKey.GOOGLE)).OnOk();
+        Assert.Equal(owner, AccountManager.PlayFabId);
+        RunUntil(() => Coins == 1500);
+
+        account.OnGoogleConnectButtonClick();
+        Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnCancel();
+        RunUntil(() => !PlayerData.Instance.AccountManager.AccountLinkedWithGoogle());
+        Popup(StringKey.ACCOUNT_SUCCESS_UNLINKED, LocalizationProvider.GetString(StringKey.GOOGLE));
     }
 }

@@ -52,17 +52,19 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// The device and the platform services as a new install finds them: the network up, the
-    /// default screen, nobody signed in, no events recorded by the SDKs; the engine's dice are
+    /// The device and the platform services as a new install finds them: the network up, no other
+    /// app installed, the default screen, nobody signed in, no events recorded by the SDKs; the engine's dice are
     /// seeded, so a round plays the same each run.
     /// </summary>
     private static void NewDevice()
     {
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", null);
+        Environment.SetEnvironmentVariable("ANDROID_INSTALLED_PACKAGES", null);
         UnityEngine.Random.InitState(1);
         Screen.width = 1920;
         Screen.height = 1080;
         Social.SignInForTest(null);
+        GooglePlayGames.PlayGamesPlatform.SignInForTest(null);
         foreach (Type type in typeof(Everyplay).Assembly.GetTypes())
         {
             foreach (EventInfo e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

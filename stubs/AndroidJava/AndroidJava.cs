@@ -1,5 +1,6 @@
 // Stand-in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass): answers as a device with no
-// other app installed; the local notification plugin keeps its calls in AndroidJavaObject.NotificationCalls.
+// other app installed but the packages that the environment variable ANDROID_INSTALLED_PACKAGES lists
+// (comma-separated); the local notification plugin keeps its calls in AndroidJavaObject.NotificationCalls.
 using System;
 using System.Collections.Generic;
 
@@ -35,7 +36,9 @@ namespace UnityEngine
                 case "android.app.Activity.getPackageManager":
                     return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
                 case "android.content.pm.PackageManager.getLaunchIntentForPackage":
-                    return default(T); // no other app is installed
+                    // a launch intent only for an installed package
+                    bool installed = Array.IndexOf((Environment.GetEnvironmentVariable("ANDROID_INSTALLED_PACKAGES") ?? "").Split(','), args[0]) >= 0;
+                    return installed ? (T)(object)new AndroidJavaObject("android.content.Intent") : default(T);
             }
             throw new AndroidJavaException("java.lang.NoSuchMethodError: " + className + "." + methodName);
         }
