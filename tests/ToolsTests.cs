@@ -23,10 +23,6 @@ public class ToolsTests : GameTest
         {
             File.WriteAllText(file.Key, file.Value);
         }
-        if (Directory.Exists(Application.dataPath + "/Art"))
-        {
-            Directory.Delete(Application.dataPath + "/Art", true);
-        }
         base.Dispose();
     }
 
@@ -244,17 +240,6 @@ public class ToolsTests : GameTest
         return path;
     }
 
-    /// <summary>The project's atlas art that the redactors list for the atlas fields.</summary>
-    private static void AtlasArt(params string[] names)
-    {
-        string folder = Application.dataPath + "/Art/Resources/Personages/Atlases/";
-        Directory.CreateDirectory(folder);
-        foreach (string name in names)
-        {
-            File.WriteAllText(folder + name + ".png", string.Empty);
-        }
-    }
-
     /// <summary>The redactor on its scene, its actor dropdown wired to OnActorSelected.</summary>
     private static T Redactor<T>() where T : MonoBehaviour
     {
@@ -298,23 +283,22 @@ public class ToolsTests : GameTest
     }
 
     [Fact]
-    public void ActorRedactorEditsCopiesAndRemovesActorsInActorsJson()
+    public void ActorRedactorPicksAShippedAtlasEditsCopiesAndRemovesAndTheNextStartTakesTheEdits()
     {
         string file = JsonFile("actors.json");
         int count = SavedActors(file).ListOfActors.Count;
-        AtlasArt("atl_barista_bodyM", "atl_nurse_bodyM");
         ActorSettingsRedactor redactor = Redactor<ActorSettingsRedactor>();
-        Select(redactor, "NURSE-2");
+        Select(redactor, "NURSE-0");
 
         Edit(Rows(redactor, "MaxHealth").Single(), "345");
         Edit(Rows(redactor, "Tags").Single(), "Melee;Heal");
         Edit(Rows(redactor, "SellPrice").Single(), "77");
         DropdownSettingsRecordItem atlas = (DropdownSettingsRecordItem)Rows(redactor, "BodyAtlasId").Single();
-        Assert.Equal(new[] { "atl_barista_bodyM", "atl_nurse_bodyM" }, Field<Dropdown>(atlas, "possibleDropdown").options.Select(o => o.text).OrderBy(t => t));
+        Assert.Equal(SavedActors(file).ListOfActors.SelectMany(a => new[] { a.BodyAtlasId, a.HeadAtlasId }).Distinct().OrderBy(t => t), Field<Dropdown>(atlas, "possibleDropdown").options.Select(o => o.text).OrderBy(t => t));
         Field<Dropdown>(atlas, "possibleDropdown").value = Field<Dropdown>(atlas, "possibleDropdown").options.FindIndex(o => o.text == "atl_barista_bodyM");
         redactor.OnButtonSave();
 
-        ActorModel nurse = SavedActors(file).GetActorModelByIdAndLevel("NURSE", 2);
+        ActorModel nurse = SavedActors(file).GetActorModelByIdAndLevel("NURSE", 0);
         Assert.Equal(345f, nurse.MaxHealth);
         Assert.Equal(new[] { "Melee", "Heal" }, nurse.Tags);
         Assert.Equal(77, nurse.SellPrice.Coins);
@@ -327,13 +311,19 @@ public class ToolsTests : GameTest
         redactor.OnButtonSave();
         ActorsCollection saved = SavedActors(file);
         Assert.Equal(count + 1, saved.ListOfActors.Count);
-        Assert.Equal(500f, saved.GetActorModelByIdAndLevel("NURSE@Copy", 2).MaxHealth);
-        Assert.Equal(345f, saved.GetActorModelByIdAndLevel("NURSE", 2).MaxHealth);
+        Assert.Equal(500f, saved.GetActorModelByIdAndLevel("NURSE@Copy", 0).MaxHealth);
+        Assert.Equal(345f, saved.GetActorModelByIdAndLevel("NURSE", 0).MaxHealth);
 
         redactor.OnButtonRemove();
         redactor.OnButtonSave();
         Assert.DoesNotContain(SavedActors(file).ListOfActors, a => a.ID == "NURSE@Copy");
         Assert.Equal(count, SavedActors(file).ListOfActors.Count);
+
+        NewProcess();
+        StartToCityMap();
+        nurse = PlayerData.Instance.DataModel.Characters.Characters.Single(c => c.ID == "NURSE").SettingsActorModel;
+        Assert.Equal(345f, nurse.MaxHealth);
+        Assert.Equal("atl_barista_bodyM", nurse.BodyAtlasId);
         Assert.Empty(errors);
     }
 
@@ -341,7 +331,6 @@ public class ToolsTests : GameTest
     public void ActorLevelsRedactorLinesUpTheLevelsOfAFieldAndMarksChanges()
     {
         string file = JsonFile("actors.json");
-        AtlasArt("atl_barista_bodyM");
         ActorLevelsSettingsRedactor redactor = Redactor<ActorLevelsSettingsRedactor>();
         Select(redactor, "INTERN");
 

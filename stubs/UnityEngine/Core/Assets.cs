@@ -176,7 +176,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         private static readonly string[] TextExtensions = { ".json", ".txt", ".bytes", ".csv", ".xml" };
 

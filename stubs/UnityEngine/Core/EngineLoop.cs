@@ -89,7 +89,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Ends every object and pending piece of work; Time starts again from zero.</summary>
+        /// <summary>Ends every object, loaded asset and pending piece of work; Time starts again from zero.</summary>
         public static void Reset()
         {
             foreach (GameObject go in GameObject.All.ToArray())
@@ -105,6 +105,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.frameCount = 0;
             Input.released.Clear();
+            Resources.loaded.Clear();
             SceneManager.Reset();
         }
 
