@@ -80,6 +80,13 @@ public static class GameScenes
             tutorialMode.destructable = Object.Instantiate(Resources.Load<DamagableComponent>("Prefabs/TutorialDestructable"), mode.transform);
             SetField(gameManager, "gameMode", tutorialMode);
         }
+        // The level's walls are obstacles, each with its collider on its own object.
+        foreach (WallObstacle wall in manager.GetComponentsInChildren<WallObstacle>(true))
+        {
+            wall.tag = "Obstacle";
+            Object.DestroyImmediate(wall.transform.Find("boxCollider").gameObject);
+            SetField(wall, "boxCollider", wall.gameObject.AddComponent<BoxCollider2D>());
+        }
         manager.SetActive(true);
     }
 

@@ -178,6 +178,8 @@ public class EndGameplayPanel : BasePanel
         parcelsReceived.AddRange(award.parcels);
         PlayerData.Instance.DataModel.Parcels.Add(award.parcels);
         endGameModel.coinsCount += award.coinsAward;
+        endGameModel.gemsCount += award.gemsAward;
+        award.tickets.ForEach(ticket => InventoryManager.AddTickets(ticket.Type, ticket.Count));
         // Analytics is sent before ShowCommon rebuilds the reward list.
         SendAnaliticsEvents(true, award);
         ShowCommon();

@@ -83,7 +83,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (token.Type == JTokenType.String) return Serializer.ViewPart(type, (string)token);
-                object placeholder = existing ?? Serializer.ViewPlaceholder(type);
+                object placeholder = Serializer.ViewPlaceholder(type, existing);
                 // A view file's element may carry that instance's own fields, as its prefab would.
                 if (placeholder is Component && token is JObject fields) Populate(fields, placeholder);
                 return placeholder;

@@ -152,10 +152,12 @@ namespace UnityEngine
         /// <summary>
         /// What a view file's "{}" stands for in an engine-object field of the component being set
         /// up: a blank placeholder (a view file, Resources/Views/{component type}.json, holds the
-        /// values that component's prefab would give it), made at any depth since the file names it.
+        /// values that component's prefab would give it), made at any depth since the file names it;
+        /// the blank already there is kept, but never the owner's own part a prefab file wires by default.
         /// </summary>
-        internal static object ViewPlaceholder(Type type)
+        internal static object ViewPlaceholder(Type type, object existing)
         {
+            if (existing != null && !(existing is Component own && own.gameObject == viewOwner?.gameObject)) return existing;
             return viewOwner == null ? null : Placeholder(type, type.Name, viewOwner, 0, true);
         }
 
