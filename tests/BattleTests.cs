@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using BELDATEC.Combat.Core.AdventureScripts.Attacks;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,16 +33,21 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// A player past the tutorial picks the Office level, an Easy roll with the coins loot and the
-    /// whole squad, and goes to battle.
+    /// A player past the tutorial picks the Office level, an Easy roll with the coins loot (or the
+    /// loot given) and the whole squad, and goes to battle.
     /// </summary>
-    internal static void StartRound(GameObjective objective)
+    internal static void StartRound(GameObjective objective, int loot = 1)
     {
         PlayerPrefs.SetInt("@@tutorial", 6);
         StartGame(0);
         RunUntil(() => ScreenController.Instance != null && Panel<CityMapPanel>() != null);
+        GoToBattle(objective, loot);
+    }
+
+    private static void GoToBattle(GameObjective objective, int loot)
+    {
         SelectSquadPanel squad = ScreenController.Instance.Show<SelectSquadPanel>(true);
-        squad.Init(MainController.Instance.LevelSetups[0], new LevelRollModel((int)GameDifficulty.Easy, (int)objective, 1));
+        squad.Init(MainController.Instance.LevelSetups[0], new LevelRollModel((int)GameDifficulty.Easy, (int)objective, loot));
         squad.SetModels(PlayerData.Instance.DataModel.Characters.Characters.ToList(), string.Empty);
         squad.OnGoToBattle();
         RunUntil(() => GameManager.Instance != null && Mode.MainSnake != null && Mode.MainSnake.ActorsInSnake.Count == 3);
@@ -303,6 +311,92 @@ public class BattleTests : GameTest
         RunUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null, 300);
         Assert.True(dj == null);
         Assert.Equal("Leave through the portal!", Objective);
+    }
+
+    /// <summary>
+    /// Won rounds with the Tickets loot give the level-end award's gems and tickets, as the award's
+    /// report to the server counts them; rounds are won until each has been awarded.
+    /// </summary>
+    [Fact]
+    public void AWonRoundGivesTheLevelEndAwardsGemsAndTickets()
+    {
+        StartRound(GameObjective.Battle, 3);
+        int gemsAwarded = 0, ticketsAwarded = 0;
+        for (int round = 0; round < 4 && (gemsAwarded == 0 || ticketsAwarded == 0); round++)
+        {
+            if (round > 0)
+            {
+                GoToBattle(GameObjective.Battle, 3);
+            }
+            int gems = PlayerData.Instance.DataModel.Cash.Gems;
+            int tickets = PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1);
+            KillEnemiesUntil(() => UnityEngine.Object.FindObjectOfType<FinishPortalActor>() != null);
+            Head.OnTriggerEnter2D(UnityEngine.Object.FindObjectOfType<FinishPortalActor>().GetComponent<Collider2D>());
+            BackToTheCity(Panel<EndGameplayPanel>());
+
+            JToken award = JObject.Parse(File.ReadAllText(Path.Combine(dataFolder, "server", "state.json")))["Events"].Last(e => (string)e["EventName"] == "game_session_end_rewards")["Body"];
+            gemsAwarded += (int)award["GemsAwarded"];
+            ticketsAwarded += (int)award["eSportsTicketsAwarded"];
+            Assert.Equal(gems + (int)award["GemsAwarded"], PlayerData.Instance.DataModel.Cash.Gems);
+            Assert.Equal((int)award["eSportsTicketsAwarded"] > 0, PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1) > tickets);
+        }
+        Assert.True(gemsAwarded > 0 && ticketsAwarded > 0);
+    }
+
+    /// <summary>
+    /// The guard boss's missiles cross where the squad was; a member one meets (the contact
+    /// reported as the engine's physics would, between the missile's collider and the member's)
+    /// is hurt.
+    /// </summary>
+    [Fact]
+    public void TheGuardBossMissilesHurtTheMembersTheyMeet()
+    {
+        StartRound(GameObjective.Boss);
+        KillEnemiesUntil(() => Objective == "Survive the boss's attacks!");
+        var hurt = new List<float>();
+        foreach (BaseActor member in Mode.MainSnake.ActorsInSnake)
+        {
+            member.HealthComponent.healthChangedEvent += (percent, critical, delta, by) => hurt.Add(delta);
+        }
+        var touching = new HashSet<KeyValuePair<MissleAttack, BaseActor>>();
+
+        for (int i = 0; i < 2400 && Objective != "Defeat the boss!"; i++)
+        {
+            EngineLoop.Frame();
+            var now = new HashSet<KeyValuePair<MissleAttack, BaseActor>>(
+                from missile in UnityEngine.Object.FindObjectsOfType<MissleAttack>()
+                where missile.GetComponents<Collider2D>().Length > 0
+                from member in Mode.MainSnake.ActorsInSnake
+                where ((Vector2)member.Transform.position - (Vector2)missile.transform.position).magnitude < 40f
+                select new KeyValuePair<MissleAttack, BaseActor>(missile, member));
+            foreach (KeyValuePair<MissleAttack, BaseActor> contact in now.Where(c => !touching.Contains(c)))
+            {
+                contact.Key.OnTriggerEnter2D(contact.Value.Collider);
+            }
+            touching = now;
+        }
+
+        Assert.Contains(-20f, hurt);
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// Past the guard boss the office boss comes with his paperwork standing shown around him.
+    /// </summary>
+    [Fact]
+    public void TheOfficeBossComesWithHisPaperworkShownAroundHim()
+    {
+        StartRound(GameObjective.Boss);
+        KillEnemiesUntil(() => Objective == "Survive the boss's attacks!");
+        RunUntil(() => Objective == "Defeat the boss!", 2400);
+        Kill(UnityEngine.Object.FindObjectOfType<GuardBoss>());
+
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<OfficeBoss>() != null);
+        EngineLoop.Run(2);
+
+        Assert.Equal("Destroy the paperwork!", Objective);
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<BossWallComponent>().Length);
+        Assert.Empty(errors);
     }
 
     [Fact]

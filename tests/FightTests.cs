@@ -124,6 +124,21 @@ public class FightTests : GameTest
         return new Vector2(Mathf.Clamp(point.x, bounds.x + margin, bounds.z - margin), Mathf.Clamp(point.y, bounds.w + margin, bounds.y - margin));
     }
 
+    /// <summary>The player steers at the nearest enemy for the frames given.</summary>
+    private static void SteerAtTheNearestEnemy(int frames)
+    {
+        Snake player = GameManager.Instance.GameMode.MainSnake;
+        for (int i = 0; i < frames; i++)
+        {
+            BaseActor nearest = BattleTests.Enemies().OrderBy(e => (e.CurrentPosition - player.HeadActor.CurrentPosition).sqrMagnitude).FirstOrDefault();
+            if (i % 5 == 0 && nearest != null)
+            {
+                Input.ReleaseKeyForTest(BattleTests.ArrowToward(nearest.CurrentPosition));
+            }
+            EngineLoop.Frame();
+        }
+    }
+
     private readonly HashSet<KeyValuePair<BaseActor, BaseActor>> touching = new HashSet<KeyValuePair<BaseActor, BaseActor>>();
 
     /// <summary>
@@ -483,6 +498,77 @@ public class FightTests : GameTest
         Assert.Equal(10, manager.CoinsCollected);
         Assert.False(coin.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("LootCollectedVFX"));
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// In a round the nurse, who mends her squad through her ability, finds enemies in her reach
+    /// but has no attack of her own, so none of them is healed by her.
+    /// </summary>
+    [Fact]
+    public void InARoundTheNurseReachesEnemiesButHasNoAttackToHealThemWith()
+    {
+        BattleTests.StartRound(GameObjective.Battle);
+        BaseActor nurse = GameManager.Instance.GameMode.MainSnake.ActorsInSnake.Single(a => a.Model.isHealler);
+        int reached = 0;
+        nurse.attackableComponent.AttackDoneEvent += () => reached++;
+        var healed = new List<float>();
+        foreach (BaseActor enemy in BattleTests.Enemies())
+        {
+            enemy.HealthComponent.healthChangedEvent += (percent, critical, delta, by) => healed.AddRange(by == nurse ? new[] { delta } : new float[0]);
+        }
+
+        SteerAtTheNearestEnemy(400);
+
+        Assert.True(reached > 0);
+        Assert.Empty(healed);
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// In a round the members turn the way the squad goes, so the enemies they pick to attack lie
+    /// that way too, not only below them.
+    /// </summary>
+    [Fact]
+    public void InARoundMembersFaceTheWayTheyGoAndAttackEnemiesThere()
+    {
+        BattleTests.StartRound(GameObjective.Battle);
+        var angles = new List<float>();
+        foreach (BaseActor member in GameManager.Instance.GameMode.MainSnake.ActorsInSnake)
+        {
+            AttackableComponent attack = member.attackableComponent;
+            attack.AttackDoneEvent += () => angles.Add(Vector2.Angle(Vector2.down, Field<DamagableComponent>(attack, "_lastDamagable").Position - member.Transform.position));
+        }
+
+        SteerAtTheNearestEnemy(400);
+
+        Assert.Contains(angles, angle => angle > 60f);
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// In a round a head that runs into the level's wall (the contact reported as the engine's
+    /// trigger would once it reaches the wall's collider) falls as BaseActor says: the chain goes on
+    /// behind the next member and the crash is counted.
+    /// </summary>
+    [Fact]
+    public void InARoundAHeadThatRunsIntoTheLevelsWallFallsAndTheChainGoesOn()
+    {
+        BattleTests.StartRound(GameObjective.Survival);
+        manager = GameManager.Instance;
+        Snake player = manager.GameMode.MainSnake;
+        BaseActor head = player.HeadActor;
+        WallObstacle wall = Object.FindObjectsOfType<WallObstacle>().Single(w => w.WallType == WallType.Left);
+
+        Input.ReleaseKeyForTest(KeyCode.LeftArrow);
+        RunUntil(() => head.CurrentPosition.x < manager.LevelBounds.x);
+        head.OnTriggerEnter2D(Field<BoxCollider2D>(wall, "boxCollider"));
+        EngineLoop.Frame();
+
+        Assert.True(head == null);
+        Assert.Equal(2, player.ActorsInSnake.Count);
+        Assert.True(player.HeadActor.IsHead);
+        Assert.Equal(1, manager.RoundStats.WallCollisions);
         Assert.Empty(errors);
     }
 }
