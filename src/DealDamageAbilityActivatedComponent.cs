@@ -15,9 +15,8 @@ public class DealDamageAbilityActivatedComponent : BaseAbilityComponent
     public override void Init(AbilityModel modelToApply, ActorModel model)
     {
         this.modelToApply = modelToApply;
-        // AttackableComponent is looked up on this object, not the parent actor. Without it the
-        // ability does nothing.
-        attackableComponent = gameObject.GetComponent<AttackableComponent>();
+        // AttackableComponent is looked up on the parent actor. Without it the ability does nothing.
+        attackableComponent = _tr.parent.GetComponent<AttackableComponent>();
         if (attackableComponent != null)
         {
             attackableComponent.AttackApplayedEvent += OnAttackApplayedEvent;
@@ -35,9 +34,9 @@ public class DealDamageAbilityActivatedComponent : BaseAbilityComponent
 
     private void OnAttackApplayedEvent(DamagableComponent _damagable)
     {
-        // Returns when chanse beats the roll, so it proceeds with probability 1 - chanse; 0.1
-        // gives 90%.
-        if (chanse > Random.Range(0.0f,1.0f))
+        // A target without a model (a map piece) takes no effects. Otherwise returns when chanse
+        // beats the roll, so it proceeds with probability 1 - chanse; 0.1 gives 90%.
+        if (_damagable.ModelComponent == null || chanse > Random.Range(0.0f,1.0f))
         {
             return;
         }
