@@ -6,7 +6,8 @@ public class UberPowerUpActor : ImageLootFieldComponent
     protected override void OnPickUpBy(BaseActor _head)
     {
         GameManager.Instance.RoundStats.PowerupsUsed++;
-        StartCoroutine(ESpawnUber());
+        // Run by the GameManager: the pickup is pooled away once picked up, stopping its own coroutines.
+        GameManager.Instance.StartCoroutine(ESpawnUber());
     }
 
     private IEnumerator ESpawnUber()

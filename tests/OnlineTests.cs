@@ -111,6 +111,48 @@ public class OnlineTests : GameTest
         Assert.Equal(0, Record("ESport_1").endsAt);
     }
 
+    /// <summary>
+    /// A player who has collected squaddies of each rarity from the LowKey, Boujee and GOAT parcels
+    /// fills each of those tabs with four of them, starts it with its ticket and collects it once
+    /// its time is up.
+    /// </summary>
+    [Fact]
+    public void LowKeyBoujeeAndGoatTournamentsAreStartedWithTheirSquaddiesAndCollected()
+    {
+        CityMapPanel map = StartAtCityMap();
+        ESportPanelNew panel = OpenTournaments(map, "Gamer One");
+        foreach (string id in new[] { "ACCOUNTANT", "COURIER", "BOXER", "GAMER", "STYLIST", "CRITIC", "LAWYER", "CHEMIST", "PROMOTER", "ACTIVIST", "COACH", "MANAGER" })
+        {
+            PlayerData.Instance.DataModel.Characters.OpenCharacter(id);
+        }
+        Action[] tabs = { panel.OnLowKeyTabActivated, panel.OnBoujeeTabActivated, panel.OnGoatTabActivated };
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            tabs[i]();
+            PlayerData.Instance.DataModel.Tickets.AddTickets(TicketType.ESport_2 + i, 1);
+            FillSquad(panel.SelectedESportTab);
+            panel.SelectedESportTab.OnStartESportBattleClick();
+            EngineLoop.Run(3);
+            Assert.Equal(EsportState.InProcess, panel.SelectedESportTab.State);
+            Assert.Equal(0, PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_2 + i));
+            Assert.All(Record("ESport_" + (i + 2)).actorsIds, id => Assert.Equal((ActorRarity)(i + 1), SettingsProvider.Instance.Actors.GetActorModelByIdAndLevel(id, 0).Rarity));
+        }
+
+        foreach (ESportsRecord record in PlayerData.Instance.DataModel.ESports.EsportsRecords)
+        {
+            record.endsAt = TimeUtil.GetTimeFromDateInSeconds(TimeUtil.UtcNow) - 1;
+        }
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            tabs[i]();
+            panel.SelectedESportTab.OnCollectButtonClick();
+            EngineLoop.Run(3);
+            Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop()).OnCollectButton();
+            Assert.Equal(EsportState.SetupEsport, panel.SelectedESportTab.State);
+            Assert.Equal(0, Record("ESport_" + (i + 2)).endsAt);
+        }
+    }
+
     [Fact]
     public void LeaderboardFromTheTournamentsShowsThePostedRatingOnThePlayersRow()
     {
