@@ -145,14 +145,22 @@ public class AbilityAndPowerUpTests : GameTest
         Assert.Empty(errors);
     }
 
-    /// <summary>The chemist's attacks leave a toxic cloud on the enemy hit that keeps slowing its attacks.</summary>
+    /// <summary>
+    /// The chemist's attacks leave a toxic cloud on the enemy hit that keeps slowing its attacks; a
+    /// destructible it hits takes only the blow.
+    /// </summary>
     [Fact]
     public void TheChemistsHitsLeaveAToxicCloudThatSlowsTheEnemysAttacks()
     {
         Round(1, "CHEMIST", "INTERN", "AARAV_BARISTA");
+        SpriteDamagable plant = UnityEngine.Object.FindObjectsOfType<SpriteDamagable>().OrderBy(field => (Squad.HeadActor.Transform.position - field.transform.position).sqrMagnitude).First();
+        int hits = 0;
+        plant.GetComponent<HealthComponent>().healthChangedEvent += (percent, critical, delta, by) => hits += by && by.Model.ID == "CHEMIST" ? 1 : 0;
+        SteerUntil(() => plant.transform.position, () => hits >= 2);
+        Assert.Null(plant.GetComponentInChildren<RepeatOverTimeAttackSubAttack>());
+
         BaseActor poisoned = null;
         FightUntil(() => (poisoned = BattleTests.Enemies().FirstOrDefault(enemy => enemy.Model.DelayInSec > 0.5f)) != null);
-
         Assert.Equal(1f, poisoned.Model.DelayInSec);
         Assert.NotNull(poisoned.GetComponentInChildren<RepeatOverTimeAttackSubAttack>());
         Assert.Empty(errors);
