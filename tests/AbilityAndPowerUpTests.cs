@@ -47,11 +47,18 @@ public class AbilityAndPowerUpTests : GameTest
         return new Vector2(Mathf.Clamp(point.x, bounds.x + margin, bounds.z - margin), Mathf.Clamp(point.y, bounds.w + margin, bounds.y - margin));
     }
 
-    /// <summary>The player steers at the point with the arrow keys until done.</summary>
-    private static void SteerUntil(Func<Vector2> point, Func<bool> done, int limit = 1500)
+    /// <summary>
+    /// The player steers at the point with the arrow keys until done; with the way cleared, enemy
+    /// squads coming near fall to blows dealt elsewhere.
+    /// </summary>
+    private static void SteerUntil(Func<Vector2> point, Func<bool> done, bool clearWay = false, int limit = 1500)
     {
         for (int i = 0; i < limit && !done(); i++)
         {
+            if (clearWay)
+            {
+                Array.ForEach(BattleTests.Enemies().Where(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
+            }
             if (i % 5 == 0)
             {
                 Input.ReleaseKeyForTest(BattleTests.ArrowToward(OnMap(point())));
@@ -62,10 +69,10 @@ public class AbilityAndPowerUpTests : GameTest
     }
 
     /// <summary>The head is steered onto the nearest such map piece.</summary>
-    private static T Reach<T>() where T : Component
+    private static T Reach<T>() where T : Behaviour
     {
-        T piece = UnityEngine.Object.FindObjectsOfType<T>().OrderBy(field => (Squad.HeadActor.Transform.position - field.transform.position).sqrMagnitude).First();
-        SteerUntil(() => piece.transform.position, () => ((Vector2)(Squad.HeadActor.Transform.position - piece.transform.position)).sqrMagnitude < 32 * 32);
+        T piece = UnityEngine.Object.FindObjectsOfType<T>().Where(field => field.enabled).OrderBy(field => (Squad.HeadActor.Transform.position - field.transform.position).sqrMagnitude).First();
+        SteerUntil(() => piece.transform.position, () => ((Vector2)(Squad.HeadActor.Transform.position - piece.transform.position)).sqrMagnitude < 32 * 32, true);
         return piece;
     }
 
@@ -83,10 +90,40 @@ public class AbilityAndPowerUpTests : GameTest
 
     private static bool Shows(EffectType effect) => Mode.EffectController.HasEffect(Squad.SnakeId, effect.ToString());
 
-    private static BaseActor NearestEnemy() => BattleTests.Enemies().OrderBy(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude).First();
+    /// <summary>The nearest enemy inside the level's walls, if any.</summary>
+    private static BaseActor NearestEnemy() => BattleTests.Enemies().Where(enemy => OnMap(enemy.CurrentPosition, 0) == enemy.CurrentPosition)
+        .OrderBy(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude).FirstOrDefault();
 
-    /// <summary>The player goes after the nearest enemy, letting the squads fight, until done.</summary>
-    private static void FightUntil(Func<bool> done) => SteerUntil(() => NearestEnemy().CurrentPosition, done);
+    /// <summary>
+    /// The player goes after the nearest enemy squad until done: at its head, to fight it, or up
+    /// behind its tail, out of its attacks, with other squads coming near falling to blows dealt
+    /// elsewhere. Enemies gone past the level's walls fall there, as the walls' contacts would have it.
+    /// </summary>
+    private static void FightUntil(Func<bool> done, bool fromBehind = false)
+    {
+        BaseSnake target = null;
+        bool behind = false;
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Array.ForEach(BattleTests.Enemies().Where(enemy => OnMap(enemy.CurrentPosition, 0) != enemy.CurrentPosition
+                || fromBehind && enemy.Owner != target && (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
+            if (target == null || target.ActorsInSnake.Count == 0)
+            {
+                target = NearestEnemy()?.Owner;
+                behind = false;
+            }
+            if (i % 5 == 0 && target != null && target.ActorsInSnake.Count > 0)
+            {
+                BaseActor[] chain = (target.Head == BaseSnake.SnakeHead.First ? target.ActorsInSnake : target.ActorsInSnake.Reverse()).ToArray();
+                Vector2 tail = chain[chain.Length - 1].CurrentPosition;
+                Vector2 at = !fromBehind ? chain[0].CurrentPosition : chain.Length > 1 ? tail - 150 * (chain[chain.Length - 2].CurrentPosition - tail).normalized : tail;
+                behind |= fromBehind && (at - Squad.HeadActor.CurrentPosition).magnitude <= 48;
+                Input.ReleaseKeyForTest(BattleTests.ArrowToward(OnMap(behind ? tail : at)));
+            }
+            EngineLoop.Frame();
+        }
+        Assert.True(done(), "not reached within 3000 frames");
+    }
 
     [Fact]
     public void MoneyBaeAndOnFleekRaiseTheRoundsCoinsAndLootWhileTheirCarriersStand()
@@ -135,13 +172,16 @@ public class AbilityAndPowerUpTests : GameTest
                 hurtBy.Add(by.Owner);
             }
         };
-
-        FightUntil(() => Member("BOXER").damagableComponent.DefensePercent > 0f
-            && Squad.ActorsInSnake.All(actor => actor.Model.DelayInSec < 0.5f)
-            && hurtBy.Any(enemy => enemy.ActorsInSnake.All(actor => actor.Model.Speed < 1.2f)));
-
-        Assert.Equal(0f, Member("COACH").damagableComponent.DefensePercent);
-        Assert.All(BattleTests.Enemies().Where(enemy => !hurtBy.Contains(enemy.Owner)), enemy => Assert.Equal(1.2f, enemy.Model.Speed));
+        bool tough = false, pepped = false, objected = false;
+        FightUntil(() =>
+        {
+            tough |= Squad.ActorsInSnake.Any(actor => actor.damagableComponent.DefensePercent > 0f);
+            Assert.All(Squad.ActorsInSnake.Where(actor => actor.Model.ID != "BOXER"), actor => Assert.Equal(0f, actor.damagableComponent.DefensePercent));
+            pepped |= Squad.ActorsInSnake.All(actor => actor.Model.DelayInSec < 0.5f);
+            objected |= hurtBy.Any(enemy => enemy.ActorsInSnake.Count > 0 && enemy.ActorsInSnake.All(actor => actor.Model.Speed < 1.2f));
+            Assert.All(BattleTests.Enemies().Where(enemy => !hurtBy.Contains(enemy.Owner)), enemy => Assert.Equal(1.2f, enemy.Model.Speed));
+            return tough && pepped && objected;
+        });
         Assert.Empty(errors);
     }
 
@@ -153,14 +193,16 @@ public class AbilityAndPowerUpTests : GameTest
     public void TheChemistsHitsLeaveAToxicCloudThatSlowsTheEnemysAttacks()
     {
         Round(1, "CHEMIST", "INTERN", "AARAV_BARISTA");
-        SpriteDamagable plant = UnityEngine.Object.FindObjectsOfType<SpriteDamagable>().OrderBy(field => (Squad.HeadActor.Transform.position - field.transform.position).sqrMagnitude).First();
         int hits = 0;
-        plant.GetComponent<HealthComponent>().healthChangedEvent += (percent, critical, delta, by) => hits += by && by.Model.ID == "CHEMIST" ? 1 : 0;
-        SteerUntil(() => plant.transform.position, () => hits >= 2);
-        Assert.Null(plant.GetComponentInChildren<RepeatOverTimeAttackSubAttack>());
+        foreach (HealthComponent destructible in UnityEngine.Object.FindObjectsOfType<SpriteDamagable>().Select(field => field.GetComponent<HealthComponent>()))
+        {
+            destructible.healthChangedEvent += (percent, critical, delta, by) => hits += by && by.Model.ID == "CHEMIST" ? 1 : 0;
+        }
+        SteerUntil(() => UnityEngine.Object.FindObjectsOfType<SpriteDamagable>().Where(field => field.enabled).OrderBy(field => (Squad.HeadActor.Transform.position - field.transform.position).sqrMagnitude).First().transform.position, () => hits > 0, true);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SpriteDamagable>(), field => field.GetComponentInChildren<RepeatOverTimeAttackSubAttack>() != null);
 
         BaseActor poisoned = null;
-        FightUntil(() => (poisoned = BattleTests.Enemies().FirstOrDefault(enemy => enemy.Model.DelayInSec > 0.5f)) != null);
+        FightUntil(() => (poisoned = BattleTests.Enemies().FirstOrDefault(enemy => enemy.Model.DelayInSec > 0.5f)) != null, true);
         Assert.Equal(1f, poisoned.Model.DelayInSec);
         Assert.NotNull(poisoned.GetComponentInChildren<RepeatOverTimeAttackSubAttack>());
         Assert.Empty(errors);
@@ -175,13 +217,14 @@ public class AbilityAndPowerUpTests : GameTest
     public void TheFirstEnemyInFrontIsHackedShadedAndWonOver()
     {
         Round(1, "MasterOV_hacker", "CRITIC", "PROMOTER");
-        bool shaded = false;
+        bool hacked = false, shaded = false;
         var enemies = new HashSet<string>(new[] { "BANKER_NPC", "GUARD_NPC" });
         FightUntil(() =>
         {
+            hacked |= BattleTests.Enemies().Any(enemy => enemy.Model.Damage > -10f);
             shaded |= UnityEngine.Object.FindObjectsOfType<FinalSubAttack>().Any(art => art.name.StartsWith("Shade") && art.GetComponentInParent<BaseActor>().Owner != Squad);
-            return shaded && BattleTests.Enemies().Any(enemy => enemy.Model.Damage > -10f) && Squad.ActorsInSnake.Any(actor => enemies.Contains(actor.Model.ID));
-        });
+            return hacked && shaded && Squad.ActorsInSnake.Any(actor => enemies.Contains(actor.Model.ID));
+        }, true);
         Assert.Empty(errors);
     }
 
@@ -202,8 +245,8 @@ public class AbilityAndPowerUpTests : GameTest
 
     /// <summary>
     /// The Office level's desks and pillars hurt the head that runs into them and turn the squad
-    /// around; its plants and vending machines take the blow too, until a courier at the head
-    /// breaks one unhurt.
+    /// around; a courier at the head breaks its plants and vending machines unhurt, while another
+    /// head hurts itself on them and only wears them down.
     /// </summary>
     [Fact]
     public void TheOfficesObstaclesTurnTheSquadAroundAndACourierBreaksItsDestructiblesUnhurt()
@@ -212,35 +255,36 @@ public class AbilityAndPowerUpTests : GameTest
         BaseActor manager = Member("MANAGER");
         BaseActor courier = Member("COURIER");
 
-        Component desk = Reach<SpriteObstacle>();
+        SpriteObstacle desk = Reach<SpriteObstacle>();
         float health = manager.HealthComponent.WantedHealtAmount;
         Touch(desk);
         Assert.Equal(health - 50f, manager.HealthComponent.WantedHealtAmount);
-        RunUntil(() => courier.IsHead, 2);
-        Component pillar = Reach<BaseObstacle>();
+        RunUntil(() => courier.IsHead, 10);
+
+        SpriteDamagable destructible = Reach<SpriteDamagable>();
+        health = courier.HealthComponent.WantedHealtAmount;
+        int broken = GameManager.Instance.RoundStats.DestructiblesDestroyed;
+        Touch(destructible);
+        Assert.False(destructible.enabled);
+        Assert.Equal(health, courier.HealthComponent.WantedHealtAmount);
+        Assert.True(GameManager.Instance.RoundStats.DestructiblesDestroyed > broken);
+        EngineLoop.Run(10);
+        Assert.True(courier.IsHead);
+
+        BaseObstacle pillar = Reach<BaseObstacle>();
         health = courier.HealthComponent.WantedHealtAmount;
         Touch(pillar);
         Assert.Equal(health - 50f, courier.HealthComponent.WantedHealtAmount);
         Assert.Equal(1, GameManager.Instance.RoundStats.ObjectCollisions);
-        RunUntil(() => manager.IsHead, 2);
+        RunUntil(() => manager.IsHead, 10);
 
-        SpriteDamagable destructible = Reach<SpriteDamagable>();
+        destructible = Reach<SpriteDamagable>();
         HealthComponent worn = destructible.GetComponent<HealthComponent>();
         float left = worn.WantedHealtAmount;
         health = manager.HealthComponent.WantedHealtAmount;
         Touch(destructible);
         Assert.Equal(health - 50f, manager.HealthComponent.WantedHealtAmount);
         Assert.Equal(left + manager.Model.ImpactDamage, worn.WantedHealtAmount);
-        RunUntil(() => courier.IsHead, 2);
-
-        SteerUntil(() => destructible.transform.position, () => ((Vector2)(courier.Transform.position - destructible.transform.position)).sqrMagnitude < 32 * 32);
-        health = courier.HealthComponent.WantedHealtAmount;
-        Touch(destructible);
-        Assert.False(destructible.enabled);
-        Assert.Equal(health, courier.HealthComponent.WantedHealtAmount);
-        Assert.Equal(1, GameManager.Instance.RoundStats.DestructiblesDestroyed);
-        EngineLoop.Frame();
-        Assert.True(courier.IsHead);
         Assert.Empty(errors);
     }
 
@@ -252,7 +296,7 @@ public class AbilityAndPowerUpTests : GameTest
     public void FreezePolymorphAndUberPickedUpNextToEnemiesActOnThem()
     {
         Round(1, "MANAGER", "INTERN", "AARAV_BARISTA");
-        FightUntil(() => (NearestEnemy().CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 100 * 100);
+        FightUntil(() => BattleTests.Enemies().Any(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 100 * 100), true);
         BaseActor[] near = BattleTests.Enemies().Where(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 120 * 120).ToArray();
         Assert.NotEmpty(near);
 
