@@ -55,7 +55,7 @@ public class AbilityAndPowerUpTests : GameTest
     {
         for (int i = 0; i < limit && !done(); i++)
         {
-            if (clearWay)
+            if (clearWay && i % 30 == 0)
             {
                 Array.ForEach(BattleTests.Enemies().Where(enemy => (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
             }
@@ -106,7 +106,7 @@ public class AbilityAndPowerUpTests : GameTest
         for (int i = 0; i < 3000 && !done(); i++)
         {
             Array.ForEach(BattleTests.Enemies().Where(enemy => OnMap(enemy.CurrentPosition, 0) != enemy.CurrentPosition
-                || fromBehind && enemy.Owner != target && (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
+                || fromBehind && i % 30 == 0 && enemy.Owner != target && (enemy.CurrentPosition - Squad.HeadActor.CurrentPosition).sqrMagnitude < 400 * 400).ToArray(), BattleTests.Kill);
             if (target == null || target.ActorsInSnake.Count == 0)
             {
                 target = NearestEnemy()?.Owner;
@@ -192,7 +192,7 @@ public class AbilityAndPowerUpTests : GameTest
     [Fact]
     public void TheChemistsHitsLeaveAToxicCloudThatSlowsTheEnemysAttacks()
     {
-        Round(1, "CHEMIST", "INTERN", "AARAV_BARISTA");
+        Round(1, "CHEMIST", "MANAGER", "ACTIVIST");
         int hits = 0;
         foreach (HealthComponent destructible in UnityEngine.Object.FindObjectsOfType<SpriteDamagable>().Select(field => field.GetComponent<HealthComponent>()))
         {
