@@ -125,6 +125,10 @@ public class AbilityAndPowerUpTests : GameTest
         Assert.True(done(), "not reached within 3000 frames");
     }
 
+    /// <summary>
+    /// The accountant raises the coins the round pays and the stylist lowers the chance of an empty
+    /// round-end drop, until they fall.
+    /// </summary>
     [Fact]
     public void MoneyBaeAndOnFleekRaiseTheRoundsCoinsAndLootWhileTheirCarriersStand()
     {
@@ -141,6 +145,10 @@ public class AbilityAndPowerUpTests : GameTest
         Assert.Empty(errors);
     }
 
+    /// <summary>
+    /// Over and over, the gamer sharpens its own critical hits and the manager hypes up the whole
+    /// squad's damage, each for a while; once they fall, the squad is back to its own.
+    /// </summary>
     [Fact]
     public void FocusSharpensItsCarrierAndHypeTheWholeSquadForAsLongAsTheyLast()
     {
