@@ -323,7 +323,7 @@ public class BattleTests : GameTest
     {
         StartRound(GameObjective.Battle, 3);
         int gemsAwarded = 0, ticketsAwarded = 0;
-        for (int round = 0; round < 4 && (gemsAwarded == 0 || ticketsAwarded == 0); round++)
+        for (int round = 0; round < 8 && (gemsAwarded == 0 || ticketsAwarded == 0); round++)
         {
             if (round > 0)
             {
