@@ -48,9 +48,10 @@ public class BattleTests : GameTest
     {
         SelectSquadPanel squad = ScreenController.Instance.Show<SelectSquadPanel>(true);
         squad.Init(MainController.Instance.LevelSetups[0], new LevelRollModel((int)GameDifficulty.Easy, (int)objective, loot));
-        squad.SetModels(PlayerData.Instance.DataModel.Characters.Characters.ToList(), string.Empty);
+        List<CharacterModel> members = PlayerData.Instance.DataModel.Characters.Characters.ToList();
+        squad.SetModels(members, string.Empty);
         squad.OnGoToBattle();
-        RunUntil(() => GameManager.Instance != null && Mode.MainSnake != null && Mode.MainSnake.ActorsInSnake.Count == 3);
+        RunUntil(() => GameManager.Instance != null && Mode.MainSnake != null && Mode.MainSnake.ActorsInSnake.Count == members.Count);
     }
 
     internal static BaseActor[] Enemies()
@@ -176,10 +177,10 @@ public class BattleTests : GameTest
     public void ABadlyHurtEnemyTurnsAwayFromTheSquad()
     {
         StartRound(GameObjective.Battle);
-        BaseActor enemy = FarthestEnemy();
+        // An enemy well to one side of the squad.
+        BaseActor enemy = Enemies().First(e => Mathf.Abs(Head.LocalPosition.x - e.LocalPosition.x) > Mathf.Max(Mathf.Abs(Head.LocalPosition.y - e.LocalPosition.y), 250f));
         AISnake snake = (AISnake)enemy.Owner;
         Vector2 gap = Head.LocalPosition - enemy.LocalPosition;
-        Assert.True(Mathf.Abs(gap.x) > Mathf.Max(Mathf.Abs(gap.y), 250f));
 
         foreach (BaseActor member in snake.ActorsInSnake)
         {
@@ -213,7 +214,8 @@ public class BattleTests : GameTest
         else
         {
             Kill(Mode.MainSnake.ActorsInSnake.Last.Value);
-            Kill(Head);
+            while (Mode.MainSnake.ActorsInSnake.Count > 1)
+                Kill(Head);
             Assert.StartsWith("Defeat enemies: 0/", Objective);
             Kill(Head);
         }

@@ -105,7 +105,7 @@ public class BetweenBattlesTests : GameTest
         Assert.NotNull(TapInCollection("NURSE"));
         IEnumerable<string> shown = Panel<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>()
             .Where(view => view.CurrentCharacterModel != null).Select(view => view.CurrentCharacterModel.ID);
-        Assert.Equal(new[] { "AARAV_BARISTA", "INTERN", "NURSE" }, shown.OrderBy(id => id));
+        Assert.Equal(new[] { "AARAV_BARISTA", "GAMER", "INTERN", "NURSE" }, shown.OrderBy(id => id));
 
         TapInCollection("NURSE");
 

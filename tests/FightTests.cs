@@ -558,6 +558,7 @@ public class FightTests : GameTest
         manager = GameManager.Instance;
         Snake player = manager.GameMode.MainSnake;
         BaseActor head = player.HeadActor;
+        int members = player.ActorsInSnake.Count;
         WallObstacle wall = Object.FindObjectsOfType<WallObstacle>().Single(w => w.WallType == WallType.Left);
 
         Input.ReleaseKeyForTest(KeyCode.LeftArrow);
@@ -566,7 +567,7 @@ public class FightTests : GameTest
         EngineLoop.Frame();
 
         Assert.True(head == null);
-        Assert.Equal(2, player.ActorsInSnake.Count);
+        Assert.Equal(members - 1, player.ActorsInSnake.Count);
         Assert.True(player.HeadActor.IsHead);
         Assert.Equal(1, manager.RoundStats.WallCollisions);
         Assert.Empty(errors);

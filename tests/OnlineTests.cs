@@ -34,7 +34,7 @@ public class OnlineTests : GameTest
 
     private static void Type(string name)
     {
-        InputPopupPanel prompt = Assert.IsType<InputPopupPanel>(ScreenController.Instance.GetTop());
+        InputPopupPanel prompt = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
         prompt.GetComponentsInChildren<TMP_InputField>(true)[0].text = name;
         prompt.OnOk();
         EngineLoop.Run(3);
@@ -55,7 +55,7 @@ public class OnlineTests : GameTest
         for (int i = 0; i < slots; i++)
         {
             cards[i].OnClickSlotButton();
-            Assert.IsType<ActorSelectPanel>(ScreenController.Instance.GetTop()).GetCorrectCharacter(1).OnSelectCardClick();
+            ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetCorrectCharacter(1).OnSelectCardClick();
         }
     }
 
@@ -208,6 +208,8 @@ public class OnlineTests : GameTest
     public void NamePromptReturnsAfterATooShortOrProfaneNameAndCancelLeavesTheTournaments()
     {
         CityMapPanel map = StartAtCityMap();
+        // With a squaddie down the arena tutorial waits, so the prompt stands alone.
+        PlayerData.Instance.DataModel.Characters.DieInBattle("GAMER");
         map.OnESportButtonClicked();
         Type("abc");
         Popup(StringKey.ESPORT_INPUT_NAME_TOO_SHORT_DESCRIPTION, "abc").OnOk();

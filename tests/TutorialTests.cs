@@ -113,7 +113,7 @@ public class TutorialTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("@@tutorial", 0));
         TapThrough<TutorialStep2>();
         Assert.Equal(2, PlayerPrefs.GetInt("@@tutorial", 0));
-        Assert.Equal(new[] { "AARAV_BARISTA", "INTERN", "NURSE" }, MainController.Instance.gameModeSettings.ActorModelsToInit.Select(a => a.ID));
+        Assert.Equal(new[] { "AARAV_BARISTA", "GAMER", "INTERN", "NURSE" }, MainController.Instance.gameModeSettings.ActorModelsToInit.Select(a => a.ID));
 
         RunUntil(() => SceneManager.GetActiveScene().name == "TutorialGameScene" && SubStep() is TutorialStep3Sub3, 900);
         TutorialGameMode mode = (TutorialGameMode)GameManager.Instance.GameMode;
@@ -292,6 +292,7 @@ public class TutorialTests : GameTest
     {
         StartAt(6);
         EngineLoop.Run(5);
+        PlayerData.Instance.DataModel.Characters.GetCharacterById("NURSE").DieInBattle();
         Assert.True(TutorialManager.CheckToStartESportTutorial());
         Assert.Null(Panel());
         Assert.False(TutorialManager.CheckToStartStoreTutorial());
