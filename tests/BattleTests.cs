@@ -300,9 +300,12 @@ public class BattleTests : GameTest
             wall.GetComponent<DamagableComponent>().ReceiveDamage(-100000f);
         }
         Assert.Equal("Defeat the boss!", Objective);
+        float squadHealth = Mode.MainSnake.ActorsInSnake.Sum(member => member.HealthComponent.WantedHealtAmount);
         Kill(office);
-
-        RunUntil(() => UnityEngine.Object.FindObjectOfType<DJBoss>() != null);
+        // Falling, he sends his barrage down around the squad before he goes.
+        Assert.Equal("Survive the boss's attacks!", Objective);
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<DJBoss>() != null, 900);
+        Assert.True(Mode.MainSnake.ActorsInSnake.Sum(member => member.HealthComponent.WantedHealtAmount) < squadHealth);
         Assert.True(office == null);
         DJBoss dj = UnityEngine.Object.FindObjectOfType<DJBoss>();
         Assert.Equal("Defeat the boss's minions!", Objective);
