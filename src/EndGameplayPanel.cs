@@ -179,7 +179,7 @@ public class EndGameplayPanel : BasePanel
         PlayerData.Instance.DataModel.Parcels.Add(award.parcels);
         endGameModel.coinsCount += award.coinsAward;
         endGameModel.gemsCount += award.gemsAward;
-        award.tickets.ForEach(ticket => InventoryManager.AddTickets(ticket.Type, ticket.Count));
+        PlayerData.Instance.DataModel.Tickets.AddTickets(award.tickets);
         // Analytics is sent before ShowCommon rebuilds the reward list.
         SendAnaliticsEvents(true, award);
         ShowCommon();
