@@ -131,6 +131,29 @@ public class BattleTests : GameTest
         Assert.Equal(squads, Panel<BattlePanel>().RadarRootLowLevelTransform.childCount);
     }
 
+    /// <summary>
+    /// Each quadrant of the 2×2 map holds its level piece in its own cell: the piece's desk stands at
+    /// its file's offset from the cell's top-left corner, and the enemy squads spawn on the map.
+    /// </summary>
+    [Fact]
+    public void EachLevelPieceStandsInItsOwnCellOfTheMap()
+    {
+        StartRound(GameObjective.Battle);
+        float cell = MainController.Instance.gameModeSettings.GetQuadrantsSize * 24;
+        Vector4 bounds = GameManager.Instance.LevelBounds;
+        List<Vector2> desks = UnityEngine.Object.FindObjectsOfType<SpriteObstacle>().Where(o => o.name == "Desk").Select(o => (Vector2)o.transform.position).ToList();
+
+        Assert.Equal(4, desks.Distinct().Count());
+        foreach (Transform quadrant in Field<List<Transform>>(Field<LevelGround>(GameManager.Instance, "ground"), "SetQuadrats"))
+        {
+            int[] index = quadrant.name.Split('.').Select(int.Parse).ToArray();
+            string piece = Resources.Load<TextAsset>("Prefabs/Levels/Office/" + quadrant.GetChild(0).name.Replace("(Clone)", string.Empty)).text;
+            JToken desk = JObject.Parse(piece)["children"].First(c => (string)c["name"] == "Desk");
+            Assert.Contains(new Vector2(index[0] * cell + (float)desk["x"], -index[1] * cell + (float)desk["y"]), desks);
+        }
+        Assert.All(desks.Concat(Enemies().Select(e => (Vector2)e.LocalPosition)), p => Assert.True(p.x > bounds.x && p.x < bounds.z && p.y < bounds.y && p.y > bounds.w, p.ToString()));
+    }
+
     [Fact]
     public void ArrowKeysTurnTheSquadOnceItHasMovedAndNeverStraightBack()
     {

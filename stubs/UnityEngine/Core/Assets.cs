@@ -238,7 +238,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A prefab file gives the prefab's parts, and it carries nothing else: {"tag", "x", "y",
-        /// "components": {"Full.TypeName": {fields}}, "children": [{"name", and the same}]}; a string
+        /// "components": {"Full.TypeName": {fields}}, "children": [{"name", and the same}]}, the
+        /// rect's anchors and pivot as "UnityEngine.RectTransform" fields (m_AnchorMin, m_Pivot…); a string
         /// in an engine-object field names the part wired there: a child by path, else an asset.
         /// </summary>
         private static GameObject Prefab(string name, JObject data)
@@ -246,6 +247,12 @@ namespace UnityEngine
             var prefab = new GameObject(name, true) { tag = (string)data["tag"] ?? "Untagged" };
             prefab.transform.localPosition = new Vector3((float?)data["x"] ?? 0f, (float?)data["y"] ?? 0f);
             List<JProperty> parts = (data["components"] as JObject)?.Properties().ToList() ?? new List<JProperty>();
+            JProperty rect = parts.Find(p => p.Name == typeof(RectTransform).FullName);
+            if (rect != null)
+            {
+                JsonUtility.FromJsonOverwrite(rect.Value.ToString(), prefab.transform);
+                parts.Remove(rect);
+            }
             foreach (JProperty part in parts)
             {
                 var component = (Component)Serializer.CreateInstance(ComponentType(part.Name));

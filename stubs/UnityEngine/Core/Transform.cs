@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Transform and RectTransform: parents and children, local and world
-// position, rotation and scale, sibling order, and the anchored layout values of UI rectangles. Every
-// GameObject here carries a RectTransform.
+// position, rotation and scale, sibling order, and the anchored layout of UI rectangles: as in the
+// engine, a rectangle keeps its anchored position, so its local position follows its anchors, its pivot
+// and its parent's rect. Every GameObject here carries a RectTransform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentField;
 
-        public Vector3 localPosition { get; set; }
+        public virtual Vector3 localPosition { get; set; }
 
         public Quaternion localRotation { get; set; } = Quaternion.identity;
 
@@ -194,13 +195,21 @@ namespace UnityEngine
             Bottom = 3
         }
 
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        // The values a scene or prefab file gives, under the engine's serialized names.
+        [SerializeField] private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 m_AnchoredPosition;
+        [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField] private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+        private float positionZ;
 
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
 
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
 
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
         private Vector2 ParentSize => (parent as RectTransform)?.rect.size ?? Vector2.zero;
 
@@ -216,14 +225,24 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 anchoredPosition
+        public override Vector3 localPosition
         {
-            get { return (Vector2)localPosition - AnchorReference; }
+            get
+            {
+                Vector2 p = AnchorReference + m_AnchoredPosition;
+                return new Vector3(p.x, p.y, positionZ);
+            }
             set
             {
-                Vector2 p = AnchorReference + value;
-                localPosition = new Vector3(p.x, p.y, localPosition.z);
+                m_AnchoredPosition = (Vector2)value - AnchorReference;
+                positionZ = value.z;
             }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get { return m_AnchoredPosition; }
+            set { m_AnchoredPosition = value; }
         }
 
         public Vector3 anchoredPosition3D
@@ -291,7 +310,8 @@ namespace UnityEngine
 
         internal void CopyLocal(RectTransform source)
         {
-            localPosition = source.localPosition;
+            m_AnchoredPosition = source.m_AnchoredPosition;
+            positionZ = source.positionZ;
             localRotation = source.localRotation;
             localScale = source.localScale;
             anchorMin = source.anchorMin;
