@@ -297,6 +297,31 @@ public class AbilityAndPowerUpTests : GameTest
     }
 
     /// <summary>
+    /// The Office destructibles carry their health bar, which they keep hidden as they show their wear
+    /// by their sprites: a hit wears one down, and no health component in the round lacks its bar.
+    /// </summary>
+    [Fact]
+    public void TheOfficesDestructiblesCarryTheirHealthBars()
+    {
+        var unset = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) =>
+        {
+            if (text.Contains("no slider set")) unset.Add(text);
+        };
+        Application.logMessageReceived += onLog;
+        Round(1, "MANAGER", "INTERN", "NURSE");
+        HealthComponent health = Reach<SpriteDamagable>().GetComponent<HealthComponent>();
+        float left = health.WantedHealtAmount;
+
+        Touch(health);
+        EngineLoop.Run(5);
+        Application.logMessageReceived -= onLog;
+        Assert.True(health.WantedHealtAmount < left);
+        Assert.False(Field<UnityEngine.UI.Slider>(health, "slider").gameObject.activeInHierarchy);
+        Assert.Empty(unset);
+    }
+
+    /// <summary>
     /// Next to an enemy squad the freeze stops the enemies around it, the polymorph turns them into
     /// something else for a while, and the Uber sends two strikes through, one down and then one across.
     /// </summary>
