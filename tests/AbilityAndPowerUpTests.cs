@@ -194,6 +194,35 @@ public class AbilityAndPowerUpTests : GameTest
     }
 
     /// <summary>
+    /// The chef hurt by an enemy's attack claps back at that attacker alone, halving its damage for a
+    /// while; the enemies that did not hurt it keep theirs.
+    /// </summary>
+    [Fact]
+    public void TheChefsClapbackWeakensOnlyItsAttacker()
+    {
+        Round(1, "MasterOV_chef", "BOXER", "INTERN");
+        var attackers = new HashSet<BaseActor>();
+        Member("MasterOV_chef").HealthComponent.healthChangedEvent += (percent, critical, delta, by) =>
+        {
+            if (by)
+            {
+                attackers.Add(by);
+            }
+        };
+        var damage = new Dictionary<BaseActor, float>();
+        FightUntil(() =>
+        {
+            foreach (BaseActor enemy in BattleTests.Enemies().Where(enemy => !damage.ContainsKey(enemy)))
+            {
+                damage[enemy] = enemy.Model.Damage;
+            }
+            Assert.All(BattleTests.Enemies().Where(enemy => !attackers.Contains(enemy)), enemy => Assert.Equal(damage[enemy], enemy.Model.Damage));
+            return attackers.Any(attacker => attacker.Model.Damage == 0.5f * damage[attacker]);
+        });
+        Assert.Empty(errors);
+    }
+
+    /// <summary>
     /// The chemist's attacks leave a toxic cloud on the enemy hit that keeps slowing its attacks; a
     /// destructible it hits takes only the blow.
     /// </summary>
