@@ -247,8 +247,8 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D
         {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
+            get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, positionZ); }
+            set { m_AnchoredPosition = value; positionZ = value.z; }
         }
 
         public Rect rect
