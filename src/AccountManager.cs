@@ -728,6 +728,10 @@ public class AccountManager
                     });
                 });
             }
+            else if (failedCallback != null)
+            {
+                failedCallback(error);
+            }
         }
         else if (failedCallback != null)
         {
