@@ -327,11 +327,11 @@ public class AccountPanel : BasePanel
                                                                                                                        ),
                                                                          () =>
                                                                          {
-                                                                             // This re-enables the buttons before the load
-                                                                             // starts. They stay enabled while
+                                                                             // This locks the buttons before the load
+                                                                             // starts. They stay locked while
                                                                              // LoadProgressFromAccount runs, and the load
                                                                              // handlers enable them again.
-                                                                             SetInteractebleState(true);
+                                                                             SetInteractebleState(false);
                                                                              accounManager.LoadProgressFromAccount();
                                                                          },
                                                                          LocalizationProvider.GetString(StringKey.ACCOUNT_SYNC)
