@@ -177,6 +177,7 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
         if (_prevModel == null)
         {
             UnityDebug.LogWarningFormat("no level {1} for actor {0}", selectedActor.ID, 0);
+            return;
         }
         // Level 0 shows every field in black and creates one row per field.
         var fields = _prevModel.GetType().GetFields();
@@ -298,7 +299,7 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
                 sb.Append(item).Append(';');
             }
             string result = sb.ToString();
-            PrepareLinkedNode(info.Name,MakeLink(info.Name, result.Remove(result.Length - 1),
+            PrepareLinkedNode(info.Name,MakeLink(info.Name, result.Length > 0 ? result.Remove(result.Length - 1) : result,
             delegate (string newValue)
             {
                 info.SetValue(_model, newValue.Split(';'));
