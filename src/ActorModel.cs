@@ -325,9 +325,9 @@ public class ActorDiffModel
         var deathInSeconcdsDiff = _prevActorLevel.DeathInSeconds - _currentActorLevel.DeathInSeconds;
         if (deathInSeconcdsDiff > 0 && _prevActorLevel.DeathInSeconds != 0)
         {
-            // The result is the new timer as a negated rounded percent of the old one. Example:
+            // The result is the reduction as a negated rounded percent of the old timer. Example:
             // 3600 to 1800 gives -50.
-            deathTimerPercentDiff = -Mathf.Round(100 * _currentActorLevel.DeathInSeconds / _prevActorLevel.DeathInSeconds);
+            deathTimerPercentDiff = -Mathf.Round(100f * deathInSeconcdsDiff / _prevActorLevel.DeathInSeconds);
             hasDeathTimerPercentDiff = true;
         }
     }
