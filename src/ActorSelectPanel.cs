@@ -96,8 +96,10 @@ public class ActorSelectPanel : BasePanel
         SetupOrderByDropdown();
         SetupCategoryDropdown();
 
-        // Listeners are added on every setup and never removed, so each later Init call adds
-        // another handler for the same change.
+        // Listeners are removed before being added again, so each Init call leaves a single
+        // handler for each change.
+        orderByDropdown.onValueChanged.RemoveListener(OnOrderBySelected);
+        categoryDropdown.onValueChanged.RemoveListener(OnCategorySelected);
         orderByDropdown.onValueChanged.AddListener(OnOrderBySelected);
         categoryDropdown.onValueChanged.AddListener(OnCategorySelected);
     }
@@ -173,6 +175,10 @@ public class ActorSelectPanel : BasePanel
             int found = categoryDropdown.options.FindIndex(x => x.text == categoryDefault[orderByIndex]);
             if(found >= 0)
             {
+                if(categoryDropdown.value == found)
+                {
+                    OnCategorySelected(found);
+                }
                 categoryDropdown.value = found;
             }
             else
