@@ -86,6 +86,7 @@ public class ActorSettingsRedactor : MonoBehaviour
         dropdown.ClearOptions();
         dropdown.AddOptions(GetNames(actors.ListOfActors));
         dropdown.value = 0;
+        MakeLinker();
     }
     public void OnButtonLoad()
     {
@@ -220,9 +221,8 @@ public class ActorSettingsRedactor : MonoBehaviour
             }
             string fieldValue = builder.ToString();
             
-            // Drops the trailing ';'. An empty array gives an empty string, and Remove(-1) then
-            // throws.
-            MakeLink(info.Name, fieldValue.Remove(fieldValue.Length - 1), delegate (string newValue)
+            // Drops the trailing ';'. An empty array gives an empty string, which is kept as is.
+            MakeLink(info.Name, fieldValue.Length > 0 ? fieldValue.Remove(fieldValue.Length - 1) : fieldValue, delegate (string newValue)
             {
                 info.SetValue(_model, newValue.Split(';'));
             });
