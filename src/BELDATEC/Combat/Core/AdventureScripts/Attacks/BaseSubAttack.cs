@@ -37,6 +37,7 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
 
         public virtual void StartSubAttack(ActorModel _attackerModel, Transform _attackerTr, Transform _attackableTr, float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset, Callbacks.DamagablesCallback callback)
         {
+            CompleteCallbackAction = callback;
             // If either endpoint is missing, the sub-attack completes at once so the attack chain
             // still advances.
             if(_attackerTr == null)
