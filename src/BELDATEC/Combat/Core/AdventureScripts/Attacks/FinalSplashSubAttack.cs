@@ -29,10 +29,14 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
 
         public override void StartSubAttack(ActorModel _attackerModel, Transform _attackerTr, Transform _attackableTr, float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset, Callbacks.DamagablesCallback callback)
         {
-            // Bailing out here skips the callback, so a BaseAttack waiting on this step will not
-            // continue.
+            // Bailing out here still reports back with no damagables, so a BaseAttack waiting on
+            // this step can continue.
             if(base.gameObject == null || _attackableTr == null)
             {
+                if(callback != null)
+                {
+                    callback(null);
+                }
                 ReturnToParent();
                 return;
             }
@@ -53,6 +57,7 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
         public override void StartSubAttack(ActorModel _attackerModel, Vector3 _attackerPosition, Vector3 _attackablePosition, float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset, Callbacks.DamagablesCallback callback)
         {
             base.gameObject.SetActive(true);
+            attackableTr = null;
             model = _attackerModel;
             cachedTr.position = _attackablePosition;
             destinationPosition = _attackablePosition;
