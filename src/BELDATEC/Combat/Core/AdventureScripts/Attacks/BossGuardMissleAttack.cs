@@ -29,10 +29,9 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
         public override void Setup(Vector3 _moveDirection, float _lifetime, float _speed)
         {
             ResetTrigger();
+            // The base Setup gives a reused pooled missile a new timer each time it is set up,
+            // using the given lifetime.
             base.Setup(_moveDirection, _lifetime, _speed);
-            // A reused pooled missile gets a new timer each time it is set up, using the given
-            // lifetime.
-            Invoke("DestroyInTime", _lifetime);
             // Rotation is reset because direction is shown by the animation, not by turning the
             // sprite.
             CachedTransform.rotation = Quaternion.identity;
@@ -42,7 +41,6 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
         {
             ResetTrigger();
             base.Setup(initialPosition, _rotation, _lifetime, _speed, _damage);
-            Invoke("DestroyInTime", _lifetime);
             CachedTransform.rotation = Quaternion.identity;
         }
 

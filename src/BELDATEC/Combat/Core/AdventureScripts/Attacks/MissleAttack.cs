@@ -64,6 +64,7 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
         /// </summary>
         protected virtual void Start()
         {
+            CancelInvoke("DestroyInTime");
             Invoke("DestroyInTime", lifeTime);
         }
 
@@ -130,6 +131,8 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
             SetMoveDirection(_moveDirection);
             lifeTime = _lifetime;
             speedPixelPerSecond = _speed;
+            CancelInvoke("DestroyInTime");
+            Invoke("DestroyInTime", lifeTime);
         }
         /// <summary>
         /// The move direction comes from the z angle only, while the sprite adds angleOffset so the
@@ -144,6 +147,8 @@ namespace BELDATEC.Combat.Core.AdventureScripts.Attacks
             lifeTime = _lifetime;
             speedPixelPerSecond = _speed;
             damage = _damage;
+            CancelInvoke("DestroyInTime");
+            Invoke("DestroyInTime", lifeTime);
         }
 
         protected virtual void ApplyDamageToDamagable(DamagableComponent _damagable)
