@@ -516,9 +516,9 @@ public class BaseActor : MonoBehaviour
 
         if (Owner != null)
         {
-            // The reason is named from the victim's side: hitting a main-snake actor counts as
-            // being punched by an enemy.
-            DeadReason deadReason = actor.snakeOwner != null && actor.snakeOwner.IsMainSnake ? DeadReason.PunchedByEnemy : DeadReason.PunchedByPlayer;
+            // The reason is named from the crashing snake's side: hitting a main-snake actor counts
+            // as being punched by the player.
+            DeadReason deadReason = actor.snakeOwner != null && actor.snakeOwner.IsMainSnake ? DeadReason.PunchedByPlayer : DeadReason.PunchedByEnemy;
             Owner.HeadCrashed(deadReason, actor.attackableComponent.ImpactDamage, false);
         }
         else
