@@ -104,20 +104,20 @@ public class BaseSnake
     }
 
     /// <summary>
-    /// Adds the path length from the head back through every rotation point. SqrtGetMagnitudeXY is
-    /// compared against squared values elsewhere, so this total is used on that same scale.
+    /// Adds the path length from the head back through every rotation point and returns its square,
+    /// so it is compared against squared values on that same scale.
     /// </summary>
     public float CurrentHistoryDistance
     {
         get
         {
             float ret = 0;
-            ret += VectorNormalizer.SqrtGetMagnitudeXY(HeadActor.LocalPosition - RotationPoints[0]);
+            ret += VectorNormalizer.GetMagnitudeXY(HeadActor.LocalPosition - RotationPoints[0]);
             for (int i = 0; i < RotationPoints.Count - 1; i++)
             {
-                ret += VectorNormalizer.SqrtGetMagnitudeXY(RotationPoints[i] - RotationPoints[i + 1]);
+                ret += VectorNormalizer.GetMagnitudeXY(RotationPoints[i] - RotationPoints[i + 1]);
             }
-            return ret;
+            return ret * ret;
         }
     }
 
@@ -220,7 +220,7 @@ public class BaseSnake
     /// </summary>
     public void AddPlayer(BaseActor _actor)
     {
-        if (SnakeIsFull)
+        if (actors.Count + actorsToBeAddedToSnake.Count >= PublicVariables.MAX_ACTORS_COUNT_IN_SNAKE)
         {
             Logger.Log(LogMode.Normal, LoggerLogType.Snake, string.Format("added more than {0} actors to snake, skip", PublicVariables.MAX_ACTORS_COUNT_IN_SNAKE));
             Object.Destroy(_actor.gameObject);
