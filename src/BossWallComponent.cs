@@ -46,6 +46,8 @@ public class BossWallComponent : SpriteDamagable
         if (DestroyedEvent != null)
         {
             DestroyedEvent(this, _reason);
+            // Cleared so the next Init starts with only its own callback.
+            DestroyedEvent = null;
         }
         
         ImageToShow.enabled = false;
