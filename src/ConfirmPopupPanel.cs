@@ -45,9 +45,9 @@ public class ConfirmPopupPanel : BasePanel
     protected override void Awake()
     {
         base.Awake();
-        // World x is saved here but written back as a local x in RefreshPanel, so both match only
-        // if the parent sits at the origin.
-        okDefaultXPosition = buttonOk.transform.position.x;
+        // Local x is saved here and written back as a local x in RefreshPanel, so both match
+        // wherever the parent sits.
+        okDefaultXPosition = buttonOk.transform.localPosition.x;
         RefreshPanel();
         isPopup = true;
         isUnique = true;
