@@ -22,6 +22,12 @@ public class DailyRewardPanel : BasePanel
 		TutorialManager.CheckToSendTutorialEvent("tutorial_returned");
 
 
+		foreach (Transform child in rewardRectTransformObject)
+		{
+			if (child.gameObject != objectToClone && child.GetComponent<DailyRewardElementView>() != null)
+				Destroy(child.gameObject);
+		}
+
 		DailyAwardCollection awardCollection = SettingsProvider.Instance.DailyRewardCollection;
 		foreach (DailyRewardConfigModel item in awardCollection)
 		{
