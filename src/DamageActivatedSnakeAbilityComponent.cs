@@ -23,7 +23,7 @@ public class DamageActivatedSnakeAbilityComponent : DamageActivatedLockalAbility
             {
                 modelsToReturn.Add(item.ModelComponent);
             }
-            else if (item.ModelComponent.InitialModel.Tags.Select(s => tagsToContain.All(s.Contains)).FirstOrDefault())
+            else if (tagsToContain.All(t => item.ModelComponent.InitialModel.Tags.Contains(t)))
             {
                 modelsToReturn.Add(item.ModelComponent);
             }
