@@ -38,6 +38,7 @@ public class DropdownSettingsRecordItem : MonoBehaviour
         // If the current value is not in the options, index 0 is selected on screen, but the text
         // field still holds the original value.
         int index = dropdownOptions.FindIndex((a) => { return a.Equals(_fieldValue); });
+        onValueChanged = null;
         possibleDropdown.value = index >= 0 ? index : 0;
         fieldValue.text = _fieldValue;
         onValueChanged = _onValueChanged;
@@ -48,6 +49,7 @@ public class DropdownSettingsRecordItem : MonoBehaviour
         possibleDropdown.ClearOptions();
         possibleDropdown.AddOptions(dropdownOptions);
         int index = dropdownOptions.FindIndex((a) => { return a.Equals(_fieldValue); });
+        onValueChanged = null;
         possibleDropdown.value = index >= 0 ? index : 0;
         fieldValue.text = _fieldValue;
         fieldValue.textComponent.color = color;
