@@ -300,7 +300,7 @@ public class ESportsHolder
             return null;
         }
 
-        if (TimeUtil.LongToTime(record.endsAt) > TimeUtil.UtcNow)
+        if (record.endsAt == 0 || TimeUtil.LongToTime(record.endsAt) > TimeUtil.UtcNow)
         {
             Debug.Log("tournament not complited " + _id);
             return null;
