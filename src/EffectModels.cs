@@ -31,7 +31,7 @@ public class EffectModel
             {
                 // Fill goes from 1 down to 0 as time passes; for example, 2 seconds left of an
                 // 8-second effect gives 0.25. A zero or negative duration always reads as full.
-                fillAmount = 1f - (currentTimeInSeconds / effectDurationInSeconds);
+                fillAmount = currentTimeInSeconds / effectDurationInSeconds;
             }
             return fillAmount;
         }
