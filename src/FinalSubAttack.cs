@@ -38,6 +38,7 @@ public class FinalSubAttack : ImageSwitchingSubAttack
         }
 
         cachedTr.position = _attackableTr.position;
+        destinationPosition = _attackableTr.position;
         victimTr = _attackableTr;
         base.StartSubAttack(_attackerModel, _attackerTr, _attackableTr, _speedCoef, _initialRotation, _imageOffset, callback);
 
@@ -72,5 +73,6 @@ public class FinalSubAttack : ImageSwitchingSubAttack
     {
         cachedTr.localPosition = Vector3.zero;
         attackStarted = false;
+        victimTr = null;
     }
 }
