@@ -22,9 +22,10 @@ public class FinalWithOffsetSubAttack : ProjectileSubAttack
     public override void StartSubAttack(ActorModel _attackerModel, Vector3 _attackerPosition, Vector3 _attackablePosition, float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset,
         Callbacks.DamagablesCallback callback)
     {
+        attackableTr = null;
         cachedTr.position = _attackerPosition + PositionOffset;
         destinationPositionPoint = _attackablePosition;
-        startFlightPosition = destinationPosition + PositionOffset;
+        startFlightPosition = cachedTr.position;
         timeToAchiveTarget = totalTime;
         CompleteCallbackAction = callback;
         speedCoef = _speedCoef;
