@@ -299,19 +299,18 @@ public class GameManager : MonoBehaviour
         {
             yield return null;
         }
-        loader.allowSceneActivation = true;
-
-
-
-        ScreenController.Instance.Show<CityMapPanel>(true);
-
-        _instance = null;
-
-        if (OnMainMapLevelLoaded != null)
+        loader.completed += (operation) =>
         {
-            OnMainMapLevelLoaded();
-        }
+            ScreenController.Instance.Show<CityMapPanel>(true);
 
+            _instance = null;
+
+            if (OnMainMapLevelLoaded != null)
+            {
+                OnMainMapLevelLoaded();
+            }
+        };
+        loader.allowSceneActivation = true;
     }
 
     public void UpdateCoinsCoeficient(float coef)
