@@ -170,6 +170,7 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
             {
                 // Sign-in failure is always reported through the link failure event, even when the
                 // flow was started by LoadProgressFromAccount.
+                initTimer = 0;
                 if (OnFailLinkToCallback != null)
                     OnFailLinkToCallback(this, null);
             }
