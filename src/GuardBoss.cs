@@ -61,7 +61,7 @@ public class GuardBoss : BaseBoss
         bossView.SetActive(false);
         bossCollider.enabled = false;
         attackableComponent.attackActive = false;
-        damagableComponent.DamageFreezed = false;
+        damagableComponent.DamageFreezed = true;
         snake.OnDestroy();
         StartCoroutine(SendGuardMisslesAttacks());
     }
