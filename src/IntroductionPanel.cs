@@ -25,16 +25,18 @@ public class IntroductionPanel : BasePanel {
             videoPlayer.Play();
         } else {
             // Without a video, the scene is loaded at once.
+            skipVideo = false;
             StartCoroutine(LoadNextScene());
         }
     }
 
     /// <summary>
-    /// The video-end load does not clear skipVideo, so a tap during loading can start a second
+    /// The video-end load clears skipVideo, so a tap during loading does not start a second
     /// load.
     /// </summary>
     private void OnVideoEnd(VideoPlayer source) {
         // After video finishes, load the next scene
+        skipVideo = false;
         StartCoroutine(LoadNextScene());
     }
 
