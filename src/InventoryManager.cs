@@ -696,7 +696,7 @@ public static class InventoryManager
                     AddCharacter(item);
                 }
 
-            }, ErrorHappened);
+            }, ErrorHappenedOnAdd(_onAdded));
         }
         //IS TICKET
         else if (_item.ItemId.Contains("TICKET"))
@@ -711,7 +711,7 @@ public static class InventoryManager
                 {
                     AddTicket(item);
                 }
-            }, ErrorHappened);
+            }, ErrorHappenedOnAdd(_onAdded));
         }
         //IS COINS
         else if (_item.ItemId.Contains("COINS"))
@@ -726,7 +726,7 @@ public static class InventoryManager
                 {
                     AddCoins(item);
                 }
-            }, ErrorHappened);
+            }, ErrorHappenedOnAdd(_onAdded));
         }
         //IS GEMS
         else if (_item.ItemId.Contains("GEMS"))
@@ -741,7 +741,7 @@ public static class InventoryManager
                 {
                     AddGems(item);
                 }
-            }, ErrorHappened);
+            }, ErrorHappenedOnAdd(_onAdded));
         }
         //IS CONTAINER
         else if (_item.ItemId.Contains("CONTAINER"))
@@ -754,6 +754,10 @@ public static class InventoryManager
         else
         {
             Logger.Log(LogMode.Error, LoggerLogType.Playfab, "bad item " + _item.ItemId);
+            if (_onAdded != null)
+            {
+                _onAdded(new ParcelOpenedModel("bad item " + _item.ItemId, ActorRarity.TECHNICAL, 0, ParcelOpenedModelType.ERROR));
+            }
         }
     }
 
@@ -1063,6 +1067,18 @@ public static class InventoryManager
     private static void ErrorHappened(string error)
     {
         Logger.Log(LogMode.Error, LoggerLogType.Playfab, error);
+    }
+
+    private static Callbacks.StringCallback ErrorHappenedOnAdd(Callbacks.ParcelOpenedModelCallback _onAdded)
+    {
+        return (error) =>
+        {
+            ErrorHappened(error);
+            if (_onAdded != null)
+            {
+                _onAdded(new ParcelOpenedModel(error, ActorRarity.TECHNICAL, 0, ParcelOpenedModelType.ERROR));
+            }
+        };
     }
 
     private const string SELECTED_CHARACTERS_KEY = "SelectedCharacters";
