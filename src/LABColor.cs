@@ -112,7 +112,7 @@ public struct LABColor
         float InvBorderToWhite = 0.055f;
         float CoefDoNormalizeNotWhiteColors = 12.92f;
 
-        float a2_2 = 2.2f;
+        float a2_2 = 2.4f;
 
         float x = c.r;
         float y = c.g;
@@ -188,7 +188,7 @@ public struct LABColor
         float bigZ = (z > epsylon ? ReferenceZ * (z * z * z) : (z - 0.13793103f) * 3f * (epsylon * epsylon) * ReferenceZ);
 
         float X = bigX * 3.241f - bigY * 1.5374f - bigZ * 0.4986f;
-        float Y = -bigX * 0.9692f + bigY * 1.876f - bigZ * 0.0416f;
+        float Y = -bigX * 0.9692f + bigY * 1.876f + bigZ * 0.0416f;
         float Z = bigX * 0.0556f - bigY * 0.204f + bigZ * 1.057f;
 
         X = (X <= 0.0031308f ? 12.92f * X : 1.055f * Mathf.Pow(X, 1f / 2.4f) - 0.055f);
