@@ -56,7 +56,6 @@ public class LoaderPanel : BasePanel
     private IEnumerator LoadNextScene()
     {
         int firstTimeInGame = PlayerPrefs.GetInt(FIRST_TIME_IN_GAME_KEY, FIRST_TIME_IN_GAME);
-        firstTimeInGame = NOT_FIRST_TIME_IN_GAME;
         if (firstTimeInGame == FIRST_TIME_IN_GAME)
         {
             PlayerPrefs.SetInt(FIRST_TIME_IN_GAME_KEY, NOT_FIRST_TIME_IN_GAME);
