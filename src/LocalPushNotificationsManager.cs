@@ -237,8 +237,12 @@ public class LocalPushNotificationsManager : MonoBehaviour
 
     public static void SetDailyRewardLocalPushNotification()
     {
-        // Unlike the other setters this one has no null checks, so PlayerData and its daily reward
-        // model must already be loaded.
+        // Does nothing if PlayerData or its daily reward model is not loaded yet.
+        if (PlayerData.Instance == null || PlayerData.Instance.DataModel == null || PlayerData.Instance.DataModel.DailyRewardModel == null)
+        {
+            return;
+        }
+
         System.DateTime endDateTime = System.DateTime.MinValue;
 
         endDateTime = PlayerData.Instance.DataModel.DailyRewardModel.LastRewardDate.AddDays(1);
