@@ -55,6 +55,7 @@ public class LocalSplashSubAttack : ImageSwitchingSubAttack
         float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset, Callbacks.DamagablesCallback callback)
     {
         gameObject.SetActive(true);
+        attackerTr = null;
         model = _attackerModel;
         cachedTr.position = _attackerPosition;
         startPosition = _attackerPosition;
