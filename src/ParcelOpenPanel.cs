@@ -260,13 +260,28 @@ public class ParcelOpenPanel : BasePanel
     private void ProcessConsumeContainer(UnlockContainerItemResult _grantedContainer)
     {
         // Counts the items still to convert; ProcessConsumingItem decrements it and reveals when
-        // it reaches zero. An empty grant never reaches that path.
+        // it reaches zero. An empty grant is revealed directly below.
         itemsInCurrentContainer = _grantedContainer.GrantedItems.Count;
         List<string> itemsIdColl = new List<string>();
         foreach (var item in _grantedContainer.GrantedItems)
         {
             InventoryManager.ConvertPlayfabInventoryItem(item, ProcessConsumingItem);
             itemsIdColl.Add(item.ItemId);
+        }
+
+        if (_grantedContainer.GrantedItems.Count == 0)
+        {
+            if (this != null && this.gameObject != null)
+            {
+                StartCoroutine(ShowRewards(openedModels, CheckToShowOpenNextParcelButton));
+                stateIndex = ParcelOpenState.ParcelItemsAdded;
+                SetParcelState(stateIndex);
+                SetParcelForegroundState(stateIndex);
+            }
+            else
+            {
+                PlayerParcelsKeeper.SetWaitingParcel(false);
+            }
         }
 
         // Currency is credited even when no items were granted; a null dictionary just means no
