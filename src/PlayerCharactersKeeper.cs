@@ -60,6 +60,9 @@ public class PlayerCharactersKeeper
             var character = partOfCharacterList[i];
             if(charactersDictionary.ContainsKey(character.ID))
             {
+                int index = Characters.IndexOf(charactersDictionary[character.ID]);
+                if (index >= 0)
+                    Characters[index] = character;
                 charactersDictionary[character.ID] = character;
             }
             else
