@@ -137,7 +137,7 @@ public class PlayerDataModel
     {
         PlayerDataModelCommon _rPlayerDataModelCommon = _modelToUpdate == null ? new PlayerDataModelCommon() : _modelToUpdate.PlayerDataModelCommon;
         PlayerCharactersKeeper _rPlayerCharactersKeeper = _modelToUpdate == null ? new PlayerCharactersKeeper() : _modelToUpdate.Characters;
-        PlayerParcelsKeeper _rPlayerParcelsKeeper = _modelToUpdate == null ? null : _modelToUpdate.Parcels;
+        PlayerParcelsKeeper _rPlayerParcelsKeeper = _modelToUpdate == null ? new PlayerParcelsKeeper() : _modelToUpdate.Parcels;
         AchievemntsHolder _rAchievemntsHolder = _modelToUpdate == null ? new AchievemntsHolder()
         {
             Achievements = AchievementManager.GetEmptyModels()
