@@ -64,10 +64,11 @@ public class ProjectileSubAttack : ImageSwitchingSubAttack
     
     public override void StartSubAttack(ActorModel _attackerModel, Vector3 _attackerPosition, Vector3 _attackablePosition, float _speedCoef, Vector3 _initialRotation, Vector3 _imageOffset, Callbacks.DamagablesCallback callback)
     {
+        attackableTr = null;
         cachedTr.position = _attackerPosition;
         destinationPositionPoint = _attackablePosition;
-        // Start equals the destination here, so distance is zero and the flight time becomes zero.
-        startFlightPosition = _attackablePosition;
+        // Flight starts from the attacker position.
+        startFlightPosition = cachedTr.position;
 
         CalculateSpeed();
         base.StartSubAttack(_attackerModel, _attackerPosition, _attackablePosition, _speedCoef, _initialRotation, _imageOffset, callback);
