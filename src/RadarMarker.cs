@@ -114,8 +114,8 @@ public class RadarMarker : MonoBehaviour
 
         viewPort = radarSystem.Camera.WorldToViewportPoint(markerHolder.GetHolderTransform.position);
 
-        // Measured from the viewport origin, not from its centre, despite the name.
-        sqrMagnitudeToCameraCenter = viewPort.sqrMagnitude;
+        // Measured from the viewport centre.
+        sqrMagnitudeToCameraCenter = (viewPort - new Vector2(0.5f, 0.5f)).sqrMagnitude;
 
 		uiPos = new Vector2(
                     (viewPort.x * rootCanvasCached.sizeDelta.x) - (rootCanvasCached.sizeDelta.x * 0.5f),
