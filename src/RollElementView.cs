@@ -153,12 +153,11 @@ public class RollElementView : MonoBehaviour
                 break;
             case RollState.StartRolling:
                 // Speed grows by -60 times the fixed step each frame and is added per frame, not
-                // scaled by time. The cap applies only to values at or above maxSpeed, so a
-                // negative speed is never capped.
+                // scaled by time. The cap limits the speed's magnitude to that of maxSpeed.
                 currentRollSpeedPixelsInSecond += ROLL_VELOCITY_PIXELS_IN_SECONDS * Time.fixedUnscaledDeltaTime;
-                if (currentRollSpeedPixelsInSecond >= maxSpeed)
+                if (Mathf.Abs(currentRollSpeedPixelsInSecond) >= Mathf.Abs(maxSpeed))
                 {
-                    currentRollSpeedPixelsInSecond = maxSpeed;
+                    currentRollSpeedPixelsInSecond = -Mathf.Abs(maxSpeed);
                 }
 
                 float newPosition = rootRectTransform.anchoredPosition.y + currentRollSpeedPixelsInSecond;
