@@ -130,7 +130,7 @@ public class ScrollRectExtention<T, V> : MonoBehaviour where V : IScrollRectElem
         // Scroll position resets to the start whenever content size changes, so a new list always
         // opens at the beginning.
         scrollRect.horizontalNormalizedPosition = 0f;
-        scrollRect.verticalNormalizedPosition = 0f;
+        scrollRect.verticalNormalizedPosition = 1f;
 
         var listCount = 0;
 
