@@ -67,9 +67,10 @@ public class SelectDeathTicketPanel : BasePanel
 
     protected override void OnChangeOrientation(Orientation _newOrientatio)
     {
-        // Only a real orientation change since opening moves the panel again.
+        // Only a real orientation change since the last placement moves the panel again.
         if (this.openPanel && _newOrientatio != this.openOrientation)
         {
+            this.openOrientation = _newOrientatio;
             this.floatPanel.AttachToScreenPoint(ScreenController.Instance.GetRectInCanvas(this.rectToSelect));
         }
     }
