@@ -100,10 +100,10 @@ public class SettingsMenuPanel : BasePanel
     {
         // Setting a slider value can fire its change event, so the model must be assigned before
         // the sliders are touched.
-        soundSlider.value = playerSettingsData.SoundVolume;
+        soundSlider.value = playerSettingsData.SoundEnabled ? playerSettingsData.SoundVolume : 0f;
         UpdateSoundUI();
 
-        musicSlider.value = playerSettingsData.MusicVolume;
+        musicSlider.value = playerSettingsData.MusicEnabled ? playerSettingsData.MusicVolume : 0f;
         UpdateMusicUI();
 
         versionText.text = string.Empty;
