@@ -44,6 +44,9 @@ public class ShopItemCard : MonoBehaviour, IScrollRectElementModel<ShopItemModel
     public void InvalidateModel(ShopItemModel _newModel, float _newXPosition, float _newYPosition)
     {
         shopItemModel = _newModel;
+        cachedPosition.x = _newXPosition;
+        cachedPosition.y = _newYPosition;
+        cachedRectTransform.localPosition = cachedPosition;
         // Reset on every rebind, so a reused card never keeps a scale left from earlier use.
         cachedRectTransform.localScale = Vector3.one;
         // Reactivates a card that Hide moved off-screen.
@@ -67,6 +70,11 @@ public class ShopItemCard : MonoBehaviour, IScrollRectElementModel<ShopItemModel
                 cyrrilicPriceText.text = localPrice;
                 cyrrilicPriceText.gameObject.SetActive(true);
                 priceText.gameObject.SetActive(false);
+            }
+            else
+            {
+                cyrrilicPriceText.gameObject.SetActive(false);
+                priceText.gameObject.SetActive(true);
             }
             // The TMP text is set as well, so it holds the local price even while hidden.
             priceText.text = localPrice;
