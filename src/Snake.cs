@@ -5,14 +5,13 @@ public class Snake : BaseSnake
 {
     public Snake()
     {
-        // snakeId is assigned only here, so SnakeId stays null for snakes built with the
-        // two-argument constructor.
+        // snakeId is assigned here; the two-argument constructor chains to this one.
         snakeId = Guid.NewGuid().ToString();
     }
 
     public Snake(
       SimpleGameMode _gameMode,
-      bool _isMain)
+      bool _isMain) : this()
     {
         IsMainSnake = _isMain;
         gameMode = _gameMode;
