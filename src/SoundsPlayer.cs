@@ -188,6 +188,11 @@ public class SoundsPlayer : MonoBehaviour
 		}
 
 		StopCoroutine ("EnviromentSoundLoop");
+
+		if (music == CurrentMusic.City)
+		{
+			music = CurrentMusic.None;
+		}
 	}
 	
 	public void StartBattleMusic()
@@ -220,6 +225,11 @@ public class SoundsPlayer : MonoBehaviour
 		}
 
 		StopCoroutine ("BattleSoundLoop");
+
+		if (music == CurrentMusic.Battle)
+		{
+			music = CurrentMusic.None;
+		}
 	}
 	
 	public void StartBattleBossMusic()
@@ -250,6 +260,11 @@ public class SoundsPlayer : MonoBehaviour
 		}
 
 		StopCoroutine ("BattleBossLoop");
+
+		if (music == CurrentMusic.Boss)
+		{
+			music = CurrentMusic.None;
+		}
 	}
 
 	/// <summary>
