@@ -16,6 +16,9 @@ public class SpawnZonesHolder
     private int enemyZoneKeyId = 0;
     private int sentryZoneKeyId = 0;
     private int bossZoneKeyId = 0;
+    private int enemySkipCount = 0;
+    private int sentrySkipCount = 0;
+    private int bossSkipCount = 0;
 
     private IGameModeSetting gameModeSettings;
     private SimpleGameMode gameMode;
@@ -115,13 +118,14 @@ public class SpawnZonesHolder
 
         // The distance check is only made when the map size is larger than one unit; a point
         // nearer the player head than the skip distance is dropped and another zone is tried by
-        // recursion, so if every point is that near the call never returns.
-        if (gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
+        // recursion, at most once per zone before the point is taken anyway.
+        if (sentrySkipCount < sentryList.Count && gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
         {
+            sentrySkipCount++;
             Logger.Log(LogMode.Normal, LoggerLogType.GamePlay, "to close create sentry enemy, skip");
             return GetEnemySentryPosition();
         }
-
+        sentrySkipCount = 0;
         return spawnPosition;
     }
 
@@ -143,12 +147,14 @@ public class SpawnZonesHolder
         Vector2 spawnPosition = spawnPoints[UnityEngine.Random.Range(0, spawnPoints.Count)];
 
         // Same skip rule as for sentries: a point too near the player head retries with the next
-        // zone, with no limit on the number of tries.
-        if (gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
+        // zone, at most once per zone before the point is taken anyway.
+        if (enemySkipCount < enemiesList.Count && gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
         {
+            enemySkipCount++;
             Logger.Log(LogMode.Normal, LoggerLogType.GamePlay, "to close create sentry enemy, skip");
             return GetEnemySpawnPosition();
         }
+        enemySkipCount = 0;
         return spawnPosition;
     }
 
@@ -171,12 +177,13 @@ public class SpawnZonesHolder
         Vector2 spawnPosition = spawnPoints[UnityEngine.Random.Range(0, spawnPoints.Count)];
 
 
-        if (gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
+        if (bossSkipCount < bossesList.Count && gameModeSettings.MapSize.sqrMagnitude > 1 && Vector2.SqrMagnitude(spawnPosition - gameMode.MainSnakeHead.CurrentPosition) < distanceToSkipSQR)
         {
+            bossSkipCount++;
             Logger.Log(LogMode.Normal, LoggerLogType.GamePlay, "to close create boss, skip");
             return GetBossSpawnPosition();
         }
-
+        bossSkipCount = 0;
         return spawnPosition;
     }
 
