@@ -170,9 +170,8 @@ public class SquadBonusModel
     public float GetMatchCoeficient(ActorRarity _rarity)
     {
 
-        // The count check is an upper bound only, so a list with fewer than three entries can
-        // still throw on a higher rarity index.
-        if (matchMultiplayertList != null && matchMultiplayertList.Count <= 3)
+        // Each rarity index is read only when the list is long enough to hold it.
+        if (matchMultiplayertList != null && matchMultiplayertList.Count > 0)
         {
             switch (_rarity)
             {
@@ -181,10 +180,12 @@ public class SquadBonusModel
                     return matchMultiplayertList[0];
 
                 case ActorRarity.Boujee:
-                    return matchMultiplayertList[1];
+                    if (matchMultiplayertList.Count > 1) return matchMultiplayertList[1];
+                    break;
 
                 case ActorRarity.GOAT:
-                    return matchMultiplayertList[2];
+                    if (matchMultiplayertList.Count > 2) return matchMultiplayertList[2];
+                    break;
 
                 default:
                     break;
@@ -195,7 +196,7 @@ public class SquadBonusModel
         UnityEngine.Debug.LogError(matchMultiplayertList.Count);
 
         UnityEngine.Debug.LogError("Not all matchMultiplayertList coeficints setup for " + GetName());
-        // Fallback coefficient used for unlisted rarities or an over-long list.
+        // Fallback coefficient used for unlisted rarities or a list too short for the rarity.
         return 0.2f;
     }
 
