@@ -87,6 +87,7 @@ public class SquadSettingsRedactor : MonoBehaviour
         dropdown.ClearOptions();
         dropdown.AddOptions(GetNames(squads.Squads));
         dropdown.value = 0;
+        MakeLinker();
     }
     public void OnButtonLoad()
     {
@@ -184,13 +185,18 @@ public class SquadSettingsRedactor : MonoBehaviour
         {
             MakeLink(info.Name, (string)info.GetValue(_model), delegate (string newValue)
             {
+                if (info.Name == nameof(SquadSetup.Name))
+                {
+                    dropdown.options[dropdown.value].text = newValue;
+                    dropdown.RefreshShownValue();
+                }
                 info.SetValue(_model, newValue);
                 UpdateSquad();
             });
         }
-        else if (info.FieldType == typeof(List<string>))
+        else if (info.FieldType == typeof(List<string>) && info.Name == nameof(SquadSetup.ActorsID))
         {
-            // A List<string> field is shown as exactly four fixed slots, Actor0 to Actor3. Slots
+            // The actor list is shown as exactly four fixed slots, Actor0 to Actor3. Slots
             // past the list's count show as empty.
             MakeLink<string>("Actor0", GetActorByIndex(0), delegate (string newValue)
             {
