@@ -66,11 +66,11 @@ namespace UnityEngine.UI
         public void Refresh(bool setGridAlignmentMiddleCenter = true)
         {
             _setGridAlignmentMiddleCenter = setGridAlignmentMiddleCenter;
-            if (horizontal)
+            if (horizontal && grid != null)
             {
                 RepositionGridHorizontal();
             }
-            if (vertical)
+            if (vertical && grid != null)
             {
                 RepositionGridVertical();
             }
