@@ -180,12 +180,12 @@ public class VerticalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
     public int CurrentScreen()
     {
         // Page is derived from scroll offset over scroll height, e.g. offset 150 of 300 with 3
-        // pages gives ceil(1.5) = 2.
+        // pages gives floor(1.5) = 1.
         var absPoz = System.Math.Abs(screensContainerTransform.gameObject.GetComponent<RectTransform>().offsetMax.y);
         // Clamped away from 0 and the full height so the ratio stays inside the range.
         absPoz = Mathf.Clamp(absPoz, 1, (containerSize - 1));
         float calc = (absPoz / containerSize) * screens;
-        return Mathf.CeilToInt(calc);
+        return Mathf.FloorToInt(calc);
     }
 
     private void ChangeBulletsInfo(int _currentScreen)
