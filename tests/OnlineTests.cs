@@ -370,7 +370,15 @@ public class OnlineTests : GameTest
         Assert.Equal("market://details?id=com.google.android.play.games", Application.LastOpenedURL);
         Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GOOGLE)).OnOk();
 
+        // A link that cannot reach the server fails on the panel and leaves its buttons usable.
+        Environment.SetEnvironmentVariable("ANDROID_INSTALLED_PACKAGES", "com.google.android.play.games");
+        GooglePlayGames.PlayGamesPlatform.SignInForTest("g1");
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", "1");
+        account.OnGoogleConnectButtonClick();
+        RunUntil(() => ScreenController.Instance.GetTop() is ConfirmPopupPanel);
+        Popup(StringKey.ACCOUNT_CANT_LOAD, LocalizationProvider.GetString(StringKey.GOOGLE)).OnOk();
+        Assert.All(account.GetComponentsInChildren<UnityEngine.UI.Button>(true), button => Assert.True(button.interactable));
+
         AccountManager.ProcessError(new PlayFab.PlayFabError { Error = PlayFab.PlayFabErrorCode.ServiceUnavailable }, null);
         account.OnGameCenterConnectButtonClick();
         Popup(StringKey.ACCOUNT_LOAD_SYNC_MSG).OnOk();
