@@ -287,6 +287,7 @@ public class OnlineTests : GameTest
         Assert.IsType<ESportRewardPanel>(ScreenController.Instance.GetTop());
         Assert.Equal(EsportState.SetupEsport, tab.State);
         Assert.Equal(coins + Awarded("CoinsAwarded"), Coins);
+        Assert.Null(PlayerData.Instance.DataModel.ESports.CompliteTournament("ESport_1"));
     }
 
     [Fact]
