@@ -31,7 +31,7 @@ public class ShopAndSquadTests : GameTest
         Environment.SetEnvironmentVariable("PLAYFAB_STUB_OFFLINE", offline ? "1" : null);
     }
 
-    // ---- 10 Open a parcel
+    // ---- Open a parcel
 
     private static ParcelOpenPanel TapFirstParcelOpen(CityMapPanel map)
     {
@@ -103,7 +103,7 @@ public class ShopAndSquadTests : GameTest
         Assert.False(Player.Characters.HasCharacterById("SCIENTIST"));
     }
 
-    // ---- 11 Shop
+    // ---- Shop
 
     private static ShopItemCard Card(string id)
     {
@@ -162,7 +162,7 @@ public class ShopAndSquadTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt(StoreManager.FIRST_PURCHASE_KEY, 1));
     }
 
-    // ---- 11 Shop tabs
+    // ---- Shop tabs
 
     /// <summary>A tab of the shop's prefab, under the open shop panel, shown as its tab bar shows it.</summary>
     private static T ShowTab<T>() where T : BaseShopTab
@@ -197,7 +197,7 @@ public class ShopAndSquadTests : GameTest
         Assert.Empty(errors);
     }
 
-    // ---- 12 Redeem a code
+    // ---- Redeem a code
 
     private static void EnterCode(string code)
     {
@@ -247,7 +247,7 @@ public class ShopAndSquadTests : GameTest
         Assert.False(Player.UsedRedemCodes.AlreadyUsedCode("streamer"));
     }
 
-    // ---- 13 Level roll
+    // ---- Level roll
 
     private static RollPanel OpenRoll(CityMapPanel map)
     {
@@ -304,7 +304,7 @@ public class ShopAndSquadTests : GameTest
         Assert.Equal(7, saved.Count);
     }
 
-    // ---- 14 Squad and squad bonus
+    // ---- Squad and squad bonus
 
     private static SelectSquadPanel OpenSquad()
     {
