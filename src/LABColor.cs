@@ -112,15 +112,15 @@ public struct LABColor
         float InvBorderToWhite = 0.055f;
         float CoefDoNormalizeNotWhiteColors = 12.92f;
 
-        float a2_2 = 2.4f;
+        float gamma = 2.4f;
 
         float x = c.r;
         float y = c.g;
         float z = c.b;
 
-        float bigx = (x > BorderToWhite ? Mathf.Pow((x + InvBorderToWhite) / (1 + InvBorderToWhite), a2_2) : x / CoefDoNormalizeNotWhiteColors);
-        float bigy = (y > BorderToWhite ? Mathf.Pow((y + InvBorderToWhite) / (1 + InvBorderToWhite), a2_2) : y / CoefDoNormalizeNotWhiteColors);
-        float bigz = (z > BorderToWhite ? Mathf.Pow((z + InvBorderToWhite) / (1 + InvBorderToWhite), a2_2) : z / CoefDoNormalizeNotWhiteColors);
+        float bigx = (x > BorderToWhite ? Mathf.Pow((x + InvBorderToWhite) / (1 + InvBorderToWhite), gamma) : x / CoefDoNormalizeNotWhiteColors);
+        float bigy = (y > BorderToWhite ? Mathf.Pow((y + InvBorderToWhite) / (1 + InvBorderToWhite), gamma) : y / CoefDoNormalizeNotWhiteColors);
+        float bigz = (z > BorderToWhite ? Mathf.Pow((z + InvBorderToWhite) / (1 + InvBorderToWhite), gamma) : z / CoefDoNormalizeNotWhiteColors);
 
         float X = bigx * 0.4124f + bigy * 0.3576f + bigz * 0.1805f;
         float Y = bigx * 0.2126f + bigy * 0.7152f + bigz * 0.0722f;
