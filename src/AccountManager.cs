@@ -644,19 +644,17 @@ public class AccountManager
     {
         AccountManager.GetUserInventory(delegate (PlayFab.ClientModels.GetUserInventoryResult _inventory)
         {
-            int num;
+            int serverCoins;
             int coins = currentCashOnClient.Coins;
-            if (_inventory.VirtualCurrency.TryGetValue("CO", out num) && num != coins)
+            if (_inventory.VirtualCurrency.TryGetValue("CO", out serverCoins) && serverCoins != coins)
             {
-                if (num > coins)
+                if (serverCoins > coins)
                 {
-                    int num2 = num - coins;
-                    AccountManager.SubtractUserVirtualCurrency(num2, onUpdateSuccessed, onFailUpdateCurrency, "CO");
+                    AccountManager.SubtractUserVirtualCurrency(serverCoins - coins, onUpdateSuccessed, onFailUpdateCurrency, "CO");
                 }
                 else
                 {
-                    int num3 = coins - num;
-                    AccountManager.AddUserVirtualCurrency(num3, onUpdateSuccessed, onFailUpdateCurrency, "CO");
+                    AccountManager.AddUserVirtualCurrency(coins - serverCoins, onUpdateSuccessed, onFailUpdateCurrency, "CO");
                 }
             }
         }, delegate (PlayFab.PlayFabError error)
