@@ -319,7 +319,7 @@ public class AccountPanel : BasePanel
         // other error, or a null error, gets the generic failure popup.
         if (_error != null && _error.Error == PlayFabErrorCode.LinkedAccountAlreadyClaimed) // if the linked account already claimed on another playfab account
         {
-            ConfirmPopupPanel sewPanel = MainController.ShowConfirmPopup(
+            ConfirmPopupPanel loadProgressPopup = MainController.ShowConfirmPopup(
                                                                          ResourcesManager.GetSprite("title_account_sync"),
                                                                          string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_LINKED_ON_OTHER_DEVICE),
                                                                                                                        accounManager.Name,
@@ -337,7 +337,7 @@ public class AccountPanel : BasePanel
                                                                          LocalizationProvider.GetString(StringKey.ACCOUNT_SYNC)
                                                                          );
 
-            sewPanel.AddDescriptionIcon("icon_desc_warning");
+            loadProgressPopup.AddDescriptionIcon("icon_desc_warning");
         }
         else
         {

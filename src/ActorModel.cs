@@ -58,8 +58,8 @@ public class ActorDiffModel
             if (HasDamageDiff)
             {
                 var localizationKey = isHealer ? StringKey.DETAIL_INFO_PARAM_HP : StringKey.DETAIL_INFO_PARAM_DAMAGE;
-                string problemName = LocalizationProvider.GetString(localizationKey);
-                return GetSimpleFormat(problemName, GetParamWithSign(damageDiff));
+                string statName = LocalizationProvider.GetString(localizationKey);
+                return GetSimpleFormat(statName, GetParamWithSign(damageDiff));
             }
             return string.Empty;
         }
@@ -83,8 +83,8 @@ public class ActorDiffModel
         {
             if (HasSplashDamageDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_SPLASH_DAMAGE);
-                return GetSimpleFormat(problemName, GetParamWithSign(splashDamageDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_SPLASH_DAMAGE);
+                return GetSimpleFormat(statName, GetParamWithSign(splashDamageDiff));
             }
             return string.Empty;
         }
@@ -106,8 +106,8 @@ public class ActorDiffModel
         {
             if (HasAttackSpeedDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_ATTACK_SPEED);
-                return GetSimpleFormat(problemName, GetParamWithSign(attackSpeedDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_ATTACK_SPEED);
+                return GetSimpleFormat(statName, GetParamWithSign(attackSpeedDiff));
             }
             return string.Empty;
         }
@@ -129,8 +129,8 @@ public class ActorDiffModel
         {
             if (HasSpeedDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_SPEED);
-                return GetSimpleFormat(problemName, GetParamWithSign(speedDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_SPEED);
+                return GetSimpleFormat(statName, GetParamWithSign(speedDiff));
             }
             return string.Empty;
         }
@@ -152,8 +152,8 @@ public class ActorDiffModel
         {
             if (HasRangeDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_RANGE);
-                return GetSimpleFormat(problemName, GetParamWithSign(rangeDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_RANGE);
+                return GetSimpleFormat(statName, GetParamWithSign(rangeDiff));
             }
             return string.Empty;
         }
@@ -175,8 +175,8 @@ public class ActorDiffModel
         {
             if (HasCritDamageChanceDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_CRITICAL_CHANCE);
-                return GetPercentFormat(problemName, GetParamWithSign(critDamageChanceDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_CRITICAL_CHANCE);
+                return GetPercentFormat(statName, GetParamWithSign(critDamageChanceDiff));
             }
             return string.Empty;
         }
@@ -198,8 +198,8 @@ public class ActorDiffModel
         {
             if (HasDefenseDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_DEFENSE);
-                return GetPercentFormat(problemName, GetParamWithSign(defenseDiff));
+                string statName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_DEFENSE);
+                return GetPercentFormat(statName, GetParamWithSign(defenseDiff));
             }
             return string.Empty;
         }
@@ -227,8 +227,8 @@ public class ActorDiffModel
                 if (abilityModel == null) {
                     return string.Empty;
                 }
-                string problemName = SettingsProvider.Instance.Abilities.GetAbilityById(abilityDiffId).Name;
-                return GetAbilityFormat(LocalizationProvider.GetString(StringKey.DETAIL_INFO_ABILITY), problemName);
+                string abilityName = SettingsProvider.Instance.Abilities.GetAbilityById(abilityDiffId).Name;
+                return GetAbilityFormat(LocalizationProvider.GetString(StringKey.DETAIL_INFO_ABILITY), abilityName);
             }
             return string.Empty;
         }
@@ -250,9 +250,9 @@ public class ActorDiffModel
         {
             if (HasDeathTimerPercentDiff)
             {
-                string problemName = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_DEATH_TIME_DIFF);
+                string deathTimeFormat = LocalizationProvider.GetString(StringKey.DETAIL_INFO_PARAM_DEATH_TIME_DIFF);
                 // The localized string itself is the format and must contain a {0} placeholder.
-                return string.Format(problemName, GetParamWithSign(deathTimerPercentDiff));
+                return string.Format(deathTimeFormat, GetParamWithSign(deathTimerPercentDiff));
             }
             return string.Empty;
         }
@@ -332,19 +332,19 @@ public class ActorDiffModel
         }
     }
 
-    private string GetSimpleFormat(string paramValue, string paramLocalization)
+    private string GetSimpleFormat(string paramName, string paramValueText)
     {
-        return string.Format(SIMPLE_FORMAT, paramValue, paramLocalization);
+        return string.Format(SIMPLE_FORMAT, paramName, paramValueText);
     }
 
-    private string GetPercentFormat(string paramValue, string paramLocalization)
+    private string GetPercentFormat(string paramName, string paramValueText)
     {
-        return string.Format(PERCENT_FORMAT, paramValue, paramLocalization);
+        return string.Format(PERCENT_FORMAT, paramName, paramValueText);
     }
 
-    private string GetAbilityFormat(string paramValue, string paramLocalization)
+    private string GetAbilityFormat(string paramName, string paramValueText)
     {
-        return string.Format(ABILITY_FORMAT, paramValue, paramLocalization);
+        return string.Format(ABILITY_FORMAT, paramName, paramValueText);
     }
 
     /// <summary>

@@ -15,9 +15,9 @@ public class ActorResurrectedAchievementProcessor : BaseAchievementEventProcesso
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		ActorResurrectedEvent eventAsUpdated = (ActorResurrectedEvent)eventToProcess;
+		ActorResurrectedEvent resurrectedEvent = (ActorResurrectedEvent)eventToProcess;
 		// Only resurrections of GOAT-rarity actors count.
-		if(eventAsUpdated.updatedActor.Rarity == ActorRarity.GOAT)
+		if(resurrectedEvent.updatedActor.Rarity == ActorRarity.GOAT)
 		{
 			collected++;
 		}

@@ -199,10 +199,10 @@ public class ActorSelectPanel : BasePanel
 
         SetupScrollRect(UIRoot.Instance.CurrentOrientation);
         scrollRectExtentionActorModel.SetupListOfModels(itemsList);
-        List<SelectCharacterCardItem> aUIElementList = scrollRectExtentionActorModel.UIElementList;
-        for (int i = 0; i < aUIElementList.Count; i++)
+        List<SelectCharacterCardItem> cardElements = scrollRectExtentionActorModel.UIElementList;
+        for (int i = 0; i < cardElements.Count; i++)
         {
-            SelectCharacterCardItem selectCharacterCardItem = aUIElementList[i];
+            SelectCharacterCardItem selectCharacterCardItem = cardElements[i];
             selectCharacterCardItem.InitElement(null, new Callbacks.InventoryCharacterTicketCallback(OnUseDeathTicket), new Callbacks.CharacterCardModelCallback(OnModelSelected));
         }
         // Example: 9 characters plus the null slot make 10 items, and 10/4 rounds up to 3 pages.
@@ -251,12 +251,12 @@ public class ActorSelectPanel : BasePanel
         Close();
         if (selectedModelCallback != null)
         {
-            CharacterModel retVal = null;
+            CharacterModel selectedCharacter = null;
             if (_selectedModel != null)
             {
-                retVal = _selectedModel.characterModel;
+                selectedCharacter = _selectedModel.characterModel;
             }
-            selectedModelCallback(retVal);
+            selectedModelCallback(selectedCharacter);
         }
     }
 

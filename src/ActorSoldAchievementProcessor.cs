@@ -12,9 +12,9 @@ public class ActorSoldAchievementProcessor : BaseAchievementEventProcessor
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		ActorsSoldEvent eventAsUpdated = (ActorsSoldEvent)eventToProcess;
+		ActorsSoldEvent soldEvent = (ActorsSoldEvent)eventToProcess;
 		// A single event adds its whole count, so a batch sale can pass the target in one step.
-		collected += eventAsUpdated.count;
+		collected += soldEvent.count;
 		
 		if(collected >= valueNeedToCollected)
 		{

@@ -32,27 +32,27 @@ public class AggressiveStateNode : BaseSnakeStateMode
         BaseActor first = snake.GetFirst().Value;
         Vector2 futurePosition = first.WantedPosition + snake.GetCurrentDirection();
         Vector2 whereToGo = mainSnake.GetFirst().Value.WantedPosition;
-        Vector2 vectorToMove = futurePosition - whereToGo;
-        var normalVectorToMove = vectorToMove.GetNormalize01();
+        Vector2 offsetFromTarget = futurePosition - whereToGo;
+        var offsetDirection = offsetFromTarget.GetNormalize01();
         // The offset runs from target to self, so a positive x means the target lies to the left.
         // The 0.2 dead zone avoids turning on small offsets, and a turn is taken only if no
         // obstacle blocks that side.
-        if (normalVectorToMove.x > 0.2f && !HasHitCollider(first, InputMovementDirection.Left))
+        if (offsetDirection.x > 0.2f && !HasHitCollider(first, InputMovementDirection.Left))
         {
             snake.OnInputUpdated(InputMovementDirection.Left);
             return true;
         }
-        else if (normalVectorToMove.x < -0.2f && !HasHitCollider(first, InputMovementDirection.Right))
+        else if (offsetDirection.x < -0.2f && !HasHitCollider(first, InputMovementDirection.Right))
         {
             snake.OnInputUpdated(InputMovementDirection.Right);
             return true;
         }
-        else if (normalVectorToMove.y > 0.2f && !HasHitCollider(first, InputMovementDirection.Down))
+        else if (offsetDirection.y > 0.2f && !HasHitCollider(first, InputMovementDirection.Down))
         {
             snake.OnInputUpdated(InputMovementDirection.Down);
             return true;
         }
-        else if (normalVectorToMove.y < -0.2f && !HasHitCollider(first, InputMovementDirection.Up))
+        else if (offsetDirection.y < -0.2f && !HasHitCollider(first, InputMovementDirection.Up))
         {
             snake.OnInputUpdated(InputMovementDirection.Up);
             return true;

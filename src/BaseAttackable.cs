@@ -16,8 +16,8 @@ public class BaseAttackable : BaseActor {
 
     public override bool DestroyThis(DeadReason _reason)
     {
-        var value = base.DestroyThis(_reason);
+        var wasHead = base.DestroyThis(_reason);
         Destroy(gameObject);
-        return value;
+        return wasHead;
     }
 }

@@ -72,10 +72,10 @@ public class BaseBoss : BaseActor
 
     protected virtual void CreateMinions()
     {
-        foreach (var VARIABLE in SupportedMinionsPosition)
+        foreach (var minionPosition in SupportedMinionsPosition)
         {
             // A random squad id is chosen for each position, so MinionsSquadId must not be empty.
-            GameManager.Instance.GameMode.AddSnake<MinionAISnake>(MinionsSquadId[UnityEngine.Random.Range(0, MinionsSquadId.Count)], VARIABLE.position,OnMinionDeadEvent);
+            GameManager.Instance.GameMode.AddSnake<MinionAISnake>(MinionsSquadId[UnityEngine.Random.Range(0, MinionsSquadId.Count)], minionPosition.position,OnMinionDeadEvent);
         }
 
         // The count is set after spawning; a minion that dies during AddSnake would be counted

@@ -35,7 +35,7 @@ public class BaseSnake
     protected Vector2 lastApplyedDirection = Vector2.down;
     public List<Vector3> RotationPoints = new List<Vector3>();
     protected Queue<BaseActor> actorsToBeAddedToSnake = new Queue<BaseActor>();
-    private bool isReverted = false;
+    private bool reversePending = false;
     protected Stack<ActorModel> destroyedActorsModels = new Stack<ActorModel>();
     protected List<ActorModel> allDestroyedActorsModels = new List<ActorModel>();
     float currentSpeed = 1f;
@@ -262,7 +262,7 @@ public class BaseSnake
     /// </summary>
     public void ReverSnake()
     {
-        this.isReverted = true;
+        this.reversePending = true;
     }
 
     private void PerformReverSnake()
@@ -492,10 +492,10 @@ public class BaseSnake
         if (SaveSpaceTimeLeft > 0)
             SaveSpaceTimeLeft -= _deltaTime;
 
-        if (isReverted)
+        if (reversePending)
         {
             PerformReverSnake();
-            isReverted = false;           
+            reversePending = false;           
         }
 
         UpdatePositionsForSnake(_deltaTime);

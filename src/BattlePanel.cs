@@ -149,17 +149,17 @@ public class BattlePanel : BasePanel
 
     public void OnChangeRadarModeButtonClick()
     {
-        RadarSystem rp = RadarSystem.Instance;
-        if (rp != null)
+        RadarSystem radarSystem = RadarSystem.Instance;
+        if (radarSystem != null)
         {
-            switch (rp.RadarMode)
+            switch (radarSystem.RadarMode)
             {
                 case RadarMode.ShowAll:
-                    rp.RadarMode = RadarMode.ShowOnlyClosеIn;
+                    radarSystem.RadarMode = RadarMode.ShowOnlyClosеIn;
                     break;
 
                 case RadarMode.ShowOnlyClosеIn:
-                    rp.RadarMode = RadarMode.ShowAll;
+                    radarSystem.RadarMode = RadarMode.ShowAll;
                     break;
 
                 // Any other radar mode is left as it is. The button only switches between these

@@ -13,9 +13,9 @@ public class BossRoundPlayedAchievementProcessor : SurvivalRoundPlayedAchievemen
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		RoundPlayedStatisticEvent eventAsUpdated = (RoundPlayedStatisticEvent)eventToProcess;
+		RoundPlayedStatisticEvent roundPlayedEvent = (RoundPlayedStatisticEvent)eventToProcess;
 		// Counts only boss rounds where actorsDeadInSnake is 0.
-		if(eventAsUpdated.objective == GameObjective.Boss && eventAsUpdated.actorsDeadInSnake == 0)
+		if(roundPlayedEvent.objective == GameObjective.Boss && roundPlayedEvent.actorsDeadInSnake == 0)
 		{
 			collected++;
 		}

@@ -21,7 +21,7 @@ public class CharacterInventoryPanel : BasePanel
 
     [SerializeField] private YoutuberProfileSubPanel youtuberProfileSubPanel;
 
-    private static float THRESHOLD = 0.01f;
+    private static float scrollThreshold = 0.01f;
     private List<CharacterCollectionModel> items;
     private CharacterCollectionModel characterCollectionModel;
     private int pages;
@@ -59,7 +59,7 @@ public class CharacterInventoryPanel : BasePanel
         pages = Mathf.CeilToInt( items.Count / (float)ITEM_PER_PAGE );
         // The scroll threshold is 2% of one page's share of the normalized range. For example, 5
         // pages gives 0.2 * 0.02 = 0.004.
-        THRESHOLD = ( 1f / pages ) * 0.02f;
+        scrollThreshold = ( 1f / pages ) * 0.02f;
 
         // Unsubscribed in Hide, so every Init must be paired with a Hide or the handler fires more
         // than once.
@@ -231,9 +231,9 @@ public class CharacterInventoryPanel : BasePanel
         float _currentHorizontalNormalizedPosition = scrollRectExtentionArenaModel.ScrollRect.horizontalNormalizedPosition;
         float _deltaPosition = Mathf.Abs( lastScrollPosition - _currentHorizontalNormalizedPosition );
 
-        // Small scroll jitter does not close the open selection. Only a move past THRESHOLD
+        // Small scroll jitter does not close the open selection. Only a move past scrollThreshold
         // counts, and it becomes the new reference position.
-        if ( _deltaPosition > THRESHOLD )
+        if ( _deltaPosition > scrollThreshold )
         {
             lastScrollPosition = _currentHorizontalNormalizedPosition;
             BackgroundClicked();

@@ -189,9 +189,9 @@ public class CityMapPanel : BasePanel
         Debug.Log("OnExpoClick");
         // Only logs each achievement's state; ids are matched against types 1 to 15, and anything
         // unmatched is logged as First.
-        Social.LoadAchievements(callback =>
+        Social.LoadAchievements(achievements =>
         {
-            foreach (IAchievement achievement in callback)
+            foreach (IAchievement achievement in achievements)
             {
                 AchievementType type = AchievementType.First;
 

@@ -124,12 +124,12 @@ public class DailyReward
   {
     DateTime lastRewardDate = PlayerData.Instance.DataModel.DailyRewardModel.LastRewardDate;
     // Depends on lastServerTime having been set by an earlier server check.
-    DateTime lastRewardTimeDid = new DateTime(lastServerTime.Year, lastServerTime.Month, lastServerTime.Day, 0, 0, 0, DateTimeKind.Utc);
+    DateTime serverDate = new DateTime(lastServerTime.Year, lastServerTime.Month, lastServerTime.Day, 0, 0, 0, DateTimeKind.Utc);
     DateTime lastRewardDateNoTime = new DateTime(lastRewardDate.Year, lastRewardDate.Month, lastRewardDate.Day, 0, 0, 0, DateTimeKind.Utc);
     // For example last reward on the 1st and server on the 3rd gives 2 days, which resets the
     // streak; on the 2nd it gives exactly 1 day, which is not more than a day, so the streak
     // continues.
-    TimeSpan timeSpan = lastRewardTimeDid - lastRewardDateNoTime;
+    TimeSpan timeSpan = serverDate - lastRewardDateNoTime;
     double daySeconds = new TimeSpan(1, 0, 0, 0).TotalSeconds;
     return timeSpan.TotalSeconds > daySeconds;
   }

@@ -95,9 +95,9 @@ public class DamagableComponent : MonoBehaviour
     /// <summary>
     /// Damage is a signed health delta: negative hurts, positive heals.
     /// </summary>
-    public void ReceiveDamage(float _damageIsCritiacal, BaseActor _attacker = null)
+    public void ReceiveDamage(float _damage, BaseActor _attacker = null)
     {
-        ReceiveDamage(new KeyValuePair<float, bool>(_damageIsCritiacal, false), _attacker);
+        ReceiveDamage(new KeyValuePair<float, bool>(_damage, false), _attacker);
     }
 
     public void ReceiveDamage(KeyValuePair<float,bool> _damageIsCritiacal, BaseActor _attacker)

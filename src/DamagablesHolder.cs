@@ -56,11 +56,11 @@ public class DamagablesHolder
             if (Vector2.SqrMagnitude(damagablePosition - attackerPosition) < _sqrAttakDistance)
             {
                
-                    float signAngle = Vector2.Angle(_attackerDirection, damagablePosition - attackerPosition);
+                    float angleToTarget = Vector2.Angle(_attackerDirection, damagablePosition - attackerPosition);
                     // Accepts targets whose angle from the facing lies between the offset and the
                     // offset plus the arc; for example, offset 10 and angle 30 accept 10 to 40
                     // degrees.
-                    if (signAngle >= _angleOffset && signAngle <= _angle + _angleOffset)
+                    if (angleToTarget >= _angleOffset && angleToTarget <= _angle + _angleOffset)
                     {
                         return damagable;
                     }

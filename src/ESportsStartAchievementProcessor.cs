@@ -12,22 +12,22 @@ public class ESportsStartAchievementProcessor : BaseAchievementEventProcessor
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		EsportLaunchedStatisticEvent arenaEvent = (EsportLaunchedStatisticEvent)eventToProcess;
-		int currentAchievementEnumValue = 0;
+		EsportLaunchedStatisticEvent launchedEvent = (EsportLaunchedStatisticEvent)eventToProcess;
+		int tournamentNumber = 0;
 		// The last character of the tournament ID picks a bit. For example, an ID ending in "3"
 		// sets bit 2 (value 4).
-		bool success = int.TryParse(arenaEvent.ESportId.Substring(arenaEvent.ESportId.Length - 1, 1), out currentAchievementEnumValue);
+		bool success = int.TryParse(launchedEvent.ESportId.Substring(launchedEvent.ESportId.Length - 1, 1), out tournamentNumber);
 		if (success)
 		{
 			// Digit 0 would shift by −1, so it is rejected.
-			if(currentAchievementEnumValue == 0)
+			if(tournamentNumber == 0)
 			{
-				Logger.Log(LogMode.Error, LoggerLogType.ESport, "bad ESPORT id setup " + arenaEvent.ESportId);
+				Logger.Log(LogMode.Error, LoggerLogType.ESport, "bad ESPORT id setup " + launchedEvent.ESportId);
 				return;
 			}
 			
 			// OR-ing makes repeat launches of the same tournament idempotent.
-			collected |= 1 << (currentAchievementEnumValue - 1);
+			collected |= 1 << (tournamentNumber - 1);
 			
 			// The comparison is numeric, not a full-mask check. A higher bit alone, such as 16,
 			// also passes 15.
@@ -40,7 +40,7 @@ public class ESportsStartAchievementProcessor : BaseAchievementEventProcessor
 		}
 		else
 		{
-			Logger.Log(LogMode.Error, LoggerLogType.ESport, "bad ESPORT id setup " + arenaEvent.ESportId);
+			Logger.Log(LogMode.Error, LoggerLogType.ESport, "bad ESPORT id setup " + launchedEvent.ESportId);
 		}
 	}
 

@@ -27,10 +27,10 @@ public class FinishPortalActor : BaseFieldComponent, IMarkerHolder
         base.Start();
 
         // RadarSystem may be missing in some scenes, so the marker is skipped instead of throwing.
-        var radarMarker = RadarSystem.Instance;
+        var radarSystem = RadarSystem.Instance;
 
-        if(radarMarker != null)
-            radarMarker.AddAlwaysVisiblePoint(Color.blue, this, radarMarkerPrefab);
+        if(radarSystem != null)
+            radarSystem.AddAlwaysVisiblePoint(Color.blue, this, radarMarkerPrefab);
     }
 
     public override void ComponentCollidedByHeadOfSnake(BaseActor _head)

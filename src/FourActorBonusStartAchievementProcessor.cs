@@ -12,17 +12,17 @@ public class FourActorBonusStartAchievementProcessor : BaseAchievementEventProce
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		RoundStartStatisticEvent eventAsUpdated = (RoundStartStatisticEvent)eventToProcess;
+		RoundStartStatisticEvent roundStartEvent = (RoundStartStatisticEvent)eventToProcess;
 		// Rounds started without a start bonus leave progress untouched.
-		if(eventAsUpdated.startBonues == null)
+		if(roundStartEvent.startBonues == null)
 		{
 			return;
 		}
 		
 		// Keeps the maximum MaxMatches seen, so progress never decreases.
-		if (eventAsUpdated.startBonues.MaxMatches > collected)
+		if (roundStartEvent.startBonues.MaxMatches > collected)
 		{
-			collected = eventAsUpdated.startBonues.MaxMatches;
+			collected = roundStartEvent.startBonues.MaxMatches;
 		}
 
 		if(collected >= valueNeedToCollected)

@@ -16,9 +16,9 @@ public class GOATDropFromParcelAchievementProcessor : BaseAchievementEventProces
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		CharacterAddedEvent eventAsUpdated = (CharacterAddedEvent)eventToProcess;
+		CharacterAddedEvent characterAddedEvent = (CharacterAddedEvent)eventToProcess;
 		// Only GOAT-rarity arrivals count.
-		if(eventAsUpdated.addecActor.Rarity == ActorRarity.GOAT)
+		if(characterAddedEvent.addecActor.Rarity == ActorRarity.GOAT)
 		{
 			collected++;
 		}

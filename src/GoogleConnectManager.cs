@@ -67,10 +67,10 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
         AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
         AndroidJavaObject pm = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-        AndroidJavaObject windowToken = null;
+        AndroidJavaObject launchIntent = null;
         try
         {
-            windowToken = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", "com.google.android.play.games");
+            launchIntent = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", "com.google.android.play.games");
         }
         catch (Exception e)
         {
@@ -79,7 +79,7 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
 
         // A launch intent exists only when the package is installed, so null here, including after
         // an exception, means not installed.
-        return (windowToken != null);
+        return (launchIntent != null);
     }
 
     private void ShowInstallGooglePopup()

@@ -10,9 +10,9 @@ public class HardcoreRoundPlayedAchievementProcessor : SurvivalRoundPlayedAchiev
 
 	public override void ProccessEvent(BaseEvent eventToProcess)
 	{
-		RoundPlayedStatisticEvent eventAsUpdated = (RoundPlayedStatisticEvent)eventToProcess;
+		RoundPlayedStatisticEvent roundPlayedEvent = (RoundPlayedStatisticEvent)eventToProcess;
 		// Only a victory on Nightmare difficulty counts. Lost rounds change nothing.
-		if(eventAsUpdated.difficulty == GameDifficulty.Nightmare && eventAsUpdated.isVistory)
+		if(roundPlayedEvent.difficulty == GameDifficulty.Nightmare && roundPlayedEvent.isVistory)
 		{
 			collected++;
 		}

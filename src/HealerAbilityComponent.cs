@@ -12,14 +12,14 @@ public class HealerAbilityComponent : BaseAbilityComponent
         if (_baseActor.Owner == null) { return null; }
 
         var modelsToReturn = new List<ModelHolderComponent>();
-        float wands = float.MaxValue;
+        float lowestWantedHealth = float.MaxValue;
         ModelHolderComponent modelItem = null;
 
         foreach (var item in _baseActor.Owner.ActorsInSnake)
         {
-            if (item.HealthComponent.Damaged && wands > item.HealthComponent.WantedHealtAmount)
+            if (item.HealthComponent.Damaged && lowestWantedHealth > item.HealthComponent.WantedHealtAmount)
             {
-                wands = item.HealthComponent.WantedHealtAmount;
+                lowestWantedHealth = item.HealthComponent.WantedHealtAmount;
                 modelItem = item.ModelComponent;
             }
         }

@@ -55,19 +55,19 @@ public class InputManager : MonoBehaviour
         // Arrow keys fire on release, and several may fire in the same frame.
         if (Input.GetKeyUp(KeyCode.UpArrow))
         {
-            SpawnKeyCode(InputMovementDirection.Up);
+            RaiseMovementTracked(InputMovementDirection.Up);
         }
         if (Input.GetKeyUp(KeyCode.DownArrow))
         {
-            SpawnKeyCode(InputMovementDirection.Down);
+            RaiseMovementTracked(InputMovementDirection.Down);
         }
         if (Input.GetKeyUp(KeyCode.LeftArrow))
         {
-            SpawnKeyCode(InputMovementDirection.Left);
+            RaiseMovementTracked(InputMovementDirection.Left);
         }
         if (Input.GetKeyUp(KeyCode.RightArrow))
         {
-            SpawnKeyCode(InputMovementDirection.Right);
+            RaiseMovementTracked(InputMovementDirection.Right);
         }
 
         // Swipes are read only while exactly one finger is down. The start point is taken at
@@ -95,25 +95,25 @@ public class InputManager : MonoBehaviour
                 }
                 if (delataMoved.x > 0.1f)
                 {
-                    SpawnKeyCode(InputMovementDirection.Right);
+                    RaiseMovementTracked(InputMovementDirection.Right);
                 }
                 if (delataMoved.x < -0.1f)
                 {
-                    SpawnKeyCode(InputMovementDirection.Left);
+                    RaiseMovementTracked(InputMovementDirection.Left);
                 }
                 if (delataMoved.y > 0.1f)
                 {
-                    SpawnKeyCode(InputMovementDirection.Up);
+                    RaiseMovementTracked(InputMovementDirection.Up);
                 }
                 if (delataMoved.y < -0.1f)
                 {
-                    SpawnKeyCode(InputMovementDirection.Down);
+                    RaiseMovementTracked(InputMovementDirection.Down);
                 }
             }
         }
     }
 
-    private void SpawnKeyCode(InputMovementDirection _direction)
+    private void RaiseMovementTracked(InputMovementDirection _direction)
     {
         if (MovementTraked != null)
         {

@@ -766,11 +766,11 @@ public static class InventoryManager
     /// </summary>
     public static void ConvertPlayfabInventoryCharacterToPlayerData(ItemInstance _item, Callbacks.ItemInstanceCallback instanceReceived, Callbacks.StringCallback onFail)
     {
-        AccountManager.ConsumeItem(_item, (callback) =>
+        AccountManager.ConsumeItem(_item, (consumedItem) =>
         {
             if (instanceReceived != null)
             {
-                instanceReceived(callback);
+                instanceReceived(consumedItem);
             }
         },
         error =>

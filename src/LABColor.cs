@@ -143,7 +143,7 @@ public struct LABColor
         float k = 7.787f;
         float grey = 0.13793103f;
 
-        float firstMaxfirstMax = 116f;
+        float lightnessCoef = 116f;
         float leftCoef = 16f;
 
         // Below epsilon a linear segment replaces the cube root. 0.13793103 is 16/116, so black
@@ -155,7 +155,7 @@ public struct LABColor
         float aCoef = 500f;
         float bCoef = 200f;
 
-        temp.l = (firstMaxfirstMax * yDivY) - leftCoef;
+        temp.l = (lightnessCoef * yDivY) - leftCoef;
         temp.a = aCoef * (xDivX - yDivY);
         temp.b = bCoef * (yDivY - zDivZ);
 

@@ -152,9 +152,9 @@ public class OfficeBoss : BaseBoss
             return;
         }
         GameObject pullable = GameManager.Instance.GamePool.GetPullable("OFFICE_BOSS_WALL", this.wallsPositions[index], "OFFICE_BOSS_WALL");
-        BossWallComponent component = pullable.GetComponent<BossWallComponent>();
+        BossWallComponent wall = pullable.GetComponent<BossWallComponent>();
         // The index is stored on the wall so WallDestroyed can clear the matching slot.
-        component.Init(new Callbacks.BaseFieldComponentDeadCallback(this.WallDestroyed), index, this.wallHealth);
+        wall.Init(new Callbacks.BaseFieldComponentDeadCallback(this.WallDestroyed), index, this.wallHealth);
         this.filledWallsIndexes[index] = true;
     }
 
@@ -281,11 +281,11 @@ public class OfficeBoss : BaseBoss
             if (this.deadAttack != null)
             {
                 GameObject pullable = GameManager.Instance.GamePool.GetPullable("OFFICE_BOSS_DEATH_ATTACK", this.Transform.parent, "OFFICE_BOSS_DEATH_ATTACK");
-                BaseAttack component = pullable.GetComponent<BaseAttack>();
+                BaseAttack attack = pullable.GetComponent<BaseAttack>();
                 // Targets a random point in a square of half-width attackRadius around the main
                 // snake's head.
-                Vector3 vector = GameManager.Instance.GameMode.MainSnake.HeadActor.LocalPosition + new Vector3(UnityEngine.Random.Range(-this.attackRadius, this.attackRadius), UnityEngine.Random.Range(-this.attackRadius, this.attackRadius), 0f);
-                component.StartAttack(this.model, base.name, this.Transform.localPosition, vector, Vector3.zero, Vector3.zero, delegate (List<KeyValuePair<DamagableComponent, AttackType>> damagables)
+                Vector3 targetPosition = GameManager.Instance.GameMode.MainSnake.HeadActor.LocalPosition + new Vector3(UnityEngine.Random.Range(-this.attackRadius, this.attackRadius), UnityEngine.Random.Range(-this.attackRadius, this.attackRadius), 0f);
+                attack.StartAttack(this.model, base.name, this.Transform.localPosition, targetPosition, Vector3.zero, Vector3.zero, delegate (List<KeyValuePair<DamagableComponent, AttackType>> damagables)
                 {
                     foreach (KeyValuePair<DamagableComponent, AttackType> current in damagables)
                     {

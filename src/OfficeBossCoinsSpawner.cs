@@ -71,22 +71,22 @@ public class OfficeBossCoinsSpawner : MonoBehaviour
                 for (int i = 0; i < amount; i++)
                 {
                     string coinName = this.CoinsToSpawn[UnityEngine.Random.Range(0, this.CoinsToSpawn.Length)];
-                    GameObject obj = GameManager.Instance.GameMode.SpawnLootByName(this.cachedTr.position, coinName);
-                    Collider2D coinCollider = obj.GetComponent<Collider2D>();
+                    GameObject loot = GameManager.Instance.GameMode.SpawnLootByName(this.cachedTr.position, coinName);
+                    Collider2D coinCollider = loot.GetComponent<Collider2D>();
                     // Colliders stay off during flight so loot cannot be collected mid-arc.
                     if (coinCollider != null)
                     {
                         coinCollider.enabled = false;
                     }
-                    float num = UnityEngine.Random.Range(-this.Radius, this.Radius);
+                    float offsetX = UnityEngine.Random.Range(-this.Radius, this.Radius);
                     // Pushes the offset at least 32 away from the centre, e.g. -10 becomes -42, so
                     // coins do not land on the boss.
-                    num += Mathf.Sign(num) * 32f;
-                    float num2 = UnityEngine.Random.Range(0f, this.Radius);
-                    num2 += Mathf.Sign(num2) * 32f;
-                    float y = UnityEngine.Random.Range(0f, this.MaxHeight);
+                    offsetX += Mathf.Sign(offsetX) * 32f;
+                    float offsetY = UnityEngine.Random.Range(0f, this.Radius);
+                    offsetY += Mathf.Sign(offsetY) * 32f;
+                    float arcHeight = UnityEngine.Random.Range(0f, this.MaxHeight);
                     float duration = UnityEngine.Random.Range(this.DurationTime.x, this.DurationTime.y);
-                    base.StartCoroutine(this.SpawnCoin(obj.transform, coinCollider, this.cachedTr.position, this.cachedTr.position + new Vector3(num, num2), this.cachedTr.position + new Vector3(0f, y), duration));
+                    base.StartCoroutine(this.SpawnCoin(loot.transform, coinCollider, this.cachedTr.position, this.cachedTr.position + new Vector3(offsetX, offsetY), this.cachedTr.position + new Vector3(0f, arcHeight), duration));
                 }
             }
         }

@@ -44,9 +44,9 @@ public class Pagination : MonoBehaviour
     {
         // Old dots are removed first so Init can be called again; Destroy is deferred to frame
         // end, so old children still exist this frame.
-        foreach (Transform obj in cachedRectTransform)
+        foreach (Transform child in cachedRectTransform)
         {
-            Destroy(obj.gameObject);
+            Destroy(child.gameObject);
         }
 
         var prefab = pageElementPrefab;

@@ -477,8 +477,8 @@ public class ParcelOpenPanel : BasePanel
         // Closes this instance and opens a fresh one on the next stored parcel, passing on the
         // same close callbacks.
         base.Close();
-        ParcelModel modelToShow = PlayerData.Instance.DataModel.Parcels.GetFirst();
-        ScreenController.Instance.Show<ParcelOpenPanel>(true).Init(modelToShow, onClose, onbackButtonClose);
+        ParcelModel nextParcel = PlayerData.Instance.DataModel.Parcels.GetFirst();
+        ScreenController.Instance.Show<ParcelOpenPanel>(true).Init(nextParcel, onClose, onbackButtonClose);
     }
 
     private static int StatsReceivedSum(List<ParcelOpenedModel> openedModels, ParcelOpenedModelType type)

@@ -155,8 +155,8 @@ public class PlayerDataModel
                 {
                     if (!String.IsNullOrEmpty(_pair.Value))
                     {
-                        PlayerCharactersKeeperPart _playerCharactersKeeper = JsonUtility.FromJson<PlayerCharactersKeeperPart>(_pair.Value);
-                        _rPlayerCharactersKeeper.AddPartOfPlayfabNode(_playerCharactersKeeper.CharactersPart);
+                        PlayerCharactersKeeperPart charactersPart = JsonUtility.FromJson<PlayerCharactersKeeperPart>(_pair.Value);
+                        _rPlayerCharactersKeeper.AddPartOfPlayfabNode(charactersPart.CharactersPart);
                     }
                 }
                 catch (Exception ex)

@@ -28,10 +28,10 @@ public class PlayerDataRollModel
 
         for (int i = 0; i < RollLevelsData.Count; i++)
         {
-			PlayerDataRollLevelModel temp = RollLevelsData[i];
-            if (temp.LevelName == _levelName)
+			PlayerDataRollLevelModel levelModel = RollLevelsData[i];
+            if (levelModel.LevelName == _levelName)
             {
-				return temp;
+				return levelModel;
             }
         }
 

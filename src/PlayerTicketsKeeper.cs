@@ -36,8 +36,8 @@ public class PlayerTicketsKeeper
     {
         if (ticketsDictionary.ContainsKey(_type))
         {
-            TicketModel newTicket = ticketsDictionary[_type];
-            newTicket.AddTicket(_count);
+            TicketModel existingTicket = ticketsDictionary[_type];
+            existingTicket.AddTicket(_count);
         }
         else
         {

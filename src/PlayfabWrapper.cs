@@ -280,8 +280,8 @@ public class PlayfabWrapper
 	{
 		try
 		{
-			UpdateUserDataRequest getTitleDataRequest = new UpdateUserDataRequest { Data = _data };
-			PlayFabClientAPI.UpdateUserData(getTitleDataRequest, (result) =>
+			UpdateUserDataRequest updateUserDataRequest = new UpdateUserDataRequest { Data = _data };
+			PlayFabClientAPI.UpdateUserData(updateUserDataRequest, (result) =>
 			{
 				return;
 			}, (error) =>
@@ -301,8 +301,8 @@ public class PlayfabWrapper
 	{
 		try
 		{
-			GetUserDataRequest getTitleDataRequest = new GetUserDataRequest();
-			PlayFabClientAPI.GetUserData(getTitleDataRequest, (result) =>
+			GetUserDataRequest getUserDataRequest = new GetUserDataRequest();
+			PlayFabClientAPI.GetUserData(getUserDataRequest, (result) =>
 			{
 				callback?.Invoke(result.Data);
 			}, (error) =>
@@ -322,8 +322,8 @@ public class PlayfabWrapper
 	{
 		try
 		{
-			GetUserDataRequest getTitleDataRequest = new GetUserDataRequest { PlayFabId = userPlayfabId, Keys = keys };
-			PlayFabClientAPI.GetUserData(getTitleDataRequest, (result) =>
+			GetUserDataRequest getUserDataRequest = new GetUserDataRequest { PlayFabId = userPlayfabId, Keys = keys };
+			PlayFabClientAPI.GetUserData(getUserDataRequest, (result) =>
 			{
 				callback?.Invoke(result.Data);
 			}, (error) =>

@@ -30,26 +30,26 @@ public class Pool
     /// </summary>
     public void InitAttackById(int _id)
     {
-        string attackNamePrefix = string.Format(PublicVariables.ATTACK_NAME_PREFIX, _id);
+        string attackPoolName = string.Format(PublicVariables.ATTACK_NAME_PREFIX, _id);
         // A repeat call for an id already registered does nothing, so existing clones are not
         // thrown away.
-        if (ObjectsCanBeInited.ContainsKey(attackNamePrefix))
+        if (ObjectsCanBeInited.ContainsKey(attackPoolName))
         {
             return;
         }
         // Five clones are made up front for attacks; abilities, collectables and boss parts get
         // two.
-        InitPoolableObject(ResourcesManager.GetAttackById(_id), 5, attackNamePrefix);
+        InitPoolableObject(ResourcesManager.GetAttackById(_id), 5, attackPoolName);
     }
 
     public void InitAbilityById(string _id)
     {
-        string abilityNamePrefix = string.Format(PublicVariables.ABILITY_NAME_PREFIX, _id);
-        if (ObjectsCanBeInited.ContainsKey(abilityNamePrefix))
+        string abilityPoolName = string.Format(PublicVariables.ABILITY_NAME_PREFIX, _id);
+        if (ObjectsCanBeInited.ContainsKey(abilityPoolName))
         {
             return;
         }
-        InitPoolableObject(ResourcesManager.GetAbilityById(_id), 2, abilityNamePrefix);
+        InitPoolableObject(ResourcesManager.GetAbilityById(_id), 2, abilityPoolName);
     }
     public void InitCollectableByName(string _pullableName)
     {

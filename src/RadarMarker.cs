@@ -58,10 +58,10 @@ public class RadarMarker : MonoBehaviour
     #endregion
 
 
-    public void InitializeRadarMarker(RadarSystem _radarSystem, IMarkerHolder _targetTransform, Color _color)
+    public void InitializeRadarMarker(RadarSystem _radarSystem, IMarkerHolder _markerHolder, Color _color)
     {
         radarSystem = _radarSystem;
-        markerHolder = _targetTransform;
+        markerHolder = _markerHolder;
 
         isMarkerEnabled = true;
 
@@ -122,9 +122,7 @@ public class RadarMarker : MonoBehaviour
                     (viewPort.y * rootCanvasCached.sizeDelta.y) - (rootCanvasCached.sizeDelta.y * 0.5f)
         );
 
-        // Despite its name, IsMarkerInScreen is true when the target lies outside the inner
-        // margin, which is when the edge marker should show.
-        if (IsMarkerInScreen(uiPos))
+        if (IsMarkerOffScreen(uiPos))
         {
             isMarkerNeedShow = true;
         }
@@ -183,7 +181,7 @@ public class RadarMarker : MonoBehaviour
         }
     }
 
-    private bool IsMarkerInScreen(Vector3 _uiPos)
+    private bool IsMarkerOffScreen(Vector3 _uiPos)
     {
         deltaSize = rootCanvasCached.sizeDelta;
         bounds.Set(deltaSize.x * 0.5f, deltaSize.y * 0.5f);

@@ -280,12 +280,12 @@ public class RadarSystem : MonoBehaviour
 
         if (!isAnyPointInside && points.Count > 0)
         {
-            float magn = float.MaxValue;
+            float closestSqrMagnitude = float.MaxValue;
             int index = 0;
             for (int i = 0; i < points.Count; i++)
             {
-                if (points[i].SqrMagnitudeToCameraCenter < magn) {
-                    magn = points[i].SqrMagnitudeToCameraCenter;
+                if (points[i].SqrMagnitudeToCameraCenter < closestSqrMagnitude) {
+                    closestSqrMagnitude = points[i].SqrMagnitudeToCameraCenter;
                     index = i;
                 }
             }

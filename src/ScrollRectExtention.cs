@@ -416,12 +416,12 @@ public class ScrollRectExtention<T, V> : MonoBehaviour where V : IScrollRectElem
             for (var i = 0; i < visibleElementsDiff; i++)
             {
                 var clone = Instantiate(prefab, contentRectTransform);
-                var numberElement = clone.GetComponent<V>();
+                var element = clone.GetComponent<V>();
 
                 // Clones without a V component are created but not tracked.
-                if (numberElement != null)
+                if (element != null)
                 {
-                    uiElementList.Add(numberElement);
+                    uiElementList.Add(element);
                 }
             }
         }

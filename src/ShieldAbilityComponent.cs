@@ -17,13 +17,13 @@ public class ShieldAbilityComponent : CurrentSnakeModidierAbilityComponent
                 return;
             }
 
-            foreach (var VARIABLE in listToApply)
+            foreach (var target in listToApply)
             {
                 // The visual is parented to the target so it follows it, and it is destroyed when
                 // its sub-attack completes.
-                var artToPlay = Instantiate(subAttack, subAttack.transform.position, subAttack.transform.rotation, VARIABLE.transform);
+                var artToPlay = Instantiate(subAttack, subAttack.transform.position, subAttack.transform.rotation, target.transform);
                 artToPlay.gameObject.SetActive(true);
-                artToPlay.StartSubAttack(modelComponent.LastCalculatedModel, VARIABLE.transform, VARIABLE.transform,
+                artToPlay.StartSubAttack(modelComponent.LastCalculatedModel, target.transform, target.transform,
                     1.0f,
                     ActorDirectionAttackForwardDirection, ActorDirectionImageOffest,
                     (damagables) =>
@@ -31,7 +31,7 @@ public class ShieldAbilityComponent : CurrentSnakeModidierAbilityComponent
                         Destroy(artToPlay.gameObject);
                         return;
                     });
-                VARIABLE.AddEffect(abilityModel.effects);
+                target.AddEffect(abilityModel.effects);
             }
 
 

@@ -43,10 +43,10 @@ public class ShopBundlesTab : BaseShopTab
                 {
                     // Entries whose custom data fails to parse are skipped, so the tab can show
                     // fewer items than the store returns.
-                    ShopItemModel temp = TryParseTimeModel(item.CustomData.ToString());
+                    ShopItemModel shopItem = TryParseShopItemModel(item.CustomData.ToString());
 
-                    if (temp != null)
-                        shopItems.Add(temp);
+                    if (shopItem != null)
+                        shopItems.Add(shopItem);
                 }
                 this.InitUI(shopItems);
             },
@@ -57,7 +57,7 @@ public class ShopBundlesTab : BaseShopTab
             });
     }
 
-    private ShopItemModel TryParseTimeModel(string json)
+    private ShopItemModel TryParseShopItemModel(string json)
     {
         ShopItemModel result = null;
 

@@ -159,14 +159,14 @@ public class SimpleGameMode : MonoBehaviour
 		var lootUpdate = setting.SquadBonusMatchModel.LootUpdateBonusModel;
 		if (lootUpdate != null)
 		{
-			foreach (var val in GameManager.Instance.GameMode.Settings.RollModel.GameLoot.LevelEndDroptable)
+			foreach (var drop in GameManager.Instance.GameMode.Settings.RollModel.GameLoot.LevelEndDroptable)
 			{
-				if (val.Value.Contains(lootUpdate.DropLootKeyUpdate))
+				if (drop.Value.Contains(lootUpdate.DropLootKeyUpdate))
 				{
 					// Raises by a rarity-based factor the chance of every level-end drop whose
 					// value holds the bonus key; this writes to the shared roll model, so every
 					// call compounds the boost.
-					val.Chance *= 1.0f + lootUpdate.GetMatchCoeficient(setting.SquadBonusMatchModel.Rarity);
+					drop.Chance *= 1.0f + lootUpdate.GetMatchCoeficient(setting.SquadBonusMatchModel.Rarity);
 				}
 			}
 		}
@@ -390,14 +390,14 @@ public class SimpleGameMode : MonoBehaviour
         }
 
 
-        DropTableModel val = setting.RollModel.GameLoot.GetRandomGameplayLoot();
+        DropTableModel loot = setting.RollModel.GameLoot.GetRandomGameplayLoot();
 
-        if (ignoreList.Contains(val.Value))
+        if (ignoreList.Contains(loot.Value))
         {
             return false;
         }
 
-        SpawnLootByName(new Vector3(_x, _y), val.AssetName);
+        SpawnLootByName(new Vector3(_x, _y), loot.AssetName);
         return true;
     }
 

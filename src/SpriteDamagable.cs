@@ -98,8 +98,8 @@ public class SpriteDamagable : BaseFieldComponent
     {
         // Health is bucketed into statuses. With 4 statuses at 60% that gives (int)2.4 = 2, and 0%
         // gives index 0.
-        var customIndex = Mathf.Clamp((int)(this.healthStatusesCount * _percenageValue), 0, this.healthStatusesCount - 1);
-        this.ImageToShow.overrideSprite = this.healthStatuses[customIndex];
+        var statusIndex = Mathf.Clamp((int)(this.healthStatusesCount * _percenageValue), 0, this.healthStatusesCount - 1);
+        this.ImageToShow.overrideSprite = this.healthStatuses[statusIndex];
         this.ImageToShow.SetNativeSize();
     }
 

@@ -61,7 +61,7 @@ public class SubInventoryPanel : MonoBehaviour
     {
         this.UpdateUI();
         // Wallet changes refresh counts only; parcel changes rebuild all four elements.
-        PlayerDataModel.onWalletChangeCallback += this.UpdateCache;
+        PlayerDataModel.onWalletChangeCallback += this.OnWalletChanged;
         PlayerParcelsKeeper.OnParcelCountChanged += this.UpdateUI;
     }
 
@@ -70,7 +70,7 @@ public class SubInventoryPanel : MonoBehaviour
     /// </summary>
     public void OnDisable()
     {
-        PlayerDataModel.onWalletChangeCallback -= this.UpdateCache;
+        PlayerDataModel.onWalletChangeCallback -= this.OnWalletChanged;
         PlayerParcelsKeeper.OnParcelCountChanged -= this.UpdateUI;
     }
 
@@ -110,7 +110,7 @@ public class SubInventoryPanel : MonoBehaviour
         this.gemsModelView.UpdateCount(PlayerData.Instance.DataModel.Cash.Gems);
     }
 
-    private void UpdateCache(Cash _cashResponse, PlayerTicketsKeeper ticketsKeeper)
+    private void OnWalletChanged(Cash _cashResponse, PlayerTicketsKeeper ticketsKeeper)
     {
         UpdateCounters();
     }

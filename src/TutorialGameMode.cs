@@ -81,8 +81,8 @@ public class TutorialGameMode : SimpleGameMode
     /// </summary>
     public override bool SpawnLootAtLocalPosition(float _x, float _y, List<string> _ignoreList = null)
     {
-        GameObject barricade = Instantiate(containerTutorial, actorsHolder);
-        Transform transform = barricade.GetComponent<Transform>();
+        GameObject container = Instantiate(containerTutorial, actorsHolder);
+        Transform transform = container.GetComponent<Transform>();
         transform.position = new Vector3(_x, _y);
 
         return true;

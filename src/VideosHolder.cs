@@ -11,19 +11,19 @@ public class VideosHolder
 		{
 			for (int i = 0; i < videos.Count; i++)
 			{
-				RSSVideoModel content = videos[i];
+				RSSVideoModel video = videos[i];
 				try
 				{
 					// Unparseable dates become DateTime.MinValue, so those videos sort to the end.
-					content.publishedAtDateTime = System.Convert.ToDateTime(content.publishedAt);
+					video.publishedAtDateTime = System.Convert.ToDateTime(video.publishedAt);
 				}
 				catch (Exception)
 				{
-					content.publishedAtDateTime = DateTime.MinValue;
+					video.publishedAtDateTime = DateTime.MinValue;
 				}
 			}
-			// The parameters are swapped, so the list is sorted newest first.
-			videos.Sort((RSSVideoModel y, RSSVideoModel x) => { return x.publishedAtDateTime.CompareTo(y.publishedAtDateTime); });
+			// The second date is compared with the first, so the list is sorted newest first.
+			videos.Sort((RSSVideoModel first, RSSVideoModel second) => { return second.publishedAtDateTime.CompareTo(first.publishedAtDateTime); });
 		}
 	}
 }

@@ -104,12 +104,12 @@ public class WallObstacle : BaseFieldComponent
         for (int i = 0; i < count; i++)
         {
 
-            var nimageInstance = Instantiate(imagePrefab, rectTr);
-            nimageInstance.rectTransform.sizeDelta = new Vector2(prefabWidth, prefabHeight);
-            nimageInstance.rectTransform.localPosition = new Vector3(prefabWidth * i+prefabWidth/2+width, offset, 0);
+            var imageInstance = Instantiate(imagePrefab, rectTr);
+            imageInstance.rectTransform.sizeDelta = new Vector2(prefabWidth, prefabHeight);
+            imageInstance.rectTransform.localPosition = new Vector3(prefabWidth * i+prefabWidth/2+width, offset, 0);
             if (imagesToSetup != null)
             {
-                nimageInstance.overrideSprite = imagesToSetup[curIndex];
+                imageInstance.overrideSprite = imagesToSetup[curIndex];
                 curIndex++;
                 if (curIndex >= imagesToSetup.Count)
                 {

@@ -29,7 +29,7 @@ namespace BELDATEC.Combat.Core.AdventureScripts.UI.Art
                     chanceOverall += onEnterChanges[i].chancePercent;
                 }
 
-                float chancePercentOverall = 0;
+                float cumulativeChance = 0;
                 // Weights need not sum to 100; for weights 30 and 10, a roll in [0,30) picks the
                 // first and [30,40) the second. Entries with zero weight are never picked.
                 float chance = UnityEngine.Random.Range(0f, chanceOverall);
@@ -37,12 +37,12 @@ namespace BELDATEC.Combat.Core.AdventureScripts.UI.Art
                 // If the list is empty or all weights are zero, no parameter is set.
                 for(int i = 0; i < onEnterChanges.Count; i++)
                 {
-                    if(chance >= chancePercentOverall && chance < chancePercentOverall + onEnterChanges[i].chancePercent)
+                    if(chance >= cumulativeChance && chance < cumulativeChance + onEnterChanges[i].chancePercent)
                     {
                         animator.SetInteger(onEnterChanges[i].valueName, onEnterChanges[i].Index);
                         break;
                     }
-                    chancePercentOverall += onEnterChanges[i].chancePercent;
+                    cumulativeChance += onEnterChanges[i].chancePercent;
                 }
             }
         }
