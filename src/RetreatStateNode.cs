@@ -26,26 +26,26 @@ public class RetreatStateNode : BaseSnakeStateMode
         BaseActor first = snake.GetFirst().Value;
         Vector2 futurePosition = first.WantedPosition + snake.GetCurrentDirection();
         Vector2 whereToGo = mainSnake.GetFirst().Value.WantedPosition;
-        Vector2 vectorToMove = futurePosition - whereToGo;
-        var normalVectorToMove = vectorToMove.GetNormalize01();
+        Vector2 offsetFromTarget = futurePosition - whereToGo;
+        var offsetDirection = offsetFromTarget.GetNormalize01();
         // These thresholds are looser than in chase mode, so a turn happens unless the target
         // clearly lies on that side. Left is tried before right, and up before down.
-        if (normalVectorToMove.x < 0.2f && !HasHitCollider(first, InputMovementDirection.Left))
+        if (offsetDirection.x < 0.2f && !HasHitCollider(first, InputMovementDirection.Left))
         {
             snake.OnInputUpdated(InputMovementDirection.Left);
             return true;
         }
-        if (normalVectorToMove.x > -0.2f && !HasHitCollider(first, InputMovementDirection.Right))
+        if (offsetDirection.x > -0.2f && !HasHitCollider(first, InputMovementDirection.Right))
         {
             snake.OnInputUpdated(InputMovementDirection.Right);
             return true;
         }
-        if (normalVectorToMove.y > -0.2f && !HasHitCollider(first, InputMovementDirection.Up))
+        if (offsetDirection.y > -0.2f && !HasHitCollider(first, InputMovementDirection.Up))
         {
             snake.OnInputUpdated(InputMovementDirection.Up);
             return true;
         }
-        if (normalVectorToMove.y < 0.2f && !HasHitCollider(first, InputMovementDirection.Down))
+        if (offsetDirection.y < 0.2f && !HasHitCollider(first, InputMovementDirection.Down))
         {
             snake.OnInputUpdated(InputMovementDirection.Down);
             return true;
