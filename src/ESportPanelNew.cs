@@ -139,13 +139,13 @@ public class ESportPanelNew : BasePanel
                             OnNameEntered();
                     }, (error) =>
                     {
-                        // Error code 1123 is handled as a lost connection and 1234 as a profane
-                        // name; every other failure is reported as a taken name.
-                        if ((int) error.Error == 1123)
+                        // A lost connection and a profane name are told apart; every other failure
+                        // is reported as a taken name.
+                        if (error.Error == PlayFabErrorCode.ServiceUnavailable)
                         {
                             ProcessNoConnectionToPlayfab(error);
                         }
-                        else if ((int)error.Error == 1234)
+                        else if (error.Error == PlayFabErrorCode.ProfaneDisplayName)
                         {
                             MainController.ShowConfirmPopup(
                                 LocalizationProvider.GetString(StringKey.ESPORT_PROFANE_NAME_TITLE),
