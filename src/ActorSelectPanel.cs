@@ -281,8 +281,7 @@ public class ActorSelectPanel : BasePanel
         SetupScrollRect(_newOrientatio);
         if (itemsList != null)
         {
-            // Uses the same divisor as ITEM_PER_PAGE, and the two must stay equal.
-            int page = Mathf.CeilToInt((float)itemsList.Count / 4);
+            int page = Mathf.CeilToInt((float)itemsList.Count / ITEM_PER_PAGE);
             horizontalScrollSnap.Init(page, currentPage);
         }
         if (paginatorObject != null)

@@ -95,7 +95,7 @@ public class BaseActor : MonoBehaviour
         {
             // Each movement-list slot counts as 32 pixels, plus any leftover speed-up ticks; for
             // example, index 3 with 5 ticks gives 3*32+5 = 101.
-            return _currentOffsetInMovementList * 32 + speedupTicks;
+            return _currentOffsetInMovementList * BaseSnake.POINTS_FOR_ONE_PLAYER_IN_LIST + speedupTicks;
         }
     }
 
@@ -177,7 +177,7 @@ public class BaseActor : MonoBehaviour
     {
         // Moving one slot closer to the head is offset by 32 ticks, so CurrentPixelOffset stays
         // the same; SetNewPosition then drains one tick per step.
-        speedupTicks += 32;
+        speedupTicks += BaseSnake.POINTS_FOR_ONE_PLAYER_IN_LIST;
         _currentOffsetInMovementList--;
     }
 

@@ -435,8 +435,8 @@ public class BaseSnake
 
         // Only the eleventh point is removed each update, so the path keeps at most about ten
         // points. A follower whose offset runs past them lands far off-screen at 100000.
-        if (RotationPoints.Count > 10)
-            RotationPoints.RemoveAt(10);
+        if (RotationPoints.Count > PublicVariables.MAX_ACTORS_MOVE_HISTORY_COUNT)
+            RotationPoints.RemoveAt(PublicVariables.MAX_ACTORS_MOVE_HISTORY_COUNT);
     }
 
     /// <summary>

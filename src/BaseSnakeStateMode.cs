@@ -95,7 +95,7 @@ public class BaseSnakeStateMode : IStateNode
         // units forward from the opposite edge.
         float changeToMoveFormCenter = Mathf.Abs(Vector2.Dot(sideDirection.GetNormalize01(), _first.Collider.bounds.extents));
         startPosition = _first.Collider.bounds.center + (sideDirection * changeToMoveFormCenter);
-        Vector2 forwardPosition = _first.Collider.bounds.center - (sideDirection * changeToMoveFormCenter) + ((Vector3)_first.ForwardDirection * 45);
+        Vector2 forwardPosition = _first.Collider.bounds.center - (sideDirection * changeToMoveFormCenter) + ((Vector3)_first.ForwardDirection * BaseSnake.POINTS_FOR_ONE_PLAYER_IN_LIST_RAY);
         direction = forwardPosition - startPosition;
     }
 

@@ -33,7 +33,7 @@ public class CharacterLevelView : MonoBehaviour
             needDublicates = value;
             // At maximum level the current count is overwritten with the required count, so the
             // bar is full whatever count was set earlier.
-            if (level >=  4) //если установлен последний уровень, мы должны показывать полный прогресс
+            if (level >= PublicVariables.MAX_CHARACTER_LEVEL_UI) //если установлен последний уровень, мы должны показывать полный прогресс
             {
                 dublicatesSlider.maxValue = needDublicates;
                 dublicatesSlider.value = currentDublicates = needDublicates;
@@ -50,7 +50,7 @@ public class CharacterLevelView : MonoBehaviour
             currentDublicates = value;
             // Same maximum-level rule, so the bar stays full even when CurrentDublicates is set
             // after NeedDublicates.
-            if (level >= 4) //если установлен последний уровень, мы должны показывать полный прогресс
+            if (level >= PublicVariables.MAX_CHARACTER_LEVEL_UI) //если установлен последний уровень, мы должны показывать полный прогресс
             {
                 currentDublicates = needDublicates;
             }
@@ -61,7 +61,7 @@ public class CharacterLevelView : MonoBehaviour
 
     private void RefreshDublicatesText()
     {
-        if (level < 4)
+        if (level < PublicVariables.MAX_CHARACTER_LEVEL_UI)
         {
             // Example: 3 owned of 10 needed shows "3/10".
             dublicatesText.text = string.Format("{0}/{1}", currentDublicates, needDublicates);

@@ -160,7 +160,7 @@ public class CharacterModel
   /// </summary>
   public CharacterModel()
   {
-    Level = 0;
+    Level = START_LEVEL;
     Count = 1;
     UsedInGame = 0;
     // MinValue means not dead, since IsDead compares the current time against it.
@@ -185,7 +185,7 @@ public class CharacterModel
   /// </summary>
   public bool MaxLevelReached()
   {
-    return Level >= 3;
+    return Level >= PublicVariables.MAX_CHARACTER_LEVEL;
   }
 
   public bool CanBeUpdraded()

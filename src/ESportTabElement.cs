@@ -394,7 +394,7 @@ public class ESportTabElement : BaseTabPanel {
     public void StartEsportTutorial() {
         // Sets the timer to 60 seconds with no state save, tickets or characters.
         State = EsportState.InProcess;
-        timeEnd = TimeUtil.UtcNow.AddSeconds(60);
+        timeEnd = TimeUtil.UtcNow.AddSeconds(PublicVariables.TUTORIAL_ESPORT_TIME);
     }
 
     /// <summary>

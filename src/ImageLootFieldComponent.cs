@@ -61,7 +61,7 @@ public abstract class ImageLootFieldComponent : BaseFieldComponent
         if (GameManager.Instance.GameMode.LootMagnetTimeLeft > 0f)
         {
             Vector3 currentHeadPosition = GameManager.Instance.GameMode.MainSnake.HeadActor.Transform.position;
-            transform.position = Vector3.Lerp(transform.position, currentHeadPosition, 8000f * Time.deltaTime / VectorNormalizer.SqrtGetMagnitudeXY(currentHeadPosition - transform.position));
+            transform.position = Vector3.Lerp(transform.position, currentHeadPosition, PublicVariables.LOOT_MAGNET_SPEED * Time.deltaTime / VectorNormalizer.SqrtGetMagnitudeXY(currentHeadPosition - transform.position));
         }
 
         if (image == null)

@@ -354,16 +354,16 @@ public static class InventoryManager
         switch (rarity)
         {
             case ActorRarity.Basic:
-                return 180;
+                return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BASIC;
             case ActorRarity.LowKey:
-                return 300;
+                return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_LOWKEY;
             case ActorRarity.Boujee:
-                return 1200;
+                return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BOUJEE;
             case ActorRarity.GOAT:
-                return 3600;
+                return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_GOAT;
         }
         // Any rarity not listed above gets the same reduction as Basic.
-        return 180;
+        return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BASIC;
     }
 
     /// <param name="videoReduce"> if true need to skip mony check</param>

@@ -75,8 +75,8 @@ public class LeaderboardItemView : MonoBehaviour, IScrollRectElementModel<Leader
     {
         // Moves the row far off-screen, for example to (-1500000, -150000) for a 500 by 50 row, so
         // it stays active and can be reused cheaply.
-        this.cachedPosition.x = -this.Width * 3000f;
-        this.cachedPosition.y = -this.Height * 3000f;
+        this.cachedPosition.x = -this.Width * HideOffset;
+        this.cachedPosition.y = -this.Height * HideOffset;
         this.cachedRectTransform.localPosition = this.cachedPosition;
     }
 

@@ -176,7 +176,7 @@ public class LocalPushNotificationsManager : MonoBehaviour
         {
             Title = LocalizationProvider.GetString(StringKey.LOCAL_PUSH_RETENTION_TITLE),
             Content = LocalizationProvider.GetString(StringKey.LOCAL_PUSH_RETENTION_DESCRIPTION),
-            EventUTCTime = System.DateTime.UtcNow.AddHours(48),
+            EventUTCTime = System.DateTime.UtcNow.AddHours(PublicVariables.RETENTION_TIME_IN_HOURS),
             LocalPushNotificationType = LocalPushNotificationType.Retention,
         };
 

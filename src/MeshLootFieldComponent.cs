@@ -62,7 +62,7 @@ public abstract class MeshLootFieldComponent : BaseMeshFieldComponent
             Vector3 currentHeadPosition = GameManager.Instance.GameMode.MainSnake.HeadActor.Transform.position;
             // The step is 8000·dt divided by the distance, so about 8000 units per second. A step
             // of 1 or more snaps the pickup onto the head.
-            transform.position = Vector3.Lerp(transform.position, currentHeadPosition, 8000f * Time.deltaTime / VectorNormalizer.SqrtGetMagnitudeXY(currentHeadPosition - transform.position));
+            transform.position = Vector3.Lerp(transform.position, currentHeadPosition, PublicVariables.LOOT_MAGNET_SPEED * Time.deltaTime / VectorNormalizer.SqrtGetMagnitudeXY(currentHeadPosition - transform.position));
         }
 
         if (meshRenderer == null)

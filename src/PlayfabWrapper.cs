@@ -584,7 +584,7 @@ public class PlayfabWrapper
 	{
 		try
 		{
-			GetLeaderboardRequest getLeaderboardRequest = new GetLeaderboardRequest { MaxResultsCount = 50, StatisticName = _statisticName, StartPosition = 0 };
+			GetLeaderboardRequest getLeaderboardRequest = new GetLeaderboardRequest { MaxResultsCount = PublicVariables.LEADERBOARD_ELEMENTS, StatisticName = _statisticName, StartPosition = 0 };
 			PlayFabClientAPI.GetLeaderboard(getLeaderboardRequest, (result) =>
 			{
 				_onSuccess?.Invoke(result);

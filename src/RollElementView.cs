@@ -107,7 +107,7 @@ public class RollElementView : MonoBehaviour
         }
 
         float i = 0.0f;
-        float time = 0.5f;
+        float time = PublicVariables.ROLL_STOP_TIME_IN_SECONDS_FOR_ELEMENT;
         float rate = 1.0f / time;
         while (i < 1.0)
         {
@@ -125,7 +125,7 @@ public class RollElementView : MonoBehaviour
     private IEnumerator BounceAnimation(float endPosition)
     {
         float i = 0.0f;
-        float time = 0.5f;
+        float time = PublicVariables.ROLL_BOUNCE_TIME_IN_SECONDS_FOR_ELEMENT;
         float rate = 1.0f / time;
         // Overshoot of 49 to 98 px, shaped by animationCurve, while the name fades in over 0.5 s.
         float bounceRadius = Random.Range(49f, 98f);

@@ -148,17 +148,17 @@ public class RollPanel : BasePanel
         int sourceId1 = SoundsPlayer.Instance.PlaySoundLoop(roolSound);
         difficultyRollElementView.StartRoll();
         // Reels start 0.2 s apart and stop in the same order, giving the cascading slot effect.
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(PublicVariables.ROLL_START_DIFF_TIME);
 
         int sourceId2 = SoundsPlayer.Instance.PlaySoundLoop(roolSound);
         modeRollElementView.StartRoll();
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(PublicVariables.ROLL_START_DIFF_TIME);
 
         int sourceId3 = SoundsPlayer.Instance.PlaySoundLoop(roolSound);
         lootRollElementView.StartRoll();
 
         // Random spin length of 1.2 to 1.4 s so repeated rolls do not look identical.
-        yield return new WaitForSeconds(Random.Range(1.2f, 1.4f));
+        yield return new WaitForSeconds(Random.Range(PublicVariables.START_ROLL_CHANGE_TIME, PublicVariables.END_ROLL_CHANGE_TIME));
 
         var difficaltyId = (int)levelRollModel.GameDifficult;
         var gameObjectiveId = (int)levelRollModel.GameObjective;

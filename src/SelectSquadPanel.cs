@@ -125,9 +125,9 @@ public class SelectSquadPanel : BasePanel
         SoundsPlayer.Instance.OnButtonClick();
         List<CharacterModel> listOfselectedCharacters = GetSelectedListCharacters(selectedCharacters);
         // Counts only non-null slots; a squad with empty slots still needs 3 real characters.
-        if (listOfselectedCharacters.Count < 3)
+        if (listOfselectedCharacters.Count < PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT)
         {
-            MainController.ShowConfirmPopup(LocalizationProvider.GetString(StringKey.SQUAD_FAIL_CONFIRM_TITLE), LocalizationProvider.GetString(StringKey.SQUADIES_MIN_ACTOR, new object[] { 3 }));
+            MainController.ShowConfirmPopup(LocalizationProvider.GetString(StringKey.SQUAD_FAIL_CONFIRM_TITLE), LocalizationProvider.GetString(StringKey.SQUADIES_MIN_ACTOR, new object[] { PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT }));
             return;
         }
 
@@ -392,7 +392,7 @@ public class SelectSquadPanel : BasePanel
                 }
             }
 
-            if (charactersCount < 3)
+            if (charactersCount < PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT)
             {
                 return false;
             }

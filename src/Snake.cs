@@ -59,7 +59,7 @@ public class Snake : BaseSnake
     {
         // One event object is reused every frame. Example: speed 2 and deltaTime 0.016 give 2 × 96
         // × 0.016 = 3.072.
-        distanceEvent.DistancePassed = _snakeSpeed * 96 * _deltaTime;
+        distanceEvent.DistancePassed = _snakeSpeed * SNAKE_SPEED_PIXELS_PER_SECOND * _deltaTime;
         EventsSystem.ProccessEvent(distanceEvent);
 
         return base.GetNewPositionForSnakeHead(_headWantedPosition, _direction, _snakeSpeed, _deltaTime);

@@ -83,7 +83,7 @@ public class SquadBonusMatchModel
         {
             rarity = ActorRarity.GOAT;
         }
-        else if (_maxMatches == 3)
+        else if (_maxMatches == SQUAD_BONUS_THREE_ACTOR_IN_PARTY)
         {
             rarity = ActorRarity.Boujee;
         }

@@ -124,7 +124,7 @@ public class SubInventoryPanel : MonoBehaviour
         this.parcelsModelView = AddSubElement(parcelSprite, PlayerData.Instance.DataModel.Parcels.Count.ToString(), OnParcelElementClick);
 
         // ticketsSprite must hold at least 8 entries for this index.
-        this.ticketsModelView = AddSubElement(ticketsSprite[7], PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1).ToString(), OnPlusElementClick);
+        this.ticketsModelView = AddSubElement(ticketsSprite[(int)TicketType.ESport_1], PlayerData.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1).ToString(), OnPlusElementClick);
 
         this.coinsModelView = AddSubElement(dollarsSprite, PlayerData.Instance.DataModel.Cash.Coins.ToString(), OnPlusElementClick);
 

@@ -108,7 +108,7 @@ public static class TutorialManager
 		{
 			return false;
 		}
-		if (PlayerData.Instance.DataModel.Cash.Coins > 20)
+		if (PlayerData.Instance.DataModel.Cash.Coins > PublicVariables.TUTORIAL_MIN_COINTS_TO_SHOW_STORE_TUTORIAL)
 		{
 			return false;
 		}
@@ -132,7 +132,7 @@ public static class TutorialManager
 			ReadComplitedTutorial();
 		}
 		// Daily rewards unlock only once step 6 has been completed.
-		if (complitedTutorial < 6)
+		if (complitedTutorial < LAST_TUTORIAL_ID_THAT_LOCKS_DAILY_REWARD)
 		{
 			return false;
 		}

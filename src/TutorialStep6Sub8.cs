@@ -4,7 +4,7 @@ public class TutorialStep6Sub8 : BaseTutorialSubStep
     {
         // Grants three tutorial bonus containers and saves at once, so the reward survives a
         // restart.
-        PlayerData.Instance.DataModel.Parcels.Add("CONTAINER_TUTORIAL_BONUS", 3, false);
+        PlayerData.Instance.DataModel.Parcels.Add("CONTAINER_TUTORIAL_BONUS", PublicVariables.TUTORIAL_BONUS_AMOUNT, false);
         PlayerData.Instance.SaveAll();
         string description = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB8_DESCRIPTION);
         GetPanel().Init(description, CompliteSubStep, TutorialState.StateA);

@@ -40,7 +40,7 @@ public class TutorialStepEsport2Sub3 : BaseTutorialSubStep
     private IEnumerator EWaitTillTimeEnds()
     {
         // Fixed 60-second wait before switching the hint.
-        yield return new WaitForSeconds(60);
+        yield return new WaitForSeconds(PublicVariables.TUTORIAL_ESPORT_TIME);
 
         // Skipped if the player already sped up, so a finished step is not re-highlighted.
         if (alreadyClicked)
