@@ -13,7 +13,7 @@ public class AbilityModel
         get
         {
             // The localized name key is the ABILITY_NAME_ prefix followed by the numeric ID.
-            return LocalizationProvider.GetString(string.Format("{0}{1}", StringKey.ABILITY_NAME_.ToString(), (int)ID));
+            return LocalizationProvider.GetString(string.Format("{0}{1}", StringKey.ABILITY_NAME_.ToString(), ID));
         }
     }
 

@@ -101,13 +101,12 @@ public class AwardView : MonoBehaviour
 
         SubInventoryElementView subInventoryElement = cloned.GetComponent<SubInventoryElementView>();
 
-        bool odd = false;
         SubElementModel model = new SubElementModel()
         {
             ElementSrite = _sprite,
             ElementCountText = _count.ToString(),
             OnElementClickCallback = _onElementClick,
-            Odd = odd,
+            Odd = false,
         };
 
         subInventoryElement.Init(model);

@@ -88,11 +88,10 @@ public class DamagablesHolder
             }
 
             Vector3 damagablePosition = damagable.Position;
-            Vector3 attackerPosition = _rangeCenterPosition;
 
             // Squared distances are compared, so callers must pass the range already squared, such
             // as 9 for a range of 3.
-            if (Vector2.SqrMagnitude(damagablePosition - attackerPosition) < _sqrAttakDistance)
+            if (Vector2.SqrMagnitude(damagablePosition - _rangeCenterPosition) < _sqrAttakDistance)
             {
                 _damagables.Add(new KeyValuePair<DamagableComponent, AttackType>(damagable, _typeToSet));
             }

@@ -509,8 +509,7 @@ public class ESportTabElement : BaseTabPanel {
         PlayerData.Instance.SaveAll();
 
         // Clears cached leaderboard data so the new score shows on the next fetch.
-        Leaderboard leaderboard = new Leaderboard();
-        leaderboard.ResetCache();
+        new Leaderboard().ResetCache();
     }
     #endregion
 

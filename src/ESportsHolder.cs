@@ -363,6 +363,6 @@ public class ESportsHolder
             return Mathf.CeilToInt(100f * roundModel.PowerLevel / (tournament.statPower + roundModel.PowerLevel));
         }
 
-        return -Mathf.CeilToInt(100f * tournament.statPower / (1f * (tournament.statPower + roundModel.PowerLevel)));
+        return -Mathf.CeilToInt(100f * tournament.statPower / (tournament.statPower + roundModel.PowerLevel));
     }
 }

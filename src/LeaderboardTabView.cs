@@ -105,8 +105,7 @@ public class LeaderboardTabView : BaseTabPanel
                 this.scrollRectExtentionLeaderboardModel.PageElements = (UIRoot.Instance.CurrentOrientation == Orientation.Horizontal) ? ITEM_PER_PAGE_HORIZONTAL : ITEM_PER_PAGE_VERTICAL;
                 this.scrollRectExtentionLeaderboardModel.SetupListOfModels(result.Places);
                 this.itemPerPage = (UIRoot.Instance.CurrentOrientation == Orientation.Horizontal) ? ITEM_PER_PAGE_HORIZONTAL : ITEM_PER_PAGE_VERTICAL;
-                // Converting an int count through CeilToInt leaves it unchanged.
-                int totalElementCount = Mathf.CeilToInt((float)result.Places.Count);
+                int totalElementCount = result.Places.Count;
 
                 if (totalElementCount > this.itemPerPage)
                 {

@@ -80,7 +80,7 @@ public class LevelRollModel
     {
         // Steps to the next difficulty and wraps from Last back to Easy, so the value never rests
         // on Last.
-        GameDifficult = (GameDifficulty)(int)(gameDifficult + 1);
+        GameDifficult = gameDifficult + 1;
         if (GameDifficult == GameDifficulty.Last)
         {
             GameDifficult = GameDifficulty.Easy;
@@ -91,7 +91,7 @@ public class LevelRollModel
     {
         // Wraps from Last to Payday rather than to the first enum value, so the cycle starts at
         // Payday.
-        GameObjective = (GameObjective)(int)(gameObjective + 1);
+        GameObjective = gameObjective + 1;
         if (GameObjective == GameObjective.Last)
         {
             GameObjective = GameObjective.Payday;

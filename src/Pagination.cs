@@ -49,14 +49,12 @@ public class Pagination : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        var prefab = pageElementPrefab;
-
         // With zero or one page no toggles are made and pageList stays empty.
         if (pageCount > 1)
         {
             for (var i = 0; i < pageCount; i++)
             {
-                var clone = Instantiate(prefab, cachedRectTransform);
+                var clone = Instantiate(pageElementPrefab, cachedRectTransform);
                 clone.SetActive(true);
                 var toggle = clone.GetComponent<Toggle>();
                 toggle.isOn = false;

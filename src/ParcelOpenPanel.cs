@@ -119,7 +119,7 @@ public class ParcelOpenPanel : BasePanel
     {
         ShakeParcel();
 
-        GameObject particalesGameObj = Instantiate(particleHitFx, transform) as GameObject;
+        GameObject particalesGameObj = Instantiate(particleHitFx, transform);
         // Converts the pointer from screen pixels to canvas units centred on the panel, e.g. x=540
         // on a 1080-wide screen with a 1920 reference gives 0.
         particalesGameObj.transform.localPosition = new Vector3(Input.mousePosition.x / Screen.width * UIRoot.Instance.Scaler.referenceResolution.x - UIRoot.Instance.Scaler.referenceResolution.x / 2, Input.mousePosition.y / Screen.height * UIRoot.Instance.Scaler.referenceResolution.y - UIRoot.Instance.Scaler.referenceResolution.y / 2);

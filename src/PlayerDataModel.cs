@@ -239,17 +239,15 @@ public class PlayerDataModel
     {
         Dictionary<string, string> _dictToSave = new Dictionary<string, string>();
 
-        float keys = Mathf.CeilToInt(_playerToSave.Characters.Characters.Count / (float)PlayerCharactersKeeper.CHARACTERS_IN_PLAYFAB_NODE);
-        for(int i=0;i<keys;i++)
+        int partCount = Mathf.CeilToInt(_playerToSave.Characters.Characters.Count / (float)PlayerCharactersKeeper.CHARACTERS_IN_PLAYFAB_NODE);
+        for(int i=0;i<partCount;i++)
         {
             string key = string.Format("{0}{1}", CHARACTERS_KEY, i);
             PlayerCharactersKeeperPart part = new PlayerCharactersKeeperPart
             {
                 CharactersPart = _playerToSave.Characters.GetPartOfPlayfabNode(i * PlayerCharactersKeeper.CHARACTERS_IN_PLAYFAB_NODE)
             };
-            string val = JsonUtility.ToJson(part);
-            
-            _dictToSave.Add(key, val);
+            _dictToSave.Add(key, JsonUtility.ToJson(part));
         }
 
         return _dictToSave;

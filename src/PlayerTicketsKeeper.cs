@@ -58,8 +58,7 @@ public class PlayerTicketsKeeper
     {
         if (ticketsDictionary.ContainsKey(_ticketType))
         {
-            TicketModel temp = ticketsDictionary[_ticketType];
-            return temp.Count;
+            return ticketsDictionary[_ticketType].Count;
         }
 
         return 0;

@@ -233,8 +233,7 @@ public static class PublicVariables
     {
         get
         {
-            string fullClientVersion = ClientVersionShort;
-            return fullClientVersion;
+            return ClientVersionShort;
         }
     }
 

@@ -160,10 +160,7 @@ public class RollPanel : BasePanel
         // Random spin length of 1.2 to 1.4 s so repeated rolls do not look identical.
         yield return new WaitForSeconds(Random.Range(PublicVariables.START_ROLL_CHANGE_TIME, PublicVariables.END_ROLL_CHANGE_TIME));
 
-        var difficaltyId = (int)levelRollModel.GameDifficult;
-        var gameObjectiveId = (int)levelRollModel.GameObjective;
-
-        yield return difficultyRollElementView.StopRoll(difficaltyId);
+        yield return difficultyRollElementView.StopRoll((int)levelRollModel.GameDifficult);
 
         SoundsPlayer.Instance.StopPlay(sourceId1);
         SoundsPlayer.Instance.PlaySound(roolStop);

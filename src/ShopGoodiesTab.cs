@@ -7,8 +7,6 @@ public class ShopGoodiesTab : BaseShopTab
 {
     public override List<ShopItemModel> GetItemsList()
     {
-        List<ShopItemModel> items = new List<ShopItemModel>();
-
-        return items;
+        return new List<ShopItemModel>();
     }
 }

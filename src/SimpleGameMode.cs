@@ -359,8 +359,7 @@ public class SimpleGameMode : MonoBehaviour
         }
 
         GameObject portalSpell = GameManager.Instance.GamePool.GetPullable("FinishPortalActor");
-        Transform transform = portalSpell.GetComponent<Transform>();
-        transform.position = spawnPoint;
+        portalSpell.transform.position = spawnPoint;
     }
 
     public virtual bool SpawnLootAtLocalPosition(float _x, float _y, List<string> _ignoreList = null)
@@ -410,8 +409,7 @@ public class SimpleGameMode : MonoBehaviour
         }
 
         // If the pool has no such item this throws after logging.
-        Transform transform = pickup.GetComponent<Transform>();
-        transform.position = _posToSpawn;
+        pickup.transform.position = _posToSpawn;
         return pickup;
     }
 
@@ -617,8 +615,7 @@ public class SimpleGameMode : MonoBehaviour
         List<string> result = GetUsedCharacters();
         foreach (var actor in MainSnake.ActorsInSnake)
         {
-            string deadActorId = actor.Model.ID;
-            result.Remove(deadActorId);
+            result.Remove(actor.Model.ID);
         }
 
         return result;

@@ -157,8 +157,7 @@ public class SquadBonusModel
         List<int> resultSlotList = new List<int>();
         for (int i = 0; i < tagsList.Count; i++)
         {
-            bool isMatched = tagsList[i].IsMatchedTagsToActor(_actorTagList);
-            if (isMatched)
+            if (tagsList[i].IsMatchedTagsToActor(_actorTagList))
             {
                 resultSlotList.Add(i);
             }

@@ -58,12 +58,10 @@ public class TicketModel
     public static TicketType ParseTicketType(string name)
     {
         TicketType ticketType = TicketType.FailedToParse;
-        object obj = null;
         
         try
         {
-            obj = Enum.Parse(typeof(TicketType), name, true);
-            ticketType = (TicketType)obj;
+            ticketType = (TicketType)Enum.Parse(typeof(TicketType), name, true);
         }
         catch (ArgumentException ex)
         {

@@ -31,7 +31,6 @@ public class TipSetting
     /// </summary>
     public static TipSetting Parse()
     {
-        TipSetting tipData = new TipSetting();
-        return tipData;
+        return new TipSetting();
     }
 }

@@ -82,8 +82,7 @@ public class TutorialGameMode : SimpleGameMode
     public override bool SpawnLootAtLocalPosition(float _x, float _y, List<string> _ignoreList = null)
     {
         GameObject container = Instantiate(containerTutorial, actorsHolder);
-        Transform transform = container.GetComponent<Transform>();
-        transform.position = new Vector3(_x, _y);
+        container.transform.position = new Vector3(_x, _y);
 
         return true;
     }
@@ -133,8 +132,7 @@ public class TutorialGameMode : SimpleGameMode
     public void SpawnPortal()
     {
         GameObject portalSpell = GameManager.Instance.GamePool.GetPullable("FinishPortalActor");
-        Transform transform = portalSpell.GetComponent<Transform>();
-        transform.position = portalPos.position;
+        portalSpell.transform.position = portalPos.position;
     }
 
     public override float GetHealthBasedOnDamagableGroup(SpriteDamagableGroup _group)

@@ -40,8 +40,7 @@ public static class TutorialManager
 	/// </summary>
 	public static void CheckToSendTutorialEvent(string tutorialEvent)
 	{
-		int @int = PlayerPrefs.GetInt(tutorialEvent, 0);
-		if (@int == 0)
+		if (PlayerPrefs.GetInt(tutorialEvent, 0) == 0)
 		{
 			PlayerPrefs.SetInt(tutorialEvent, 1);
 			PlayerPrefs.Save();

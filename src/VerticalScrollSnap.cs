@@ -184,8 +184,7 @@ public class VerticalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
         var absPoz = System.Math.Abs(screensContainerTransform.gameObject.GetComponent<RectTransform>().offsetMax.y);
         // Clamped away from 0 and the full height so the ratio stays inside the range.
         absPoz = Mathf.Clamp(absPoz, 1, (containerSize - 1));
-        float calc = (absPoz / containerSize) * screens;
-        return Mathf.FloorToInt(calc);
+        return Mathf.FloorToInt((absPoz / containerSize) * screens);
     }
 
     private void ChangeBulletsInfo(int _currentScreen)

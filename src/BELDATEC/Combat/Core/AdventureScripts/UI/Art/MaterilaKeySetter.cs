@@ -91,10 +91,10 @@ namespace BELDATEC.Combat.Core.AdventureScripts.UI.Art
         /// </summary>
         public void SetNewTextures(Sprite animationAtlasBody, Sprite animationAtlasHead, Sprite atlasBodyPaletteSwap, Sprite atlasHeadPaletteSwap)
         {
-            SetNewTextures((Texture)(animationAtlasBody != null ? animationAtlasBody.texture : null),
-                (Texture)(animationAtlasHead != null ? animationAtlasHead.texture : null),
-                (Texture)(atlasBodyPaletteSwap != null ? atlasBodyPaletteSwap.texture : null),
-                (Texture)(atlasHeadPaletteSwap != null ? atlasHeadPaletteSwap.texture : null));
+            SetNewTextures(animationAtlasBody != null ? animationAtlasBody.texture : null,
+                animationAtlasHead != null ? animationAtlasHead.texture : null,
+                atlasBodyPaletteSwap != null ? atlasBodyPaletteSwap.texture : null,
+                atlasHeadPaletteSwap != null ? atlasHeadPaletteSwap.texture : null);
         }
 
         /// <summary>
