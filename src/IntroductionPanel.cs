@@ -25,18 +25,16 @@ public class IntroductionPanel : BasePanel {
             videoPlayer.Play();
         } else {
             // Without a video, the scene is loaded at once.
-            skipVideo = false;
             StartCoroutine(LoadNextScene());
         }
     }
 
     /// <summary>
-    /// The video-end load clears skipVideo, so a tap during loading does not start a second
+    /// LoadNextScene clears skipVideo, so a tap during loading does not start a second
     /// load.
     /// </summary>
     private void OnVideoEnd(VideoPlayer source) {
         // After video finishes, load the next scene
-        skipVideo = false;
         StartCoroutine(LoadNextScene());
     }
 
@@ -49,6 +47,7 @@ public class IntroductionPanel : BasePanel {
     }
 
     IEnumerator LoadNextScene() {
+        skipVideo = false;
 
         // If a video player is assigned, pause it before unloading the scene
         if (videoPlayer != null) {
