@@ -753,11 +753,7 @@ public static class InventoryManager
         //IS OTHER
         else
         {
-            Logger.Log(LogMode.Error, LoggerLogType.Playfab, "bad item " + _item.ItemId);
-            if (_onAdded != null)
-            {
-                _onAdded(new ParcelOpenedModel("bad item " + _item.ItemId, ActorRarity.TECHNICAL, 0, ParcelOpenedModelType.ERROR));
-            }
+            ErrorHappenedOnAdd(_onAdded)("bad item " + _item.ItemId);
         }
     }
 
