@@ -108,16 +108,17 @@ public class DamagableComponent : MonoBehaviour
 
         // With DefensePercent 25, -100 becomes -75; a value over 100 turns damage into healing.
         this.healthComponent.ReceiveDamage(_damageIsCritiacal.Key * (100f - DefensePercent) / 100f, _damageIsCritiacal.Value, _attacker);
-        GameManager.Instance.RoundStats.DamageDealt += _damageIsCritiacal.Key * (100f - DefensePercent) / 100f;
-        // Receiver stats record the raw amount, before defence.
-        GameManager.Instance.RoundStats.DamageReceived += _damageIsCritiacal.Key;
 
+        // The round stats, like the events, count only the player squad's hits and hurts.
         if (_attacker != null && _attacker.Owner != null && _attacker.Owner.IsMainSnake)
         {
+            GameManager.Instance.RoundStats.DamageDealt += _damageIsCritiacal.Key * (100f - DefensePercent) / 100f;
             EventsSystem.ProccessEvent(new DamageDealEvent(_damageIsCritiacal.Key));
         }
         if ((modelComponent != null) && (modelComponent.BaseActor != null) && (modelComponent.BaseActor.Owner != null) && (modelComponent.BaseActor.Owner.IsMainSnake))
         {
+            // Receiver stats record the raw amount, before defence.
+            GameManager.Instance.RoundStats.DamageReceived += _damageIsCritiacal.Key;
             EventsSystem.ProccessEvent(new DamageReceivedEvent(_damageIsCritiacal.Key, _attacker));
         }
 

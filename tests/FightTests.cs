@@ -194,6 +194,8 @@ public class FightTests : GameTest
         Assert.True(second.IsHead);
         Assert.Equal(0, second.CurrentPixelOffset);
         Assert.Equal(1, manager.RoundStats.EnemiesKilled);
+        Assert.Equal(hits.Sum(), manager.RoundStats.DamageDealt);
+        Assert.Equal(0f, manager.RoundStats.DamageReceived);
         Assert.False(player.HeadActor.HealthComponent.Damaged);
         EngineLoop.Run(60);
         Assert.Empty(errors);
