@@ -185,9 +185,9 @@ public class DropTableModel
     {
         get
         {
-            // The integer Random.Range excludes the max. MinAmount 1 and MaxAmount 3 give 1 or 2,
-            // and equal bounds always give MinAmount.
-            return UnityEngine.Random.Range(MinAmount, MaxAmount);
+            // The integer Random.Range excludes its upper bound, so one is added to include
+            // MaxAmount. MinAmount 1 and MaxAmount 3 give 1, 2 or 3.
+            return UnityEngine.Random.Range(MinAmount, MaxAmount + 1);
         }
     }
     public int MinAmount = 1;

@@ -31,6 +31,8 @@ public class DataTests : GameTest
         Assert.Equal(SettingsProvider.Instance.InitialSetting.Coins + 40, loaded.Cash.Coins);
         Assert.Equal(parcels + 1, loaded.Parcels.Count);
         Assert.Equal(2, loaded.Tickets.GetTicketsCount(TicketType.ESport_2));
+        // A drop from 1 to 3, such as the level end's eSport tickets, can give 3.
+        Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(0, 200).Select(i => new DropTableModel { MinAmount = 1, MaxAmount = 3 }.Amount).Distinct().OrderBy(n => n));
     }
 
     [Fact]
