@@ -110,7 +110,7 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
     public void OnActorSelected()
     {
         // The dropdown holds actor IDs, so its caption is used as the ID.
-        selectedActor = actors.GetActorModelByIdAndLevel(dropdown.captionText.text, 1);
+        selectedActor = actors.GetActorModelByIdAndLevel(dropdown.captionText.text, 1) ?? actors.GetActorModelByIdAndLevel(dropdown.captionText.text, 0);
         MakeLinker();
 
     }
@@ -189,6 +189,7 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
         if (_nextModel == null)
         {
             UnityDebug.LogWarningFormat("no level {1} for actor {0}", selectedActor.ID, 1);
+            return;
         }
         fields = _nextModel.GetType().GetFields();
         foreach (var item in fields)

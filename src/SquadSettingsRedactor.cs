@@ -65,12 +65,14 @@ public class SquadSettingsRedactor : MonoBehaviour
     #region callbacks
     public void OnButtonAdd()
     {
-        // The copy uses ID -1 and reuses the same ActorsID list and DifficultyProbablityty object
-        // references, so editing the copy's actors also changes the source squad.
+        // The copy uses ID -1 and reuses the same ActorsID, LevelsCanBeUsed and
+        // DifficultyProbablityty object references, so editing the copy's actors also changes the
+        // source squad.
         selectedSquad = new SquadSetup
         {
             ID = -1,
             ActorsID = selectedSquad.ActorsID,
+            LevelsCanBeUsed = selectedSquad.LevelsCanBeUsed,
             DifficultyProbablityty = selectedSquad.DifficultyProbablityty,
             Name = selectedSquad.Name + "@Copy"
         };

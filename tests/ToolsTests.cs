@@ -331,6 +331,12 @@ public class ToolsTests : GameTest
     public void ActorLevelsRedactorLinesUpTheLevelsOfAFieldAndMarksChanges()
     {
         string file = JsonFile("actors.json");
+        // An actor copied in the actor redactor has a level 0 alone.
+        ActorsCollection shipped = SavedActors(file);
+        ActorModel copy = shipped.GetActorModelByIdAndLevel("INTERN", 0).Copy();
+        copy.ID = "INTERN@Copy";
+        shipped.ListOfActors.Add(copy);
+        File.WriteAllText(file, JsonUtility.ToJson(shipped, true));
         ActorLevelsSettingsRedactor redactor = Redactor<ActorLevelsSettingsRedactor>();
         Select(redactor, "INTERN");
 
@@ -347,6 +353,9 @@ public class ToolsTests : GameTest
         Assert.Equal(99f, SavedActors(file).GetActorModelByIdAndLevel("INTERN", 3).MaxHealth);
         Assert.Equal(150f, SavedActors(file).GetActorModelByIdAndLevel("INTERN", 2).MaxHealth);
         Assert.Empty(errors);
+
+        Select(redactor, "INTERN@Copy");
+        Assert.Single(Rows(redactor, "MaxHealth"));
     }
 
     [Fact]
@@ -372,6 +381,11 @@ public class ToolsTests : GameTest
         Assert.Equal(new[] { "BANKER_NPC", "BANKER_NPC", "GUARD_NPC" }, squad.ActorsID);
         Assert.Equal(new[] { "Guards", "Mixed", "Security" }, saved.Squads.Select(s => s.Name));
         Assert.Equal(3, previews.Count(k => k.gameObject.activeSelf));
+
+        redactor.OnButtonAdd();
+        EngineLoop.Frame();
+        Assert.Equal("Mixed@Copy", Field<Dropdown>(redactor, "dropdown").captionText.text);
+        Assert.Single(Rows(redactor, "Name"));
         Assert.Empty(errors);
     }
 }
